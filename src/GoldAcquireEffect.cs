@@ -1,0 +1,60 @@
+using System.Collections;
+using Spine;
+using Spine.Unity;
+using UnityEngine;
+
+public class GoldAcquireEffect : MonoBehaviour
+{
+	public SkeletonAnimation _animGold;
+
+	public void Play(int rewardType, CampType campType = CampType.NONE, float delayTime = 0f)
+	{
+		string empty = string.Empty;
+		switch (rewardType)
+		{
+		case 0:
+			empty = "earn";
+			break;
+		case 1:
+			// A camp type with value 0 selects "getFame_mou". Every other value selects
+			// "getFame_sea".
+			empty = ((campType != 0) ? "getFame_sea" : "getFame_mou");
+			break;
+		}
+		MeshRenderer component = _animGold.GetComponent<MeshRenderer>();
+		// The sorting layer and the GameObject layer both take the name "Effect".
+		string text = component.sortingLayerName = "Effect";
+		component.gameObject.layer = LayerMask.NameToLayer(text);
+		// Stays hidden until the coroutine's delay has passed.
+		_animGold.gameObject.SetActive(value: false);
+		StartCoroutine(PlayAnimation(empty, delayTime));
+	}
+
+	public void PlayOnUI()
+	{
+		MeshRenderer component = _animGold.GetComponent<MeshRenderer>();
+		string text = "PopupUI";
+		// Unlike Play, this path has no delay.
+		component.sortingOrder = 9;
+		component.sortingLayerName = text;
+		component.gameObject.layer = LayerMask.NameToLayer(text);
+		StartCoroutine(PlayAnimation("earn"));
+	}
+
+	private IEnumerator PlayAnimation(string animName, float delayTime = 0f)
+	{
+		yield return new WaitForSeconds(delayTime);
+		_animGold.gameObject.SetActive(value: true);
+		// The track does not loop, so Complete fires once and despawns the effect.
+		_animGold.state.SetAnimation(0, animName, loop: false).Complete += delegate
+		{
+			OnFinished();
+		};
+	}
+
+	private void OnFinished()
+	{
+		_animGold.gameObject.SetActive(value: false);
+		UILoader.Despawn(base.transform);
+	}
+}

@@ -1,0 +1,10 @@
+using Cysharp.Threading.Tasks;
+using UnityEngine;
+
+/// <summary>
+/// No override, so this effect only has the base behavior.
+/// </summary>
+public class HpnEffect_Spawn : HappeningEffect
+{
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.Playables;
+
+
+/// <summary>
+/// Has no members.
+/// </summary>
+public class SkillData
+{ 
+
+}

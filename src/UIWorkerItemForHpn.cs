@@ -1,0 +1,83 @@
+using UnityEngine;
+
+public class UIWorkerItemForHpn : MonoBehaviour
+{
+	public UILabel _txtWorkerCost;
+
+	[SerializeField]
+	private UISprite _workerImg;
+
+	[SerializeField]
+	private UIHappeningCard _uiHpnCard;
+
+	public void InitWorkerItem()
+	{
+		base.transform.gameObject.SetActive(value: false);
+	}
+
+	/// <summary>
+	/// Shown only for a reserved or coped case; any other state hides the item.
+	/// </summary>
+	public void ReflectHpnItemToWorkerItem(int costOrder)
+	{
+		HappeningCase refHpnCase = _uiHpnCard.RefHpnCase;
+		HappeningItem happeningItem;
+		string text;
+		switch (refHpnCase.State)
+		{
+		case HpnCaseState.RESERVED:
+			happeningItem = refHpnCase.CurReservedHpnItem;
+			text = "_reserved";
+			break;
+		case HpnCaseState.COPED:
+			happeningItem = refHpnCase.CurProgressingItem;
+			text = "_disabled";
+			break;
+		default:
+			happeningItem = null;
+			text = null;
+			break;
+		}
+		if (happeningItem == null)
+		{
+			base.transform.gameObject.SetActive(value: false);
+			return;
+		}
+		// This item always shows cost type 9 in slot 1 with its label hidden, and shows nothing in
+		// any other slot.
+		if (happeningItem.UName == "hpnS_t06w4_vacation_choice1")
+		{
+			if (costOrder == 1)
+			{
+				string spriteNamePrefix_HpnCard_CostType = DICommonResourceNames.GetSpriteNamePrefix_HpnCard_CostType(9);
+				_workerImg.spriteName = spriteNamePrefix_HpnCard_CostType + text;
+				_txtWorkerCost.gameObject.SetActive(value: false);
+				UILabel txtWorkerCost = _txtWorkerCost;
+				(CostType, int) tuple = happeningItem.SelectCostTypeAndValue(1);
+				txtWorkerCost.text = tuple.Item2.ToString();
+				base.transform.gameObject.SetActive(value: true);
+			}
+			else
+			{
+				base.transform.gameObject.SetActive(value: false);
+			}
+			return;
+		}
+		(CostType, int) tuple2 = happeningItem.SelectCostTypeAndValue(costOrder);
+		CostType item = tuple2.Item1;
+		int item2 = tuple2.Item2;
+		// Only worker costs are shown; the count is hidden for staff workers.
+		if (CommonMethods.IsWorker(item))
+		{
+			string spriteNamePrefix_HpnCard_CostType2 = DICommonResourceNames.GetSpriteNamePrefix_HpnCard_CostType((int)item);
+			_workerImg.spriteName = spriteNamePrefix_HpnCard_CostType2 + text;
+			_txtWorkerCost.gameObject.SetActive(!CommonMethods.IsStaffWorker(item));
+			_txtWorkerCost.text = item2.ToString();
+			base.transform.gameObject.SetActive(value: true);
+		}
+		else
+		{
+			base.transform.gameObject.SetActive(value: false);
+		}
+	}
+}
