@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Kamgam.UGUIComponentsForSettings;
 
 /// <summary>
 /// All state is static, so only one dialogue can run at a time.

@@ -2,11 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Spine.Unity;
-using BattleMath;
-using BattleGrid;
 using System.Linq;
 using System;
-using LoadingWindowSpace;
 
 public class BattleWindow : MonoBehaviour
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
-using Utils;
 using MoreMountains.Feedbacks;
 
 // TileMap 객체의 Drag, Scroll 스크립트

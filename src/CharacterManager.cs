@@ -1,5 +1,3 @@
-using Talrara.UI.Alerter;
-using Heathen.SteamworksIntegration;
 using System;
 using System.Collections.Generic;
 using System.Linq;

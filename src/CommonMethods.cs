@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Heathen.SteamworksIntegration.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;

@@ -1,4 +1,3 @@
-using Legacy.Database;
 
 /// <summary>
 /// Singleton tooltip for plain text; the background is sized to the text, and the tooltip closes on

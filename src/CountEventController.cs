@@ -1,4 +1,3 @@
-using Talrara.UI.Alerter;
 using Febucci.UI.Core;
 using Febucci.UI.Core.Parsing;
 using Febucci.UI.Effects;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Kamgam.SettingsGenerator;
 using System;
 using System.Security.Cryptography;
 

@@ -1,5 +1,3 @@
-using Hellmade.Sound;
-using Beltarix;
 using UnityEngine;
 using System.Diagnostics;
 using System.Reflection;

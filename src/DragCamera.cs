@@ -2,7 +2,6 @@ using Spine.Unity;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
-using Utils;
 
 public class DragCamera : MonoBehaviour, IPointerEnterHandler,
                                           IPointerExitHandler,

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Kamgam.UGUIComponentsForSettings;
 using UnityEngine;
 
 public class MGoalLogMsg : UIMecanimEffect

@@ -1,5 +1,3 @@
-using DigitalOpus.MB.Core;
-using FoodTruck;
 using Spine.Unity;
 using System;
 using System.Collections;

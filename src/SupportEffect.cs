@@ -1,6 +1,5 @@
 using System;
 using Priority_Queue;
-using Utils;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;

@@ -14,4 +14,5 @@ public enum TileType
     Battle           = 8,
     Approach         = 9,
     Skill            = 10, // 스킬 타일
+    ENEMY_PART1_2_TILE = 11, // above every tile type here, so no tile is >= it
 }

@@ -23,7 +23,8 @@ public enum CommenterType
     BAMI,
     MAY,
 
-    FREEMODE    = 99
+    FREEMODE    = 99,
+    LILAIN,
 
 };
 
@@ -63,6 +64,7 @@ public enum FavorRank
     NORMAL = 0,
     LIKE,
     LOVE,
+    Size,
 };
 
 public enum SpawnType
@@ -86,6 +88,7 @@ public enum FameTier
 public enum FameBonusType
 {
     VISITOR = 0,
+    IMMEDIATE = VISITOR,
     DOUBT_MAX,
     BT_SUP_FX,
     FACIL_BONUS,
@@ -103,6 +106,7 @@ public enum DrawHappeningType
 public enum StageEventType
 {
     HAPPENING,
+    DIALOG = HAPPENING, // callers look its names up as happening cases
     QUEST,
     SPAWN,
     ONLY_DIALOGUE
@@ -132,9 +136,16 @@ public enum DoubtState
 public enum CharacterGrade
 {
     NORMAL = 0,
+    Normal = NORMAL,
+    COMMON = NORMAL,
+    NONE = NORMAL,      // callers' "visitors": no record below RARE
     RARE,
+    NAMED = RARE,
     UNIQUE,
+    EPIC = UNIQUE,
+    GHOST = UNIQUE,
     LEGENDARY,
+    HERO = LEGENDARY,
 
     RANDOM_OnlyForSpawn = -99
 };
@@ -156,6 +167,10 @@ public enum InnLobbyMode
 public enum PeriodOfDay
 {
     MORNING = 0,
+    Morning = MORNING,
+    Day = MORNING,
+    NONE = MORNING,     // callers' start of the day
+    None = MORNING,
     MIDDAY,
     EVENING,
     NIGHT,
@@ -283,7 +298,9 @@ public enum PhaseType
 public enum CharacterPersonalityState
 {
     NONE = -1,
+    RARE_LOCK = NONE,
     LOCKED,
+    UNIQUE_LOCK = LOCKED,
     NORMAL
 };
 
@@ -297,6 +314,7 @@ public enum SkillState
     RESERVED,
     ON_USING,
     ON_COOLDOWN,
+    COOL_DOWN = ON_COOLDOWN,
     EXHAUSTED,
     RESULT
 };
@@ -322,6 +340,11 @@ public enum CostType
 
     FAME = 31,
     DOUBT = 41,
+    TOKEN_MOUNTAIN,
+    TOKEN_SEASIDE,
+    TOKEN_ALL,
+    GOLD_ALL,
+    KIPFEL,
 };
 
 public enum FacilBonus
@@ -331,15 +354,6 @@ public enum FacilBonus
     MAX_AP,
     BLACKMARKET,
 
-};
-
-// Worker enum
-public enum WorkerType
-{
-    SUPPORTER = 0,
-    PORTER,
-    TRAINER,
-    ADVERT
 };
 
 // Spine Types
@@ -388,6 +402,7 @@ public enum UnitAIState
 public enum CommonUIState
 {
     Normal = 0,
+    Enabled = Normal,
     Reserved,
     Disabled,
     Using,
@@ -465,9 +480,17 @@ public enum RoomType
 /// </summary>
 public enum CampType
 {
-    WITHOUT_CAMP = -1,
+    // Ascending with the negatives last (the runtime's unsigned order) and the callers' name first
+    // in each value, so the runtime keeps this order and ToString gives MOUNTAIN, SEASIDE, NONE.
+    MOUNTAIN = 0,
     KALSTAJ_MOUNT = 0,
-    ATHIKO_SEASIDE,
+    MOU = MOUNTAIN, MOUNTAINTOP = MOUNTAIN, Mounting = MOUNTAIN, FOREST = MOUNTAIN,
+    HERO = MOUNTAIN, ALLIES = MOUNTAIN, ADVERSARY = MOUNTAIN, FAIRY = MOUNTAIN,
+    SEASIDE = 1,
+    ATHIKO_SEASIDE = 1,
+    SEA = SEASIDE, MONSTER = SEASIDE, FORCE = SEASIDE, SUNNY = SEASIDE, Alpha = SEASIDE,
+    INN = 2,
+    ALL_OnlyForSpawn = 98,
 
     KALSTAJ_VILLAGE_5 = 101,
     KALSTAJ_VILLAGE_7,
@@ -481,6 +504,8 @@ public enum CampType
     ATHIKO_PORT_11,
     ATHIKO_PORT_15,
 
+    NONE = -1,
+    WITHOUT_CAMP = -1,
 };
 
 public enum CampBGMType
@@ -660,8 +685,10 @@ public enum MgCondType
 public enum QuestGrade
 {
     OPTIONAL = 0,
+    DETAIL = OPTIONAL,
     ESSENTIAL = 1,
-    NOTUSE = 99
+    NOTUSE = 99,
+    VERY_IMPT,
 };
 
 public enum QuestRewardType
@@ -709,6 +736,7 @@ public enum SupportType
 
     // Array
     R_MOVCOST_UP = 0,
+    R_MOVECOST = R_MOVCOST_UP,
     R_PULL,
     R_DROPIN_ST,
     R_BEDEATH,
@@ -740,7 +768,9 @@ public enum SupportType
     I_SPAWN_VISIT_M = 70,
     I_SPAWN_VISIT_S,
     I_NOFACIL_M,
+    CLOSE_FACIL_FAIRY = I_NOFACIL_M,
     I_NOFACIL_S,
+    CLOSE_FACIL_KNINGHT = I_NOFACIL_S,
 
     I_UNSTABLEPORTAL,
     I_CLOSEINN,
@@ -793,6 +823,9 @@ public enum SoundType
 public enum SkillGeneratorType
 {
     Inn = 0,
+    Player = Inn,
+    MainMap = Inn,
+    NONE = Inn,         // callers' playable (non-event) skills
     Happening,
     Weather,
     Leader = 10,
@@ -808,6 +841,7 @@ public enum DifficultyType
 {
     EASY = 0,
     NORMAL,
+    N = NORMAL,
     HARD,
 };
 
@@ -944,11 +978,13 @@ public enum MSkillInstallType
 public enum MSkillTargetType
 {
     ROW = 0,
+    Tile = ROW,
     GLOBAL,
     TARGET,
 
     CAMP = 10,
     CITY,
+    Tile_Same = CITY,   // callers' second on-tile case; CROSSROAD has no name there
     CROSSROAD,
 
     HPN = 20,
@@ -1273,16 +1309,6 @@ public enum WrActiveType
 };
 
 
-public enum WrCompoType
-{
-    NONE = -1,
-
-    DIRECT_SPAWN = 0,
-    ADD_GOLD,
-    ADD_MATERIAL,
-    ADD_WISPIE
-};
-
 public enum TargetPriorityType
 {
     Near = 0,
@@ -1380,6 +1406,7 @@ public enum MgCategory
 public enum MgCondState
 {
     NOT_YET,
+    NONE = NOT_YET,
     FAILED,
     SUCCESS
 };
@@ -1387,6 +1414,7 @@ public enum MgCondState
 public enum MgState
 {
     IN_PROGRESS,
+    PROGRESS = IN_PROGRESS,
     RESULT,
     DONE,
     ERROR

@@ -1,4 +1,3 @@
-using Kino;
 
 using UnityEngine;
 using UnityEngine.SceneManagement;

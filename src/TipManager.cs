@@ -1,4 +1,3 @@
-using Beltarix;
 
 using System;
 using System.Collections.Generic;

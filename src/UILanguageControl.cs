@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Kamgam.UGUIComponentsForSettings;
 using UnityEngine;
 using UnityEngine.InputSystem;
  

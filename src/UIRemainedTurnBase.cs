@@ -1,4 +1,3 @@
-using UIExtensions;
 
 public class UIRemainedTurnBase : UnityEngine.MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Numerics;
-using Coffee.UIEffects;
 using UnityEngine;
 
 public class UIStatusGold : MonoBehaviour

@@ -66,6 +66,7 @@ public struct SaveSlotInfo
     public bool isFreeMode;
 };
 
+#if false // kept out: same name as the enum VerInfoMigration that the callers use; nothing uses this
 public struct VerInfoMigration
 {
     public int minYY;
@@ -76,3 +77,4 @@ public struct VerInfoMigration
     public int capMM;
     public int capDD;
 };
+#endif

@@ -4,6 +4,7 @@
 public enum VerInfoMigration
 {
     NOTYET          = 0,
+    OCT24           = NOTYET,   // the Oct24 step migrates NOTYET saves, then leaves them NOTYET
     DEC24           = 1,
     JAN25           = 2,
 

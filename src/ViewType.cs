@@ -23,6 +23,7 @@ public enum ViewType
     /// Each prologue value is 200 plus the theme number, so theme 7 is 207.
     /// </summary>
     Theme01PrologueView = 201,
+    FirstView = Theme01PrologueView,   // FirstView + n opens theme n + 1's prologue
     Theme02PrologueView = 202,
     Theme03PrologueView = 203,
     Theme04PrologueView = 204,
@@ -38,6 +39,7 @@ public enum ViewType
 
 
     EpilogueView       = 300,
+    EpiloguePage1      = EpilogueView,
     EpilogueTrialView  = 301,
 
     #region ViewType : FacilityManage

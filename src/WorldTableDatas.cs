@@ -1,5 +1,4 @@
 using UnityEngine;
-using Kamgam.SettingsGeneratorSample;
 using System;
 
 // 현재 주간 데이터

@@ -1,5 +1,5 @@
 /// <summary>
-/// No member is 0, so default(WrCompoType) matches no named value.
+/// default(WrCompoType) is DIRECT_SPAWN (0), a name nothing uses.
 /// </summary>
 public enum WrCompoType
 {
@@ -7,4 +7,12 @@ public enum WrCompoType
     ROOM                = 2,
     FACIL               = 3,
     STAFF               = 4,
+
+    // The copy that stood in TimeXData_Enums.cs, kept with its numbers; nothing names them.
+    NONE = -1,
+
+    DIRECT_SPAWN = 0,
+    ADD_GOLD,
+    ADD_MATERIAL,
+    ADD_WISPIE
 }
