@@ -247,7 +247,7 @@ public class ArrivalIndicator : MonoBehaviour
             Vector3 arrowDir = new Vector3(_target.transform.position.x, tileMap.GetTile(_target.Camp, 12, 0).transform.position.y, _target.transform.position.z);
             // The line ends at x = 4.8 for allies and x = -4.8 otherwise, at the bend's height.
             // The arrow sits there and is rotated -90 or 90 degrees to match.
-            Vector3 arrowPos = new Vector3(_target.Camp == CharacterCamp.ALLY ? 4.8f : -4.8f, arrowDir.y, pointPos.z);
+            Vector3 arrowPos = new Vector3(_target.Camp == CampType.ALLIES ? 4.8f : -4.8f, arrowDir.y, pointPos.z);
 
             // Set Position
             pointLine.positionCount = 3;
@@ -256,7 +256,7 @@ public class ArrivalIndicator : MonoBehaviour
             pointLine.SetPosition(2, arrowPos);
 
             TargetArrow.transform.position = transform.InverseTransformVector(arrowPos);
-            TargetArrow.transform.localRotation = Quaternion.Euler(0, 0, _target.Camp == CharacterCamp.ALLY ? -90 : 90);
+            TargetArrow.transform.localRotation = Quaternion.Euler(0, 0, _target.Camp == CampType.ALLIES ? -90 : 90);
 
             // enable
             gameObject.SetActive(true);

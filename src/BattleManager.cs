@@ -1067,14 +1067,14 @@ public class BattleManager : MonoBehaviour
 
     public void SelectBattleSkill(BattleSkill refSkill)
     {
-        if (refSkill.TargetType == TargetType.TARGET_CAMP)
+        if (refSkill.TargetType == BSkillTargetType.TARGET_CAMP)
         {
             BattleWindow.Instance.ActivateSelectingCampButtons(true, refSkill);
         }
     }
     public void CancelSelectedBattleSkill(BattleSkill refSkill)
     {
-        if (refSkill.TargetType == TargetType.TARGET_CAMP)
+        if (refSkill.TargetType == BSkillTargetType.TARGET_CAMP)
         {
             BattleWindow.Instance.ActivateSelectingCampButtons(false);
         }

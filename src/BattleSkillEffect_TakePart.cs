@@ -35,7 +35,7 @@ public class BattleSkillEffect_TakePart : BattleSkillEffect
         { return true; }
     }
 
-    public override (string npcUName, int relatedCharacterID) FindNpcInfoForCreate()
+    public override (string, int) FindNpcInfoForCreate()
     {
         // The NPC to create comes straight from the pick string and pick integer parameters.
         return (_pickStrParam, _pickIntParam);

@@ -288,7 +288,7 @@ public class CharacterForTodayLog : MonoBehaviour
         eTargetPeriod = eMilisPeriod == PeriodOfDay.MORNING ? PeriodOfDay.MORNING : (PeriodOfDay)((int)eMilisPeriod - 1);
 
         // Visitors whose camp is not MOU are looked up in the Sea camp stats.
-        return (_body.Camp == BaseCamp.ENUM.MOU 
+        return (_body.Camp == CampType.MOU 
             ? InnManagerOnStage.Instance.CampStat_Mou.FindUsingInfoAtFacilByVisitor(_body, eTargetPeriod)
             : InnManagerOnStage.Instance.CampStat_Sea.FindUsingInfoAtFacilByVisitor(_body, eTargetPeriod)).isOccurHpn;
     }

@@ -486,7 +486,7 @@ public class CharacterManager : MonoBehaviour
             varUnitHpnType1 = charInStage.VarUnitHpnType[0],
             varUnitHpnType2 = charInStage.VarUnitHpnType[1],
             varUnitHpnType3 = charInStage.VarUnitHpnType[2],
-            hasBattle = charInStage.CurBattleInfo != BattleResultCode.NONE,
+            hasBattle = charInStage.CurBattleInfo != BattleInfo.NoBattle,
             spentGoldAtDay = charInStage.SpentGoldAtDay,
             unlockPsStep = (sbyte)charInStage.GetCurUnlockedPsStoryLevel,
             intDeathType = (int)charInStage.CurDeathType

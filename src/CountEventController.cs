@@ -1,7 +1,3 @@
-using Febucci.UI.Core;
-using Febucci.UI.Core.Parsing;
-using Febucci.UI.Effects;
-using Febucci.UI.Styles;
 using MoreMountains.Feedbacks;
 using TMPro;
 using UnityEngine;

@@ -1,5 +1,4 @@
 ///////////// FACILITY
-using DG.Tweening;
 using UnityEngine;
 
 using static LowerSystem;

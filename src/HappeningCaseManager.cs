@@ -583,7 +583,7 @@ public class HappeningCaseManager : MonoBehaviour
             List<StageSpecEventData> specEventDatas = TableDataManager.Instance.FindStageSpecEventDatas(refWeekInitData.uName);
             for (int i = 0; i < specEventDatas.Count; i++)
             {
-                if (specEventDatas[i].eventType == SpecEventType.HPN)
+                if (specEventDatas[i].eventType == StageEventType.HAPPENING)
                 {
                     regularTurn = specEventDatas[i].TargetTurn;
                     string[] targetFormalHpnNames = specEventDatas[i].TargetObjNames;

@@ -28,7 +28,7 @@ public class InnEventManager
         if (innEventData == null) return;
         // Only pre-intermission events are handled here. Unlike the other two entry points there
         // is no isRepeatable check, so a flagged pre-intermission event never plays again.
-        if (innEventData.eventLocation != InnEventLocation.PRE_INTERMISSION) return;
+        if (innEventData.eventLocation != EventLoc.IN_LOBBY) return;
 
         if (RecordDataManager.Instance.IsOccuredEvent(innEventData.uName)) return;
 

@@ -1,4 +1,3 @@
-using Febucci.UI;
 using HeathenEngineering.SteamworksIntegration;
 using Kamgam.SettingsGenerator;
 using MoreMountains.Feedbacks;

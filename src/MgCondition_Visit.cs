@@ -90,7 +90,7 @@ public class MgCondition_Visit : MgCondition
 			}
 			case MgCondType.VISIT_RAREPLUS:
 			{
-				if(visitor.Grade >= RecordRareGrade.RARE)
+				if(visitor.Grade >= CharacterGrade.RARE)
 				{
 					_curVisitorNum++;
 				}

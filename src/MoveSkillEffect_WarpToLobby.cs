@@ -61,7 +61,7 @@ public class MoveSkillEffect_WarpToLobby : MoveSkillEffect
         // Counts moving guests already holding a portal effect, so the portals handed out never
         // exceed the free rooms.
         int cowantEnter = CharacterManager.Instance.Characters.FindAll(x => 
-            x.State == CharacterState.MOVE && 
+            x.State == CharStateInStage.Alive && 
             x.ActionController.SupFXsOnUnit.Exists(y => y.UName == "sup_UnitUsePortal")
         ).Count;
         // Example: 3 vacancies with 3 portal users already moving means no new portal.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Febucci.UI;
 
 /// <summary>
 /// Builds skills with their UI cards and registers them with SkillManager; effects are built by

@@ -1342,7 +1342,7 @@ public class SpawnManager : MonoBehaviour
     /// </summary>
     public void PlaceInitialCharacterOnTile(StageInitPosData baseInitData, Tile targetTile)
     {
-        if (baseInitData.objectType != StageInitCreatureType.CHARACTER || targetTile == null)
+        if (baseInitData.objectType != StageObjType.UNIT || targetTile == null)
             return;
 
         if (_allCharSpawnData == null)

@@ -1,4 +1,3 @@
-using Febucci.UI;
 
 using MoreMountains.Feedbacks;
 

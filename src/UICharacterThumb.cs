@@ -52,7 +52,7 @@ public class UICharacterThumb : MonoBehaviour
         _characterThumb.spriteName = charSpawnData.ThumbName;
         // A hero whose current skin has no thumbnail falls back to skin "01"; this changes the
         // spawn data itself, not only the display.
-        if (_characterThumb.GetSprite(charSpawnData.ThumbName) == null && charSpawnData.Grade == CharGrade.HERO)
+        if (_characterThumb.GetSprite(charSpawnData.ThumbName) == null && charSpawnData.Grade == CharacterGrade.HERO)
         {
             Debug.Log(string.Format("No ThumbnailFile(Normal) of {0}, ThumbName : {1}",
                                   charSpawnData.UName, charSpawnData.ThumbName));
@@ -77,7 +77,7 @@ public class UICharacterThumb : MonoBehaviour
             return;
         }
 
-        if (cData.grade != CharGrade.HERO)
+        if (cData.grade != CharacterGrade.HERO)
         {
             _characterThumb.spriteName = "ui_thumb_" + uName;
         }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.InputSystem;
-using Febucci.UI;
 
 /// <summary>
 /// Collection menu popup; creates itself from a prefab under the popup layer on first access.

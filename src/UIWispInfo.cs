@@ -1,5 +1,4 @@
 using UnityEngine;
-using WorkerState = Wisp.WorkerState;
 
 public class UIWispInfo : MonoBehaviour
 {

@@ -105,23 +105,27 @@ public static class Localization
 
     static int LanguageIndex => System.Array.IndexOf(knownLanguages, language);
 
-    /// <summary>The entry for the key in the current language, or the key itself where there is none.</summary>
+    /// <summary>
+    /// The entry for the key in the current language (an empty cell falls back to the first language's), or the key
+    /// itself where there is none.
+    /// </summary>
     public static string Get(string key, bool warnIfMissing = true)
     {
         if (string.IsNullOrEmpty(key)) return key;
+        return Lookup(key) ?? key;
+    }
+
+    static string Lookup(string key)
+    {
         EnsureLoaded();
         int i = LanguageIndex;
-        if (i >= 0 && mDictionary.TryGetValue(key, out var vals) && vals[i] != null) return vals[i];
-        return key;
+        if (key == null || i < 0 || !mDictionary.TryGetValue(key, out var vals)) return null;
+        if (!string.IsNullOrEmpty(vals[i])) return vals[i];
+        return string.IsNullOrEmpty(vals[0]) ? null : vals[0];
     }
 
     public static string Format(string key, params object[] parameters) => string.Format(Get(key), parameters);
 
     /// <summary>Whether the key has an entry in the current language.</summary>
-    public static bool Exists(string key)
-    {
-        EnsureLoaded();
-        int i = LanguageIndex;
-        return key != null && i >= 0 && mDictionary.TryGetValue(key, out var vals) && vals[i] != null;
-    }
+    public static bool Exists(string key) => Lookup(key) != null;
 }

@@ -9,9 +9,6 @@ public static class NGUITools
 
     /// <summary>True when the behaviour exists, is enabled and its object is active in the hierarchy.</summary>
     public static bool GetActive(Behaviour mb) => mb != null && mb.enabled && mb.gameObject.activeInHierarchy;
-
-    /// <summary>Activates or deactivates the object.</summary>
-    public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
 }
 
 public static class NGUIMath
@@ -65,11 +62,8 @@ public static class NGUIMath
             }
         }
         if (!any) return new Bounds(relativeTo.InverseTransformPoint(content.position), Vector3.zero);
-        var b = new Bounds((min + max) * 0.5f, max - min);
-        return b;
+        return new Bounds((min + max) * 0.5f, max - min);
     }
-
-    public static Bounds CalculateRelativeWidgetBounds(Transform trans) => CalculateRelativeWidgetBounds(trans, trans);
 }
 
 /// <summary>Text layout helpers: a fixed advance per character (half the font size, a full one for wide CJK glyphs).</summary>
@@ -108,7 +102,7 @@ public static class NGUIText
     }
 
     /// <summary>Width of the widest line and total height of the wrapped text.</summary>
-    public static Vector2 CalculatePrintedSize(string text, int fontSize, float maxWidth, float spacingY)
+    public static Vector2 CalculatePrintedSize(string text, int fontSize, float maxWidth)
     {
         var lines = WrapLines(StripSymbols(text), fontSize, maxWidth);
         float w = 0f;
@@ -118,7 +112,7 @@ public static class NGUIText
             foreach (var c in l) lw += CharWidth(c, fontSize);
             w = Mathf.Max(w, lw);
         }
-        return new Vector2(w, lines.Count * fontSize + (lines.Count - 1) * spacingY);
+        return new Vector2(w, lines.Count * fontSize);
     }
 
     /// <summary>Removes [..] colour and style tags.</summary>

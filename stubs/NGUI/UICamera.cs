@@ -18,8 +18,6 @@ public class UICamera : MonoBehaviour
     public static ControlScheme currentScheme = ControlScheme.Mouse;
     /// <summary>Which touch the current event comes from: -1..-3 are the mouse buttons, -100 none.</summary>
     public static int currentTouchID = -100;
-    /// <summary>Whether the last Raycast hit the UI.</summary>
-    public static bool isOverUI;
 
     static GameObject mHover, mSelected;
     static int mNotifying;
@@ -89,29 +87,23 @@ public class UICamera : MonoBehaviour
     }
 
     /// <summary>
-    /// Whether the screen point is over the UI: over the hovered object's widget (or any of its widgets) when one is
-    /// hovered. Sets isOverUI.
+    /// Whether the screen point is over the UI, i.e. over one of the widgets of the hovered object (any point when no
+    /// camera draws the UI).
     /// </summary>
     public static bool Raycast(Vector3 inPos)
     {
-        isOverUI = false;
         GameObject h = hoveredObject;
+        if (h == null || !h.activeInHierarchy) return false;
         Camera cam = mainCamera;
-        if (h != null && h.activeInHierarchy)
+        if (cam == null) return true;
+        foreach (var w in h.GetComponentsInChildren<UIWidget>())
         {
-            if (cam == null) isOverUI = true;
-            else
-            {
-                foreach (var w in h.GetComponentsInChildren<UIWidget>())
-                {
-                    var c = w.worldCorners;
-                    Vector3 a = cam.WorldToScreenPoint(c[0]), b = cam.WorldToScreenPoint(c[2]);
-                    if (inPos.x >= Mathf.Min(a.x, b.x) && inPos.x <= Mathf.Max(a.x, b.x) && inPos.y >= Mathf.Min(a.y, b.y) && inPos.y <= Mathf.Max(a.y, b.y))
-                    { isOverUI = true; break; }
-                }
-            }
+            var c = w.worldCorners;
+            Vector3 a = cam.WorldToScreenPoint(c[0]), b = cam.WorldToScreenPoint(c[2]);
+            if (inPos.x >= Mathf.Min(a.x, b.x) && inPos.x <= Mathf.Max(a.x, b.x) && inPos.y >= Mathf.Min(a.y, b.y) && inPos.y <= Mathf.Max(a.y, b.y))
+                return true;
         }
-        return isOverUI;
+        return false;
     }
 
     protected virtual void OnEnable() { if (!list.Contains(this)) list.Add(this); }
@@ -131,19 +123,9 @@ public class UIKeyNavigation : MonoBehaviour
     public static int mLastFrame;
 
     public Constraint constraint = Constraint.None;
-    public GameObject onUp, onDown, onLeft, onRight, onClick, onTab;
+    public GameObject onUp, onDown, onLeft, onRight, onClick;
     /// <summary>Takes the hover and selection when enabled.</summary>
     public bool startsSelected;
-
-    /// <summary>The navigation item under the hover.</summary>
-    public static UIKeyNavigation current
-    {
-        get
-        {
-            GameObject go = UICamera.hoveredObject;
-            return go == null ? null : go.GetComponent<UIKeyNavigation>();
-        }
-    }
 
     /// <summary>Enabled, active, and its collider (if it has one) enabled.</summary>
     public bool isColliderEnabled
@@ -226,15 +208,6 @@ public class UIKeyNavigation : MonoBehaviour
             case KeyCode.UpArrow: go = GetUp(); break;
             case KeyCode.DownArrow: go = GetDown(); break;
         }
-        if (go != null) UICamera.hoveredObject = go;
-    }
-
-    /// <summary>Tab moves the hover to onTab, else down, else right.</summary>
-    public virtual void OnKey(KeyCode key)
-    {
-        if (key != KeyCode.Tab || UIPopupList.isOpen || mLastFrame == Time.frameCount) return;
-        mLastFrame = Time.frameCount;
-        GameObject go = NGUITools.GetActive(onTab) ? onTab : GetDown() ?? GetRight();
         if (go != null) UICamera.hoveredObject = go;
     }
 

@@ -22,13 +22,6 @@ public class UIButtonColor : UIWidgetContainer
 
     public State state { get => mState; set => SetState(value, false); }
 
-    /// <summary>The target's colour in the normal state (taken from the widget when first used).</summary>
-    public Color defaultColor
-    {
-        get { if (!mInitDone) OnInit(); return mDefaultColor; }
-        set { if (!mInitDone) OnInit(); mDefaultColor = value; if (mState == State.Normal) UpdateColor(true); }
-    }
-
     public virtual bool isEnabled { get => enabled; set => enabled = value; }
 
     protected virtual void OnInit()
@@ -48,10 +41,10 @@ public class UIButtonColor : UIWidgetContainer
         if (!mInitDone) OnInit();
         if (mState == state) return;
         mState = state;
-        UpdateColor(instant);
+        UpdateColor();
     }
 
-    public void UpdateColor(bool instant)
+    void UpdateColor()
     {
         if (mWidget == null) return;
         switch (mState)
@@ -76,18 +69,15 @@ public class UIButtonColor : UIWidgetContainer
     }
 }
 
-/// <summary>A clickable button: runs onClick when it gets the OnClick message and is enabled; swaps sprites by state.</summary>
+/// <summary>A clickable button: runs onClick when it gets the OnClick message and is enabled.</summary>
 public class UIButton : UIButtonColor
 {
     /// <summary>The button whose onClick is running.</summary>
     public static UIButton current;
 
-    public string hoverSprite, pressedSprite, disabledSprite;
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
     [SerializeField] bool mIsEnabled = true;
-    protected UISprite mSprite;
-    protected string mNormalSprite;
 
     /// <summary>Enabled and clickable; setting it also switches the collider and the Disabled state.</summary>
     public override bool isEnabled
@@ -100,33 +90,6 @@ public class UIButton : UIButtonColor
             if (col != null) col.enabled = value;
             SetState(value ? State.Normal : State.Disabled, false);
         }
-    }
-
-    /// <summary>Sprite shown in the normal state.</summary>
-    public string normalSprite
-    {
-        get { if (!mInitDone) OnInit(); return mNormalSprite; }
-        set
-        {
-            if (!mInitDone) OnInit();
-            mNormalSprite = value;
-            if (mSprite != null && mState == State.Normal) mSprite.spriteName = value;
-        }
-    }
-
-    protected override void OnInit()
-    {
-        base.OnInit();
-        mSprite = tweenTarget.GetComponent<UISprite>();
-        if (mSprite != null) mNormalSprite = mSprite.spriteName;
-    }
-
-    public override void SetState(State state, bool instant)
-    {
-        base.SetState(state, instant);
-        if (mSprite == null) return;
-        string s = state == State.Hover ? hoverSprite : state == State.Pressed ? pressedSprite : state == State.Disabled ? disabledSprite : null;
-        mSprite.spriteName = string.IsNullOrEmpty(s) ? mNormalSprite : s;
     }
 
     /// <summary>The click, as UICamera delivers it: runs onClick unless disabled or already running.</summary>
@@ -148,9 +111,7 @@ public class UIToggle : UIWidgetContainer
 
     /// <summary>Toggles with the same non-zero group are exclusive.</summary>
     public int group;
-    public UIWidget activeSprite;
     public bool startsActive;
-    public bool optionCanBeNone;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
     bool mIsActive;
@@ -159,7 +120,7 @@ public class UIToggle : UIWidgetContainer
     public bool value
     {
         get => mStarted ? mIsActive : startsActive;
-        set { if (!mStarted || group == 0 || value || optionCanBeNone) Set(value, true); }
+        set { if (!mStarted || group == 0 || value) Set(value, true); }
     }
 
     protected virtual void OnEnable() { if (!list.Contains(this)) list.Add(this); }
@@ -179,7 +140,6 @@ public class UIToggle : UIWidgetContainer
         if (!mStarted)
         {
             mIsActive = startsActive = state;
-            if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
             return;
         }
         if (mIsActive == state) return;
@@ -187,7 +147,6 @@ public class UIToggle : UIWidgetContainer
             foreach (var t in list.ToArray())
                 if (t != this && t.group == group && t.mIsActive) t.Set(false, notify);
         mIsActive = state;
-        if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
         if (notify && onChange.Count > 0)
         {
             var prev = current;
@@ -204,7 +163,7 @@ public class UIToggle : UIWidgetContainer
     }
 }
 
-/// <summary>A 0..1 bar: the foreground widget shows the value (fill amount for filled sprites, draw region otherwise).</summary>
+/// <summary>A 0..1 bar: the foreground widget shows the value (fill amount for filled sprites, draw region otherwise); changes run onChange.</summary>
 public class UIProgressBar : UIWidgetContainer
 {
     public enum FillDirection { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
@@ -212,26 +171,21 @@ public class UIProgressBar : UIWidgetContainer
     public static UIProgressBar current;
 
     public List<EventDelegate> onChange = new List<EventDelegate>();
-    public Transform thumb;
-    public int numberOfSteps;
     [SerializeField] protected UIWidget mFG;
-    [SerializeField] protected UIWidget mBG;
     [SerializeField] protected FillDirection mFill = FillDirection.LeftToRight;
     [SerializeField] protected float mValue = 1f;
 
     public UIWidget foregroundWidget { get => mFG; set { mFG = value; ForceUpdate(); } }
-    public UIWidget backgroundWidget { get => mBG; set => mBG = value; }
     public FillDirection fillDirection { get => mFill; set { mFill = value; ForceUpdate(); } }
 
-    /// <summary>The value, snapped to numberOfSteps when there are more than one.</summary>
     public float value
     {
-        get => numberOfSteps > 1 ? Mathf.Round(mValue * (numberOfSteps - 1)) / (numberOfSteps - 1) : mValue;
+        get => mValue;
         set
         {
-            float before = this.value;
-            mValue = Mathf.Clamp01(value);
-            if (before == this.value) return;
+            value = Mathf.Clamp01(value);
+            if (mValue == value) return;
+            mValue = value;
             ForceUpdate();
             var prev = current;
             current = this;
@@ -242,7 +196,7 @@ public class UIProgressBar : UIWidgetContainer
 
     protected virtual void Start() => ForceUpdate();
 
-    /// <summary>Shows the value on the foreground widget and the thumb.</summary>
+    /// <summary>Shows the value on the foreground widget.</summary>
     public virtual void ForceUpdate()
     {
         float v = value;
@@ -259,45 +213,21 @@ public class UIProgressBar : UIWidgetContainer
             else if (horizontal) mFG.drawRegion = reversed ? new Vector4(1f - v, 0f, 1f, 1f) : new Vector4(0f, 0f, v, 1f);
             else mFG.drawRegion = reversed ? new Vector4(0f, 1f - v, 1f, 1f) : new Vector4(0f, 0f, 1f, v);
         }
-        if (thumb != null && mFG != null)
-        {
-            var c = mFG.localCorners;
-            float f = reversed ? 1f - v : v;
-            Vector3 local = horizontal ? Vector3.Lerp((c[0] + c[1]) * 0.5f, (c[2] + c[3]) * 0.5f, f) : Vector3.Lerp((c[0] + c[3]) * 0.5f, (c[1] + c[2]) * 0.5f, f);
-            thumb.position = mFG.cachedTransform.TransformPoint(local);
-        }
     }
 }
 
 /// <summary>A progress bar the player can drag.</summary>
 public class UISlider : UIProgressBar { }
 
-/// <summary>A drop-down list of items; a click opens or closes it.</summary>
+/// <summary>A drop-down list; a click opens or closes it.</summary>
 public class UIPopupList : UIWidgetContainer
 {
+    /// <summary>The open one.</summary>
     public static UIPopupList current;
-
-    public List<string> items = new List<string>();
-    public List<EventDelegate> onChange = new List<EventDelegate>();
-    string mValue;
     bool mOpen;
 
     /// <summary>Whether a popup list is open now.</summary>
     public static bool isOpen => current != null && current.mOpen;
-
-    public string value
-    {
-        get => mValue;
-        set
-        {
-            if (mValue == value) return;
-            mValue = value;
-            var prev = current;
-            current = this;
-            try { EventDelegate.Execute(onChange); }
-            finally { current = prev; }
-        }
-    }
 
     public void Show() { if (current != null && current != this) current.Close(); current = this; mOpen = true; }
     public void Close() { mOpen = false; if (current == this) current = null; }
@@ -309,9 +239,7 @@ public class UIPopupList : UIWidgetContainer
 public class UIInput : MonoBehaviour
 {
     public UILabel label;
-    public int characterLimit;
     public List<EventDelegate> onChange = new List<EventDelegate>();
-    public List<EventDelegate> onSubmit = new List<EventDelegate>();
     [SerializeField] string mValue = "";
 
     public string value
@@ -320,14 +248,10 @@ public class UIInput : MonoBehaviour
         set
         {
             value = value ?? "";
-            if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
             if (mValue == value) return;
             mValue = value;
             if (label != null) label.text = value;
             EventDelegate.Execute(onChange);
         }
     }
-
-    /// <summary>What happens on Enter: runs onSubmit.</summary>
-    public void Submit() => EventDelegate.Execute(onSubmit);
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 public class UIGrid : UIWidgetContainer
 {
     public enum Arrangement { Horizontal, Vertical }
-    public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
+    public enum Sorting { None, Alphabetic, Horizontal, Vertical }
 
     public Arrangement arrangement = Arrangement.Horizontal;
     public Sorting sorting = Sorting.None;
@@ -15,47 +15,32 @@ public class UIGrid : UIWidgetContainer
     public float cellWidth = 200f;
     public float cellHeight = 200f;
     public bool hideInactive;
-    /// <summary>Order used with Sorting.Custom.</summary>
-    public Comparison<Transform> onCustomSort;
-    /// <summary>Called after each Reposition.</summary>
-    public Action onReposition;
-    /// <summary>Set to lay out on the next Update.</summary>
-    public bool repositionNow;
 
     protected virtual void Start() => Reposition();
 
-    protected virtual void Update()
-    {
-        if (repositionNow) { repositionNow = false; Reposition(); }
-    }
-
     /// <summary>The children to lay out (active ones only with hideInactive), in sorted order.</summary>
-    public List<Transform> GetChildList()
+    public List<Transform> GetChildList() => ChildList(transform, hideInactive, sorting);
+
+    /// <summary>Children in order (stable): by name, by x (left first) or by y (top first).</summary>
+    internal static List<Transform> ChildList(Transform t, bool hideInactive, Sorting sorting)
     {
         var list = new List<Transform>();
-        Transform t = transform;
         for (int i = 0; i < t.childCount; i++)
         {
             Transform c = t.GetChild(i);
             if (!hideInactive || c.gameObject.activeSelf) list.Add(c);
         }
-        Comparison<Transform> cmp = null;
+        Func<Transform, Transform, int> cmp = null;
         switch (sorting)
         {
             case Sorting.Alphabetic: cmp = (a, b) => string.CompareOrdinal(a.name, b.name); break;
             case Sorting.Horizontal: cmp = (a, b) => a.localPosition.x.CompareTo(b.localPosition.x); break;
             case Sorting.Vertical: cmp = (a, b) => b.localPosition.y.CompareTo(a.localPosition.y); break;
-            case Sorting.Custom: cmp = onCustomSort; break;
         }
-        if (cmp != null) StableSort(list, cmp);
+        if (cmp == null) return list;
+        var order = new List<Transform>(list);
+        list.Sort((a, b) => { int r = cmp(a, b); return r != 0 ? r : order.IndexOf(a).CompareTo(order.IndexOf(b)); });
         return list;
-    }
-
-    internal static void StableSort(List<Transform> list, Comparison<Transform> cmp)
-    {
-        var idx = new Dictionary<Transform, int>();
-        for (int i = 0; i < list.Count; i++) idx[list[i]] = i;
-        list.Sort((a, b) => { int r = cmp(a, b); return r != 0 ? r : idx[a].CompareTo(idx[b]); });
     }
 
     /// <summary>Places the children: left to right then down (Horizontal), or down then right (Vertical), from the grid's origin.</summary>
@@ -72,7 +57,6 @@ public class UIGrid : UIWidgetContainer
                 ? new Vector3(along * cellWidth, -line * cellHeight, z)
                 : new Vector3(line * cellWidth, -along * cellHeight, z);
         }
-        onReposition?.Invoke();
     }
 }
 
@@ -80,16 +64,12 @@ public class UIGrid : UIWidgetContainer
 public class UITable : UIWidgetContainer
 {
     public enum Direction { Down, Up }
-    public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
 
     public int columns;
     public Direction direction = Direction.Down;
-    public Sorting sorting = Sorting.None;
+    public UIGrid.Sorting sorting = UIGrid.Sorting.None;
     public Vector2 padding = Vector2.zero;
     public bool hideInactive = true;
-    public Comparison<Transform> onCustomSort;
-    public Action onReposition;
-    public bool repositionNow;
 
     /// <summary>Height the last Reposition took, padding included.</summary>
     public float tableHeight { get; private set; }
@@ -98,31 +78,7 @@ public class UITable : UIWidgetContainer
 
     protected virtual void Start() => Reposition();
 
-    protected virtual void Update()
-    {
-        if (repositionNow) { repositionNow = false; Reposition(); }
-    }
-
-    public List<Transform> GetChildList()
-    {
-        var list = new List<Transform>();
-        Transform t = transform;
-        for (int i = 0; i < t.childCount; i++)
-        {
-            Transform c = t.GetChild(i);
-            if (!hideInactive || c.gameObject.activeSelf) list.Add(c);
-        }
-        Comparison<Transform> cmp = null;
-        switch (sorting)
-        {
-            case Sorting.Alphabetic: cmp = (a, b) => string.CompareOrdinal(a.name, b.name); break;
-            case Sorting.Horizontal: cmp = (a, b) => a.localPosition.x.CompareTo(b.localPosition.x); break;
-            case Sorting.Vertical: cmp = (a, b) => b.localPosition.y.CompareTo(a.localPosition.y); break;
-            case Sorting.Custom: cmp = onCustomSort; break;
-        }
-        if (cmp != null) UIGrid.StableSort(list, cmp);
-        return list;
-    }
+    public List<Transform> GetChildList() => UIGrid.ChildList(transform, hideInactive, sorting);
 
     public virtual void Reposition()
     {
@@ -138,7 +94,6 @@ public class UITable : UIWidgetContainer
             colW[i % cols] = Mathf.Max(colW[i % cols], bounds[i].size.x);
             rowH[i / cols] = Mathf.Max(rowH[i / cols], bounds[i].size.y);
         }
-        float sign = direction == Direction.Down ? -1f : 1f;
         float y = 0f;
         for (int r = 0; r < rows; r++)
         {
@@ -158,7 +113,6 @@ public class UITable : UIWidgetContainer
         foreach (var cw in colW) w += cw + padding.x * 2f;
         tableWidth = list.Count == 0 ? 0f : w;
         tableHeight = y;
-        onReposition?.Invoke();
     }
 }
 
@@ -168,11 +122,8 @@ public class UIScrollView : MonoBehaviour
     public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
 
     public Movement movement = Movement.Horizontal;
-    public UIDragObject.DragEffect dragEffect = UIDragObject.DragEffect.MomentumAndSpring;
     /// <summary>Share of the view one unit of Scroll moves.</summary>
     public float scrollWheelFactor = 0.25f;
-    public bool restrictWithinPanel = true;
-    public UIPanel.OnClippingMoved onClipMove;
 
     UIPanel mPanel;
 
@@ -189,7 +140,6 @@ public class UIScrollView : MonoBehaviour
     {
         transform.localPosition += relative;
         if (panel != null) panel.clipOffset -= new Vector2(relative.x, relative.y);
-        onClipMove?.Invoke(panel);
     }
 
     /// <summary>View rect (min, max) in content space.</summary>
@@ -226,11 +176,11 @@ public class UIScrollView : MonoBehaviour
         Vector3 move = canMoveVertically ? new Vector3(0f, -delta * scrollWheelFactor * view.y, 0f)
             : new Vector3(delta * scrollWheelFactor * view.x, 0f, 0f);
         MoveRelative(move);
-        if (restrictWithinPanel) RestrictWithinBounds(true);
+        RestrictWithinBounds();
     }
 
     /// <summary>Pulls the content back so it covers the view; true when it moved.</summary>
-    public bool RestrictWithinBounds(bool instant)
+    public bool RestrictWithinBounds()
     {
         Bounds b = bounds;
         ViewRect(out Vector2 vMin, out Vector2 vMax);
@@ -243,14 +193,11 @@ public class UIScrollView : MonoBehaviour
     }
 
     /// <summary>There are no scroll bars here; keeps the content within the view as their update would.</summary>
-    public void UpdateScrollbars(bool recalculateBounds) { if (restrictWithinPanel) RestrictWithinBounds(true); }
+    public void UpdateScrollbars(bool recalculateBounds) => RestrictWithinBounds();
 }
 
-/// <summary>Drag behaviour settings; the drag itself comes from input, which this stand-in does not read.</summary>
+/// <summary>Drags an object with the pointer; only its settings' DragEffect is used here.</summary>
 public class UIDragObject : MonoBehaviour
 {
     public enum DragEffect { None, Momentum, MomentumAndSpring }
-
-    public Transform target;
-    public DragEffect dragEffect = DragEffect.MomentumAndSpring;
 }

@@ -12,16 +12,12 @@ public abstract class UITweener : MonoBehaviour
     public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
     public enum Style { Once, Loop, PingPong }
 
-    /// <summary>The tween whose onFinished is running.</summary>
-    public static UITweener current;
-
     public Method method = Method.Linear;
     public Style style = Style.Once;
     /// <summary>Use unscaled time.</summary>
     public bool ignoreTimeScale = true;
     public float delay;
     public float duration = 1f;
-    public int tweenGroup;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     bool mStarted;
@@ -71,8 +67,7 @@ public abstract class UITweener : MonoBehaviour
         mFactor += duration <= 0f ? amountPerDelta : amountPerDelta * delta;
         if (style == Style.Loop)
         {
-            if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
-            else if (mFactor < 0f) mFactor += 1f - Mathf.Floor(mFactor + 1f);
+            if (mFactor > 1f || mFactor < 0f) mFactor -= Mathf.Floor(mFactor);
         }
         else if (style == Style.PingPong)
         {
@@ -85,18 +80,9 @@ public abstract class UITweener : MonoBehaviour
             mFactor = Mathf.Clamp01(mFactor);
             Sample(mFactor, true);
             enabled = false;
-            Finish();
+            EventDelegate.Execute(onFinished);
         }
         else Sample(mFactor, false);
-    }
-
-    /// <summary>Runs onFinished with `current` set to this tween.</summary>
-    void Finish()
-    {
-        if (current != null) { EventDelegate.Execute(onFinished); return; }
-        current = this;
-        try { EventDelegate.Execute(onFinished); }
-        finally { current = null; }
     }
 
     public void SetOnFinished(EventDelegate.Callback del) => EventDelegate.Set(onFinished, del);
@@ -138,17 +124,8 @@ public abstract class UITweener : MonoBehaviour
         if (!enabled) { mStarted = false; enabled = true; }
     }
 
-    public void Play() => Play(true);
     public void PlayForward() => Play(true);
     public void PlayReverse() => Play(false);
-
-    /// <summary>Plays the other way.</summary>
-    public void Toggle()
-    {
-        if (mFactor > 0f) mAmountPerDelta = -amountPerDelta;
-        else mAmountPerDelta = Mathf.Abs(amountPerDelta);
-        enabled = true;
-    }
 
     /// <summary>Back to the start of the current direction, applied at once; the delay counts again.</summary>
     public void ResetToBeginning()
@@ -161,19 +138,11 @@ public abstract class UITweener : MonoBehaviour
     /// <summary>Sets the tweened value for the eased factor (0 = from, 1 = to).</summary>
     protected abstract void OnUpdate(float factor, bool isFinished);
 
-    public virtual void SetStartToCurrentValue() { }
-    public virtual void SetEndToCurrentValue() { }
-
     /// <summary>Gets (or adds) the object's tween of the type and sets it to play forward once from the start.</summary>
     public static T Begin<T>(GameObject go, float duration, float delay = 0f) where T : UITweener
     {
-        T comp = null;
-        foreach (var t in go.GetComponents<T>()) if (t.tweenGroup == 0) { comp = t; break; }
-        if (comp == null)
-        {
-            comp = go.AddComponent<T>();
-            if (comp == null) return null;
-        }
+        T comp = go.GetComponent<T>();
+        if (comp == null) comp = go.AddComponent<T>();
         comp.mStarted = false;
         comp.mFactor = 0f;
         comp.duration = duration;
@@ -215,8 +184,6 @@ public class TweenAlpha : UITweener
         return comp;
     }
 
-    public override void SetStartToCurrentValue() => from = value;
-    public override void SetEndToCurrentValue() => to = value;
 }
 
 /// <summary>Tweens the local (or world) position.</summary>
@@ -246,8 +213,6 @@ public class TweenPosition : UITweener
         return comp;
     }
 
-    public override void SetStartToCurrentValue() => from = value;
-    public override void SetEndToCurrentValue() => to = value;
 }
 
 /// <summary>Tweens the local scale.</summary>
@@ -269,8 +234,6 @@ public class TweenScale : UITweener
         return comp;
     }
 
-    public override void SetStartToCurrentValue() => from = value;
-    public override void SetEndToCurrentValue() => to = value;
 }
 
 /// <summary>Tweens the fill amount of the object's sprite.</summary>
@@ -298,8 +261,6 @@ public class TweenFill : UITweener
         return comp;
     }
 
-    public override void SetStartToCurrentValue() => from = value;
-    public override void SetEndToCurrentValue() => to = value;
 }
 
 /// <summary>Tweens the width of the object's widget.</summary>
@@ -324,16 +285,12 @@ public class TweenWidth : UITweener
         return comp;
     }
 
-    public override void SetStartToCurrentValue() => from = value;
-    public override void SetEndToCurrentValue() => to = value;
 }
 
 /// <summary>Springs the position towards `target` each frame; stops and calls onFinished once there.</summary>
 public class SpringPosition : MonoBehaviour
 {
     public delegate void OnFinished();
-
-    public static SpringPosition current;
 
     public Vector3 target = Vector3.zero;
     /// <summary>How fast it closes in (share of the gap per second, exponentially).</summary>
@@ -357,9 +314,7 @@ public class SpringPosition : MonoBehaviour
         {
             position = target;
             enabled = false;
-            current = this;
-            try { onFinished?.Invoke(); }
-            finally { current = null; }
+            onFinished?.Invoke();
         }
         else position = now;
     }

@@ -6,10 +6,8 @@ using UnityEngine;
 public abstract class UIRect : MonoBehaviour
 {
     Transform mTrans;
-    GameObject mGo;
 
     public Transform cachedTransform { get { if (mTrans == null) mTrans = transform; return mTrans; } }
-    public GameObject cachedGameObject { get { if (mGo == null) mGo = gameObject; return mGo; } }
 
     public abstract float alpha { get; set; }
 
@@ -50,15 +48,11 @@ public class UIWidget : UIRect
     public virtual int height { get => mHeight; set => mHeight = Mathf.Max(0, value); }
     public int depth { get => mDepth; set => mDepth = value; }
     public Pivot pivot { get => mPivot; set => mPivot = value; }
-    public virtual Material material { get => mMat; set => mMat = value; }
-    public virtual Texture mainTexture => material != null ? material.mainTexture : null;
-
-    public Vector2 localSize => new Vector2(width, height);
-    public bool isVisible => enabled && gameObject.activeInHierarchy && finalAlpha > 0.001f;
+    public Material material { get => mMat; set => mMat = value; }
     public UIPanel panel => GetComponentInParent<UIPanel>();
 
     /// <summary>Pivot as 0..1 from the bottom-left corner.</summary>
-    public Vector2 pivotOffset
+    Vector2 pivotOffset
     {
         get
         {
@@ -87,11 +81,6 @@ public class UIWidget : UIRect
             return c;
         }
     }
-
-    public void SetDimensions(int w, int h) { width = w; height = h; }
-
-    /// <summary>Sets the size the content wants (sprites: their pixel size); the base has none.</summary>
-    public virtual void MakePixelPerfect() { }
 }
 
 /// <summary>Sprite drawing modes shared by UISprite and UI2DSprite.</summary>
@@ -99,65 +88,43 @@ public abstract class UIBasicSprite : UIWidget
 {
     public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
     public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-    public enum Flip { Nothing, Horizontally, Vertically, Both }
 
     [SerializeField] protected Type mType = Type.Simple;
     [SerializeField] protected FillDirection mFillDirection = FillDirection.Radial360;
     [SerializeField] protected float mFillAmount = 1f;
     [SerializeField] protected bool mInvert;
-    [SerializeField] protected Flip mFlip = Flip.Nothing;
 
     public virtual Type type { get => mType; set => mType = value; }
     public FillDirection fillDirection { get => mFillDirection; set => mFillDirection = value; }
     /// <summary>How much of a Filled sprite is drawn, 0..1.</summary>
     public float fillAmount { get => mFillAmount; set => mFillAmount = Mathf.Clamp01(value); }
     public bool invert { get => mInvert; set => mInvert = value; }
-    public Flip flip { get => mFlip; set => mFlip = value; }
 }
 
 /// <summary>A sprite taken by name from an atlas.</summary>
 public class UISprite : UIBasicSprite
 {
     [SerializeField] string mSpriteName;
-    [SerializeField] INGUIAtlas mAtlas;
+    INGUIAtlas mAtlas;
 
     public INGUIAtlas atlas { get => mAtlas; set => mAtlas = value; }
     public string spriteName { get => mSpriteName; set => mSpriteName = value; }
-    public bool isValid => GetAtlasSprite() != null;
 
     /// <summary>The atlas's entry for the name; null without an atlas or entry.</summary>
     public UISpriteData GetSprite(string name) => atlas != null && !string.IsNullOrEmpty(name) ? atlas.GetSprite(name) : null;
-    public UISpriteData GetAtlasSprite() => GetSprite(mSpriteName);
-
-    public override Material material { get => atlas != null ? atlas.spriteMaterial : base.material; set => base.material = value; }
-
-    public override void MakePixelPerfect()
-    {
-        var sp = GetAtlasSprite();
-        if (sp != null && (type == Type.Simple || type == Type.Filled)) SetDimensions(sp.width, sp.height);
-    }
 }
 
 /// <summary>A sprite drawn from a Unity Sprite.</summary>
 public class UI2DSprite : UIBasicSprite
 {
     [SerializeField] Sprite mSprite;
-    public Sprite nextSprite;
 
     public Sprite sprite2D { get => mSprite; set => mSprite = value; }
-
-    public override Texture mainTexture => mSprite != null ? mSprite.texture : base.mainTexture;
-
-    public override void MakePixelPerfect()
-    {
-        if (mSprite != null) SetDimensions(Mathf.RoundToInt(mSprite.rect.width), Mathf.RoundToInt(mSprite.rect.height));
-    }
 }
 
 /// <summary>A text widget. Resize overflows size the widget to the text laid out by NGUIText.</summary>
 public class UILabel : UIWidget
 {
-    public enum Effect { None, Shadow, Outline, Outline8 }
     public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
 
     [SerializeField] string mText = "";
@@ -165,14 +132,8 @@ public class UILabel : UIWidget
     [SerializeField] Overflow mOverflow = Overflow.ShrinkContent;
     [SerializeField] NGUIText.Alignment mAlignment = NGUIText.Alignment.Automatic;
 
-    public NGUIFont bitmapFont;
-    public Font trueTypeFont;
-    public Effect effectStyle = Effect.None;
+    /// <summary>Outline / shadow colour.</summary>
     public Color effectColor = Color.black;
-    public Vector2 effectDistance = Vector2.one;
-    public int spacingX, spacingY;
-    public int maxLineCount;
-    public bool supportEncoding = true;
 
     public string text { get => mText; set { mText = value ?? ""; ProcessText(); } }
     public int fontSize { get => mFontSize; set { mFontSize = Mathf.Max(0, value); ProcessText(); } }
@@ -180,13 +141,8 @@ public class UILabel : UIWidget
     public NGUIText.Alignment alignment { get => mAlignment; set => mAlignment = value; }
     public override int width { get => base.width; set { base.width = value; ProcessText(); } }
 
-    /// <summary>The text without colour/style tags.</summary>
-    public string processedText => supportEncoding ? NGUIText.StripSymbols(mText) : mText;
-
     /// <summary>Size of the text as laid out inside the widget's width (any width for ResizeFreely).</summary>
-    public Vector2 printedSize
-        => NGUIText.CalculatePrintedSize(supportEncoding ? mText : mText.Replace("[", "[ "), mFontSize,
-            mOverflow == Overflow.ResizeFreely ? 0f : mWidth, spacingY);
+    public Vector2 printedSize => NGUIText.CalculatePrintedSize(mText, mFontSize, mOverflow == Overflow.ResizeFreely ? 0f : mWidth);
 
     /// <summary>Applies the resize overflows to the widget's size.</summary>
     public void ProcessText()
@@ -196,34 +152,21 @@ public class UILabel : UIWidget
         if (mOverflow == Overflow.ResizeFreely) mWidth = Mathf.Max(2, Mathf.CeilToInt(s.x));
         mHeight = Mathf.Max(2, Mathf.CeilToInt(s.y));
     }
-
-    public override void MakePixelPerfect()
-    {
-        Vector2 s = NGUIText.CalculatePrintedSize(mText, mFontSize, 0f, spacingY);
-        SetDimensions(Mathf.CeilToInt(s.x), Mathf.CeilToInt(s.y));
-    }
 }
 
 /// <summary>Groups widgets: alpha for all of them, depth, and an optional clip region that can be scrolled.</summary>
 public class UIPanel : UIRect
 {
-    public enum Clipping { None, TextureMask, SoftClip, ConstrainButDontClip }
     public delegate void OnClippingMoved(UIPanel panel);
 
-    public static List<UIPanel> list = new List<UIPanel>();
-
     [SerializeField] float mAlpha = 1f;
-    [SerializeField] int mDepth;
     [SerializeField] Vector2 mClipOffset;
     [SerializeField] Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
 
-    public Clipping clipping = Clipping.None;
-    public int sortingOrder;
     /// <summary>Raised when the clip offset moves (scrolling).</summary>
     public OnClippingMoved onClipMove;
 
     public override float alpha { get => mAlpha; set => mAlpha = Mathf.Clamp01(value); }
-    public int depth { get => mDepth; set => mDepth = value; }
 
     /// <summary>Clip centre (x, y) and size (z, w) before the offset.</summary>
     public Vector4 baseClipRegion { get => mClipRange; set => mClipRange = value; }
@@ -240,24 +183,15 @@ public class UIPanel : UIRect
     public Vector4 finalClipRegion => new Vector4(mClipRange.x + mClipOffset.x, mClipRange.y + mClipOffset.y, mClipRange.z, mClipRange.w);
     public float width => mClipRange.z;
     public float height => mClipRange.w;
-    public bool hasClipping => clipping == Clipping.SoftClip || clipping == Clipping.TextureMask;
-
-    protected virtual void OnEnable() { if (!list.Contains(this)) list.Add(this); }
-    protected virtual void OnDisable() { list.Remove(this); }
 }
 
 /// <summary>Top of a UI hierarchy, with the virtual screen size it is laid out for.</summary>
 public class UIRoot : MonoBehaviour
 {
-    public enum Scaling { Flexible, Constrained, ConstrainedOnMobiles }
-
     public static List<UIRoot> list = new List<UIRoot>();
 
-    public Scaling scalingStyle = Scaling.Constrained;
     public int manualWidth = 1280;
     public int manualHeight = 720;
-
-    public int activeHeight => manualHeight;
 
     protected virtual void OnEnable() { if (!list.Contains(this)) list.Add(this); }
     protected virtual void OnDisable() { list.Remove(this); }

@@ -78,7 +78,6 @@ namespace Spine
         }
 
         public void SetSkin(Skin newSkin) { Skin = newSkin ?? Data.DefaultSkin; }
-        public void SetSlotsToSetupPose() { }
 
         /// <summary>Bounds of the skeleton's setup box (the data's X, Y, Width, Height), flipped and scaled.</summary>
         public void GetBounds(out float x, out float y, out float width, out float height, ref float[] vertexBuffer)
@@ -105,7 +104,6 @@ namespace Spine
         /// <summary>Kept only: entries switch at once, without a crossfade.</summary>
         public float MixDuration { get; set; }
         public TrackEntry Next { get; internal set; }
-        public float AnimationEnd => Animation.Duration;
         /// <summary>True once the animation has played through at least once.</summary>
         public bool IsComplete => TrackTime >= Animation.Duration;
         internal bool started, ended;

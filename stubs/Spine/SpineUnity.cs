@@ -8,15 +8,12 @@ namespace Spine.Unity
     /// after the asset, which finds any animation or skin by name.</summary>
     public class SkeletonDataAsset : ScriptableObject
     {
-        public float scale = 0.01f;
         [NonSerialized] SkeletonData skeletonData;
 
         public SkeletonData GetSkeletonData(bool quiet)
         {
             return skeletonData ??= new SkeletonData(name);
         }
-
-        public void Clear() { skeletonData = null; }
     }
 
     /// <summary>Holds a <see cref="Skeleton"/> built from <see cref="skeletonDataAsset"/> (built on first use, or again
@@ -26,14 +23,12 @@ namespace Spine.Unity
     {
         public SkeletonDataAsset skeletonDataAsset;
         public string initialSkinName = "default";
-        public bool initialFlipX, initialFlipY;
         public SpriteMaskInteraction maskInteraction = SpriteMaskInteraction.None;
         [NonSerialized] Skeleton _skeleton;
         [NonSerialized] SkeletonDataAsset builtFrom;
 
         public SkeletonDataAsset SkeletonDataAsset => skeletonDataAsset;
         public bool valid => _skeleton != null && builtFrom == skeletonDataAsset;
-        public bool IsValid => valid;
         public Skeleton skeleton { get { Initialize(false); return _skeleton; } set { _skeleton = value; } }
         public Skeleton Skeleton => skeleton;
 
@@ -49,7 +44,7 @@ namespace Spine.Unity
             SkeletonData data = skeletonDataAsset.GetSkeletonData(quiet);
             if (data == null) return;
             builtFrom = skeletonDataAsset;
-            _skeleton = new Skeleton(data) { ScaleX = initialFlipX ? -1 : 1, ScaleY = initialFlipY ? -1 : 1 };
+            _skeleton = new Skeleton(data);
             if (!string.IsNullOrEmpty(initialSkinName) && initialSkinName != "default") _skeleton.SetSkin(initialSkinName);
         }
     }

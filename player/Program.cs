@@ -1,0 +1,34 @@
+using UnityEngine;
+using UnityEngine.InputSystem;
+
+/// <summary>
+/// Does what the engine does when the player opens the game: makes the first scene's root objects
+/// (Managers with its PlayerInput, LogoScene with its camera and renderers), steps the frame loop,
+/// and calls LogoScene.OnFinish once the logo has played, as the scene's timeline does. From there
+/// on the game's own code runs: the title view loads and enters.
+/// </summary>
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        bool atTitle = OpenFirstScene();
+        Debug.Log(atTitle ? "Title view entered." : "The title view was not reached.");
+        return atTitle ? 0 : 1;
+    }
+
+    /// <summary>Opens the first scene and runs until the title view has entered (false if it never does).</summary>
+    public static bool OpenFirstScene(int maxFrames = 60 * 60)
+    {
+        GameObject managers = Object.Instantiate(Resources.Load<GameObject>("Managers"));
+        managers.AddComponent<PlayerInput>();
+        LogoScene logo = Object.Instantiate(Resources.Load<GameObject>("LogoScene")).GetComponent<LogoScene>();
+
+        // The timeline calls OnFinish after the logo's animation has completed and the publisher logo has shown.
+        EngineLoop.RunUntil(() => logo._logoAnimation.state.GetCurrent(0)?.IsComplete == true, maxFrames);
+        EngineLoop.Run(60);
+        logo.OnFinish();
+
+        return EngineLoop.RunUntil(() => ViewLoader.Instance.CurrentViewType == ViewType.TitleView
+            && ViewLoader.Instance.CurrentViewBase.IsEntered, maxFrames);
+    }
+}
