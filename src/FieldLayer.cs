@@ -1,0 +1,6 @@
+/// <summary>
+/// Parent of the objects that stand on the stage field, such as HUDs and thumbnails.
+/// </summary>
+public class FieldLayer : LayerBase<FieldLayer>
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Parent of the popups, tooltips and messages.
+/// </summary>
+public class PopupLayer : LayerBase<PopupLayer>
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Parent of the attic room groups.
+/// </summary>
+public class RoomLayer : LayerBase<RoomLayer>
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Parent of the views that ViewLoader loads.
+/// </summary>
+public class ViewLayer : LayerBase<ViewLayer>
+{
+}
