@@ -1,7 +1,6 @@
 /// CHARACTER
 using UnityEngine;
 using static UnityEngine.UI.CanvasScaler;
-using static LowerSystem;
 
 /// <summary>
 /// Row of the character table, with display name and title resolved through pools for normal-grade

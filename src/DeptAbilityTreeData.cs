@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Playables;
-using static LowerSystem;
 
 /// <summary>
 /// Row of a department ability tree, with up to five effect entries and a leader requirement.

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Playables;
-using static LowerSystem;
 
 /// <summary>
 /// Row of a department effect. How value1 and value2 are read depends on deptEffectType.

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Playables;
-using static LowerSystem;
 
 /// <summary>
 /// Row of a department leader. Each deAbiTreeAt field names the ability tree used for one

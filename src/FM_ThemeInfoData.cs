@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Playables;
-using static LowerSystem;
-using static StageEventItem;
 
 /// <summary>
 /// Theme row with names for up to ten weeks.

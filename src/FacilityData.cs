@@ -1,7 +1,6 @@
 ///////////// FACILITY
 using UnityEngine;
 
-using static LowerSystem;
 
 /// <summary>
 /// Weighted list of up to four happenings for a facility, plus a count of no-happening outcomes.

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Playables;
-using static LowerSystem;
 
 /// <summary>
 /// Fame bonus row, filtered by camp and fame tier. Params A to C are read according to fbType.

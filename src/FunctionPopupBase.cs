@@ -45,7 +45,7 @@ public class FunctionPopupBase : MonoBehaviour
 	/// <summary>
 	/// 팝업 생성 후 팝업 컴포넌트 리턴
 	/// </summary>
-	public static T CreateWindow<T>(string path, Action closeCallback) where T : FunctionPopupBase
+	public static T CreateWindow<T>(string path, Action closeCallback = null) where T : FunctionPopupBase
 	{
 		GameObject resource = Resources.Load<GameObject>(path);
 		if (resource == null)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Playables;
-using static LowerSystem;
 
 /// <summary>
 /// Inn event row naming the dialogue and the callbacks run before and after it.

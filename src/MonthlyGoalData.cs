@@ -1,5 +1,4 @@
 using System;
-using static LowerSystem;
 
 /// <summary>
 /// Monthly goal row that opens at openWeek, with one check parameter for each difficulty.

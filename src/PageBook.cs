@@ -8,7 +8,7 @@ public class PageBook : MonoBehaviour
     /// </summary>
     public void OnClickBtn_BookofBook()
     {
-        AudioManager.Instance.PlaySound(UISfx.Click.ToString());
+        SoundManager.Instance.PlaySoundByName("sfx_commonbtn_press");
 
         UIRulebook.Instance.Show(EDocSubIndex.GuestBook);
     }

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using static UIDefineEnum;
 
 /// <summary>
 /// Slider gauge comparing the two camps. 0 leans to MOUNTAIN and 1 to SEASIDE, as

@@ -394,7 +394,7 @@ public class Quest
             _state = QuestState.RESULT;
             _qDoneType = _checkAction.JudgeResult(_qDoneType);
 
-            StageManager curBasedSManager = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
+            ThemeInfo curBasedSManager = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
             curBasedSManager.CheckGoal_QuestClearOrFail(this);
         }
     }
@@ -505,7 +505,7 @@ public class Quest
 
         this._state = QuestState.RESULT;
 
-        StageManager curBasedSManager = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
+        ThemeInfo curBasedSManager = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
         curBasedSManager.CheckGoal_QuestClearOrFail(this);
     }
 
@@ -518,7 +518,7 @@ public class Quest
 
         this._state = QuestState.RESULT;
 
-        StageManager curBasedSManager = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
+        ThemeInfo curBasedSManager = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
         curBasedSManager.CheckGoal_QuestClearOrFail(this);
     }
 

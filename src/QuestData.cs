@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using static LowerSystem;
 
 /// <summary>
 /// Quest row with per-difficulty check parameters, events and results.

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using static LowerSystem;
 
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Playables;
-using static LowerSystem;
 
 /// <summary>
 /// Simple event that can be drawn once its week condition is met.

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using static LowerSystem;
 
 /// <summary>
 /// Initial placement of one stage object, with row and lane ranges given as text.

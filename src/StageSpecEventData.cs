@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using static LowerSystem;
 
 /// <summary>
 /// Stage event row. Its turn, row and lane come from inclusive random ranges.

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.Playables;
-using static LowerSystem;
-using static StageEventItem;
 
 /// <summary>
 /// Monthly theme row with week names, trophies, rank thresholds and tribute goals.

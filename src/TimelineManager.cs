@@ -2,7 +2,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-using static GameManager;
 
 /// <summary>
 /// Scene-persistent holder for timeline control.

@@ -54,8 +54,8 @@ public class TimelineToolTip : UnityEngine.MonoBehaviour
             {
                 int dyeType = int.Parse(elements[1]);
                 icon = DICommonResourceNames.GetSpriteCommonIconName_WorkerType(dyeType);
-                // A third part is read only for ProductDye, so only that type needs it.
-                func = dyeType == (int)EventFunction.ProductDye ? elements[2] : "";
+                // The cost (third part) shows only for wisps, on the wisp-cost label.
+                func = dyeType == (int)WorkerType.WISPIE ? elements[2] : "";
             }
             _eventLists[i].Init(title, icon, func);
         }

@@ -1,7 +1,6 @@
 using System.Collections;
 using TMPro;
 using UnityEngine;
-using static GlobalDefine;
 
 /// <summary>
 /// One answer button in the incident dialog. It is set up either for a coping item, showing costs,

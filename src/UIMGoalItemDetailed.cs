@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
-using static UIDefineEnum;
 
 /// <summary>
 /// Detailed monthly goal row: adds the condition text, a progress equation with camp icons, and one

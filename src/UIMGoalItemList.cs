@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using static UIDefineEnum;
-using Column = FrameData.Column;
 
 /// <summary>
 /// Fills the fixed set of goal rows with this month's goals and frames "or" grouped goals with a

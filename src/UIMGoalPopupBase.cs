@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using static UIDefineEnum;
 
 /// <summary>
 /// Popup header showing the month, the week, and the income against the monthly income goal and its

@@ -1,5 +1,4 @@
 using UnityEngine;
-using static UIDefineEnum;
 
 /// <summary>
 /// One reward sticker. It remembers the last state it was given so Set can show it again later.

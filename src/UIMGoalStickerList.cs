@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using static UIDefineEnum;
 
 /// <summary>
 /// Row of reward stickers grouped by goal state, with lines marking the sticker counts needed for

@@ -1,9 +1,6 @@
 using System;
 using TMPro;
 using UnityEngine;
-using static Communication_Functions;
-using static UIDefineEnum;
-using Column = FrameData.Column;
 
 /// <summary>
 /// Quest card on the stage list, showing progress text, remaining turns and completion. It can be

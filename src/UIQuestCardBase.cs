@@ -2,7 +2,6 @@ using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using static UIDefineEnum;
 
 /// <summary>
 /// Quest detail popup content filled from a Quest: text, camp flag, grade art, completion mark and

@@ -1,5 +1,4 @@
 using UnityEngine;
-using static WispieShopItem;
 
 public class WispiesHelpPopup : FunctionPopupBase
 {

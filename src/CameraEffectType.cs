@@ -1,0 +1,10 @@
+/// <summary>
+/// Camera feedbacks CameraControl plays; HURT reuses the shake.
+/// </summary>
+public enum CameraEffectType
+{
+    SHAKE = 0,
+    BATTLE,
+    HURT,
+    THUNDERBOLT,
+}
