@@ -1009,7 +1009,7 @@ public class BattleManager : MonoBehaviour
         foreach (var supFx in btUnit.SupFxOnMe)
         {
             if (supFx.SupType != SupportType.BT_U_AVOID || supFx.State != SupFxState.ACTIVED) continue;
-            totalValue += CommonMethods.ConvertSupParamToInt(supFx.Param).paramTwo;
+            totalValue += CommonMethods.ConvertSupParamToInt(supFx.Param).calculatedValue;
         }
         // Negative sums from opposing effects are floored at zero. Random.Range(0, 100) returns
         // 0–99, so a total of 100 or more always succeeds.
@@ -1024,7 +1024,7 @@ public class BattleManager : MonoBehaviour
         foreach (var supFx in btUnit.SupFxOnMe)
         {
             if (supFx.SupType != SupportType.BT_U_PROVOKE || supFx.State != SupFxState.ACTIVED) continue;
-            totalValue += CommonMethods.ConvertSupParamToInt(supFx.Param).paramTwo;
+            totalValue += CommonMethods.ConvertSupParamToInt(supFx.Param).calculatedValue;
         }
         if (totalValue < 0) totalValue = 0;
 

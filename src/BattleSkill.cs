@@ -302,7 +302,7 @@ public class BattleSkill
     /// Returns the NPC info from the first effect that needs an NPC, or (null, 0) when no effect
     /// does.
     /// </summary>
-    public (string, int) FindNPCInfoForCreateBTCharacter()
+    public (string UName, int amount) FindNPCInfoForCreateBTCharacter()
     {
         if (_bSkillEffects == null)
         {

@@ -816,7 +816,7 @@ public class BattleWindow : MonoBehaviour
                         continue;
                     }
 
-                    var createdObj = CharacterCreator.CreateUIBattleCharacter(data, backgroundSkeletone.transform, index: ii);
+                    var createdObj = CharacterCreator.CreateUIBattleCharacter(data, backgroundSkeletone.transform, numForID: ii);
                     createdObj.SetRefSkillUName(curSkill.UName);
 
                     createdObj.transform.localPosition = new Vector3(
@@ -851,7 +851,7 @@ public class BattleWindow : MonoBehaviour
             return;
         }
 
-        var createdObj = CharacterCreator.CreateUIBattleCharacter(data, backgroundSkeletone.transform, index: 0);
+        var createdObj = CharacterCreator.CreateUIBattleCharacter(data, backgroundSkeletone.transform, numForID: 0);
 
         createdObj.transform.localPosition = new Vector3(
             _posForOddNumNPC[0, 0],

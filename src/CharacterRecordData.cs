@@ -183,11 +183,11 @@ public class CharacterRecordData
     }
 
     #region Migration
-    public void MigrationFavorScores_Jun25(sbyte targetValue, int refVerInfo)
+    public void MigrationFavorScores_Jun25(sbyte targetValue, VerInfoMigration refVerInfo)
     {
-        // Applies only when the reference version number is exactly 42; any other value leaves
+        // Applies only when the reference version is exactly JUN25_C; any other value leaves
         // favor unchanged.
-        if(refVerInfo != 42)
+        if(refVerInfo != VerInfoMigration.JUN25_C)
         {
             return;
         }

@@ -109,7 +109,7 @@ public static class CommonMethods
     /// all round half away from zero. For example, 2.3 with diffType 0 and bias 1 gives 3, and with
     /// bias -1 gives 2.
     /// </summary>
-    public static int ProcessDecimalPoint(double reference, sbyte diffType, sbyte biasType)
+    public static int ProcessDecimalPoint(double reference, sbyte diffType, sbyte biasType = 1)
     {
         switch (diffType)
         {
@@ -447,7 +447,7 @@ public static class CommonMethods
         });
     }
 
-    public static void ReturnToTitleView(bool isOnStage, Action actionClose)
+    public static void ReturnToTitleView(bool isOnStage, Action actionClose = null)
     {
         string descMain = Localization.Get("STRSYS_UI_BACKTITLE_TITLE");
         string descDetail = isOnStage ? Localization.Get("STRSYS_UI_BACKTITLE_ONSTAGE_DESC_MAIN") : Localization.Get("STRSYS_UI_BACKTITLE_DESC_MAIN");

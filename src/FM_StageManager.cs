@@ -164,7 +164,7 @@ public class FM_StageManager : MonoBehaviour
         InitWeekInitData_Continue(curFmWeeklyRecData);
         InitStageBasicInfo_Continue(curFmWeeklyRecData);
 
-        fmSkillTileMap.InitSkillTiles();
+        fmSkillTileMap.InitSkillTiles(_curWeekInitData);
 
 
         SpawnManager.Instance.InitSpawnTiemTableAndSpawnDataListOnContinue(curStageSaveData.allSpawnDatas);
@@ -203,7 +203,7 @@ public class FM_StageManager : MonoBehaviour
        
 
 
-        fmSkillTileMap.InitSkillTiles();
+        fmSkillTileMap.InitSkillTiles(_curWeekInitData);
 
         SetStageInitialPosition();
 
@@ -266,7 +266,7 @@ public class FM_StageManager : MonoBehaviour
         InnTileManager.Instance.InitOnEnterStageFM();
         InnManagerOnStage.Instance.InitForFM();
 
-        SpawnManager.Instance.MakeAllSpawnPoolsForFM();
+        SpawnManager.Instance.MakeAllSpawnPoolsForFM(true);
     }
 
     void InitStageBasicInfo_Continue(FmWeeklyRecordData saveWeeklyInfo)
@@ -285,7 +285,7 @@ public class FM_StageManager : MonoBehaviour
         _weeklyRewardController.ReflectForContinue_ExpandTile();
         InnManagerOnStage.Instance.InitForFM();
 
-        SpawnManager.Instance.MakeAllSpawnPoolsForFM();
+        SpawnManager.Instance.MakeAllSpawnPoolsForFM(true);
     }
 
     void SetStageInitialPosition() 
@@ -427,7 +427,7 @@ public class FM_StageManager : MonoBehaviour
         // Reads the upgrade chosen from this week's rewards, so reward purchases must be handled
         // before OnEndWeek.
         int beUpgrdedSkillUID = _weeklyRewardController.GetNextSkillUidByRecentlyUpgrade();
-        SkillManager.Instance.TryToReplaceSkillForFreeMode(beUpgrdedSkillUID);
+        SkillManager.Instance.TryToReplaceSkillForFreeMode(beUpgrdedSkillUID, true);
 
         WorkerManager.Instance.RecoverStaffsCondition();
 

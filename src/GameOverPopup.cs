@@ -190,7 +190,7 @@ public class GameOverPopup : FunctionPopupBase
         StartCoroutine(DrawText(description, 0.01f));
     }
 
-    public override void Close(Action callback)
+    public override void Close(Action callback = null)
     {
         StageView.Instance.SetStageviewUIActive(true);
 

@@ -1500,7 +1500,7 @@ public class HappeningCaseManager : MonoBehaviour
     /// <param name="hpnCaseUName"></param>
     /// <param name="includeProgress"></param>
     /// <returns></returns>
-    public string FindCopedItemName(string hpnCaseUName, bool includeProgress)
+    public string FindCopedItemName(string hpnCaseUName, bool includeProgress = true)
     {
         if (!HasOccuredHpn(hpnCaseUName))
         {

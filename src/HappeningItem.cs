@@ -381,7 +381,7 @@ public class HappeningItem
         {
             (CostType costType, int costValue) = SelectCostTypeAndValue(i);
 
-            InnManagerOnStage stageIM;
+            CampStatOnStage stageIM;
             if (_campType != CampType.MOUNTAIN)
                 stageIM = InnManagerOnStage.Instance.CampStat_Sea;
             else
@@ -427,7 +427,7 @@ public class HappeningItem
         {
             (CostType costType, int costValue) = SelectCostTypeAndValue(i);
 
-            InnManagerOnStage stageIM;
+            CampStatOnStage stageIM;
             if (_campType != CampType.MOUNTAIN)
                 stageIM = InnManagerOnStage.Instance.CampStat_Sea;
             else
@@ -627,7 +627,7 @@ public class HappeningItem
             int durationValue = CommonMethods.ConvertStrTurnInfoToInt(_strDuration);
             int maxClosableTurn = 3 - (int)curPeriod;
             //턴 효과라면, 이벤트카드가 발동한 첫턴이 발동 직후에 시작되므로 한 턴을 더 취급
-            if (_parentHpnCase.State == HpnItemState.NOT_DRAW)
+            if (_parentHpnCase.State == HpnCaseState.NOT_DRAW)
                 maxClosableTurn++;
 
             if (durationValue > maxClosableTurn)

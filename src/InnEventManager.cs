@@ -929,7 +929,7 @@ public class InnEventManager
         }
 
         var dayCount = StageManager.Instance.TurnCount + 1;
-        var result = HappeningCaseManager.Instance.MakeHpnCaseAndAddToDrawnTable(caseUName, dayCount);
+        HappeningCaseManager.Instance.MakeHpnCaseAndAddToDrawnTable(caseUName, dayCount);
     }
     #endregion
 
@@ -1223,16 +1223,16 @@ public class InnEventManager
     void SInnE_diagW10_S_02Ra_E()
     {
         int dayCount = StageManager.Instance.TurnCount;
-        var add = HappeningCaseManager.Instance.MakeHpnCaseAndAddToDrawnTable("hpn_portalErrB_spec_t03", dayCount + 1);
+        HappeningCaseManager.Instance.MakeHpnCaseAndAddToDrawnTable("hpn_portalErrB_spec_t03", dayCount + 1);
     }
     void SInnE_diagW10_S_02Rb_E()
     {
         // Turn 11 here is an absolute turn, unlike the relative next-turn value used for B and D.
-        var add = HappeningCaseManager.Instance.MakeHpnCaseAndAddToDrawnTable("hpn_portalErrCb_spec_t03", 11);
+        HappeningCaseManager.Instance.MakeHpnCaseAndAddToDrawnTable("hpn_portalErrCb_spec_t03", 11);
     }
     void SInnE_diagW10_S_03Rc_E()
     {
-        var add = HappeningCaseManager.Instance.MakeHpnCaseAndAddToDrawnTable("hpn_portalErrCa_spec_t03", 11);
+        HappeningCaseManager.Instance.MakeHpnCaseAndAddToDrawnTable("hpn_portalErrCa_spec_t03", 11);
     }
     void SInnE_diagW10_S_05Ra_E()
     {
@@ -1242,7 +1242,7 @@ public class InnEventManager
         }
 
         int dayCount = StageManager.Instance.TurnCount;
-        var result = HappeningCaseManager.Instance.MakeHpnCaseAndAddToDrawnTable("hpn_portalErrD_spec_t03", dayCount + 1);
+        HappeningCaseManager.Instance.MakeHpnCaseAndAddToDrawnTable("hpn_portalErrD_spec_t03", dayCount + 1);
     }
     void SInnE_diagW10_S_08A_E()
     {
@@ -1257,7 +1257,7 @@ public class InnEventManager
         var endTime = StageManager.Instance.WholeTurnLength - StageManager.Instance.TurnCount + 2; //1에서 2로 변경 : 넘어오는 턴 동기화 문제
         InnManagerOnStage.Instance.AttachSupEffectForCloseInn(endTime);
 
-        var result = HappeningCaseManager.Instance.MakeHpnCaseAndAddToDrawnTable("hpn_portalErrX_spec_t03", dayCount + 1);
+        HappeningCaseManager.Instance.MakeHpnCaseAndAddToDrawnTable("hpn_portalErrX_spec_t03", dayCount + 1);
 
         if(HappeningCaseManager.Instance.AllHpnCasesOnTimeTable.Exists(x => x.UName == "hpn_portalErrD_spec_t03" && x.State == HpnCaseState.NORMAL)) // 만약 수리 완료 직전이었으면, 파괴 처리
         {

@@ -30,8 +30,8 @@ public class InnLobbyTileGroup : MonoBehaviour
     /// <summary>
     /// 백업 해두었던 Board의 Desc. 공개에 필요한 Lend 정보를 다시 채워 넣는다
     /// </summary>
-    /// <param name="isForExpand"> 개방에 대한 대응인가? </param>
-    public void ReflectTiles(bool isForExpand, bool isPurchased)
+    /// <param name="isRefreshTileSpaceInfo"> 개방에 대한 대응인가? </param>
+    public void ReflectTiles(bool isRefreshTileSpaceInfo, bool isPurchased)
     {
         // 상단 보드 출력
         SetBoardInfos();
@@ -40,14 +40,14 @@ public class InnLobbyTileGroup : MonoBehaviour
     /// <summary>
     /// 보드판이 확장되는 연출시 보드의 타일을 축소크기로 보여주기 위한 함수
     /// </summary>
-    public void ZoomAllTiles(bool isZoomIn)
+    public void ZoomAllTiles(bool isZoom)
     {
         foreach (var roomTile in _arrayRoomTiles){
-            roomTile.SetFocus(isZoomIn);
+            roomTile.SetFocus(isZoom);
         }
 
         foreach (var facilTile in _arrayfacilTiles){
-            facilTile.SetFocus(isZoomIn);
+            facilTile.SetFocus(isZoom);
         }
 
         DeselectTile();

@@ -396,7 +396,7 @@ public class InnManagerOnStage : MonoBehaviour
         StageView.Instance.UIStatusExpInfo.SetExpInfo(abilityType, targetLevel, currEXP);
     }
 
-    public void AddAbilityEXP(int intAbilType, int value, bool showUI)
+    public void AddAbilityEXP(int intAbilType, int value, bool showUI = true)
     {
         // Zero is skipped so the UI is not redrawn for nothing.
         if (value == 0)
@@ -1208,7 +1208,7 @@ public class InnManagerOnStage : MonoBehaviour
         AddAbilityEXP(2, ver_01.varAbilFood, true);
 
         //  UI반영    
-        ((visitor.Camp == CampType.MOUNTAIN) ? _campStat_Mou : _campStat_Sea).UpdateDailyInfoAndUI(ver_01.totalCharge, ver_01.varFame, ver_01.varDoubt, false);
+        ((visitor.Camp == CampType.MOUNTAIN) ? _campStat_Mou : _campStat_Sea).UpdateDailyInfoAndUI(ver_01.totalCharge, (byte)ver_01.varFame, ver_01.varDoubt, false);
 
         // 행동에 따른 활성화 여부 체크
         QuestManager.Instance.Check_ByUsingFacility(visitor, ver_01.buildID);

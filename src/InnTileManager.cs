@@ -1250,7 +1250,7 @@ public class InnTileManager : MonoBehaviour
         // A space counts as expanded once it is bought this week or owned.
         return _tileSpaces.Exists(x => x.PosIndex == tilePos && x.CampType == camp && (x.BoughtStep > 0 || x.OwnedStep > 0));
     }    
-    public bool IsExpandable(int tilePos, CampType camp, bool checkCost)
+    public bool IsExpandable(int tilePos, CampType camp, bool checkCost = true)
     {
         if (IsExpanded(tilePos, camp) == true)
             return false;

@@ -456,7 +456,7 @@ public class SkillInfoType : MonoBehaviour
         _skillSkeleton.transform.localScale = Vector3.one * 1.15f;
         _skillSkeleton.transform.localPosition = new Vector3(0,-0.35f,0);
         _skillSkeleton.transform.localRotation = Quaternion.Euler(-4, 0, 0);
-        _skillSkeleton.Initialize(reset:true);
+        _skillSkeleton.Initialize(overwrite:true);
         _skillSkeleton.GetComponent<MeshRenderer>().sortingOrder = 30;
         // Tracks are cleared so that SetSkillAnimation starts "appear" on an empty track.
         _skillSkeleton.AnimationState.ClearTracks();

@@ -273,7 +273,7 @@ public class SkillTile : MonoBehaviour
             // refSkill이 weather류이면 immmune, 기절 관련 캐릭터 상태 영향 없이 추가 적용
             if (fx.SupType == SupportType.R_MOVECOST)
             {
-                (int effVal, int moveVal) parsedParam = CommonMethods.ConvertSupParamToInt(fx.Param);
+                (bool isPercent, int moveVal) parsedParam = CommonMethods.ConvertSupParamToInt(fx.Param);
                 // A weather skill on the tile applies its cost to every unit. Otherwise HasImmune
                 // skips the extra cost and leaves the base 1.
                 if (_refSkillOnTile != null && _refSkillOnTile.GeneratorType == SkillGeneratorType.Weather)

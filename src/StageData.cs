@@ -232,8 +232,8 @@ public struct SaveInfo_MonthlyGoal
 
 public struct DrawedTokensInfo
 {
-    public List<(string, List<BtCharThumbFXType>)> inForestOnThisTime;
-    public List<(string, List<BtCharThumbFXType>)> inSeasideOnThisTime;
+    public List<(string refBattleID, List<BtCharThumbFXType> fxTypes)> inForestOnThisTime;
+    public List<(string refBattleID, List<BtCharThumbFXType> fxTypes)> inSeasideOnThisTime;
 };
 
 public struct SaveInfo_SpawnIdsPerTurn

@@ -4,7 +4,7 @@ using System.Collections;
 public static class TextEffect
 {
     static float scaleTo = 1.5f;
-    public static IEnumerator StartChangeValue(UILabel uiLabel, float duration, float targetNumber, bool addPlusSign, Action<bool> callback, float targetScale = 1.5f)
+    public static IEnumerator StartChangeValue(UILabel uiLabel, float duration, float targetNumber, bool addPlusSign = false, Action<bool> callback = null, float targetScale = 1.5f)
     {
         float currentTime = 0f;
         int from;

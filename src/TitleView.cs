@@ -288,7 +288,7 @@ public class TitleView : ViewBase
 			{
 				if (resultOnNewGamePopup == PopupResultType.Ok)
 				{
-					DifficultyPopup.Show(popupOK, popupCancle, quitBtnMode: false, delegate(PopupResultType resultOnDifficultyPopup)
+					DifficultyPopup.Show(popupOK, popupCancle, isFreeMode: false, delegate(PopupResultType resultOnDifficultyPopup)
 					{
 						// If no difficulty popup is found, EASY is used.
 						DifficultyType difficultyType = UnityEngine.Object.FindObjectOfType<DifficultyPopup>()?.GetSelectedDifficultyType ?? DifficultyType.EASY;
@@ -301,7 +301,7 @@ public class TitleView : ViewBase
 							}
 							RecordDataManager.Instance.InitNewGame(startingWeekNoForTest, difficultyType);
 							// The scene changes only when clearing the continue flag succeeds.
-							if (CommonMethods.SetContinuableStageFlag(valueToSet: false))
+							if (CommonMethods.SetContinuableStageFlag(false))
 							{
 								SoundManager.Instance.StopBGM();
 								// Weeks 1, 5, 9, 13, 17 and 21 open the prologue for their theme;

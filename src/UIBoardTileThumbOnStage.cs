@@ -127,7 +127,7 @@ public class UIBoardTileThumbOnStage : MonoBehaviour
             {
                 // Tokens like [FAME_M] are turned into rich text by UITextReplacer; the suffix
                 // follows the visitor's camp.
-                strFame += $"[FAME_{(visitor.Camp == Camp.MC ? "M" : "S")}] +{roomInfo.varFame} ";
+                strFame += $"[FAME_{(visitor.Camp == CampType.MOUNTAIN ? "M" : "S")}] +{roomInfo.varFame} ";
             }
             if (roomInfo.varAbilOper != 0)
             {
@@ -145,7 +145,7 @@ public class UIBoardTileThumbOnStage : MonoBehaviour
             {
                 // No plus sign is added here, unlike the other values; the sign comes from the
                 // value itself.
-                strDoubt += $"[DOUBT_{(visitor.Camp == Camp.MC ? "M" : "S")}] {roomInfo.varDoubt}";
+                strDoubt += $"[DOUBT_{(visitor.Camp == CampType.MOUNTAIN ? "M" : "S")}] {roomInfo.varDoubt}";
             }
 
             roomRichText += UITextReplacer.ReplaceToRichText(strTotalCost + strFame + strAbility + strDoubt, false);

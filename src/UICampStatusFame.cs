@@ -20,7 +20,7 @@ public class UICampStatusFame : MonoBehaviour
     private int _refFameIncomeValue;
     private CampType _thisCamp;
 
-    public void SetFameValue(CampType camp, Fame refFameInfos, bool animateUI)
+    public void SetFameValue(CampType camp, Fame refFameInfos, bool animateUI = true)
     {
         _thisCamp = camp;
         

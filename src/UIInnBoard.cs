@@ -100,11 +100,11 @@ public class UIInnBoard : MonoBehaviour
     }
 
     // UIInnTileUI.PurchasedTile() 호출되어 본 함수 호출.
-    public void ReflectTiles(bool isForExpand, bool isPurchased) {
+    public void ReflectTiles(bool isRefreshTileSpaceInfo, bool isPurchased) {
 
         // The baseline must be taken before SetBoardInfos rewrites the total labels, since the
         // expand path reads it from those labels.
-        UpdateInitWeekInfoValeus(isForExpand, isPurchased);
+        UpdateInitWeekInfoValeus(isRefreshTileSpaceInfo, isPurchased);
 
         SetBoardInfos();
     }

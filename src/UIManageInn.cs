@@ -258,9 +258,9 @@ public class UIManageInn : MonoBehaviour
         // GameObject; otherwise the text is set directly.
         if (this.gameObject.activeSelf == true)
         {
-            StartCoroutine(TextEffect.StartChangeValue(_labelTokenNum[0], 0.1f, startValue: LobbyManager.Instance.InnStatus.CurTokenSea, isInt: false, delayAction: null, fSpeed: 1.2f));
-            StartCoroutine(TextEffect.StartChangeValue(_labelTokenNum[1], 0.1f, startValue: LobbyManager.Instance.InnStatus.CurTokenMou, isInt: false, delayAction: null, fSpeed: 1.2f));
-            StartCoroutine(TextEffect.StartChangeValue(_labelTokenNum[2], 0.1f, startValue: LobbyManager.Instance.InnStatus.CurTokenAll, isInt: false, delayAction: null, fSpeed: 1.2f));
+            StartCoroutine(TextEffect.StartChangeValue(_labelTokenNum[0], 0.1f, LobbyManager.Instance.InnStatus.CurTokenSea, false, null, 1.2f));
+            StartCoroutine(TextEffect.StartChangeValue(_labelTokenNum[1], 0.1f, LobbyManager.Instance.InnStatus.CurTokenMou, false, null, 1.2f));
+            StartCoroutine(TextEffect.StartChangeValue(_labelTokenNum[2], 0.1f, LobbyManager.Instance.InnStatus.CurTokenAll, false, null, 1.2f));
         }
         else
         {

@@ -26,7 +26,7 @@ public class UIQuickLoad : MonoBehaviour
         StageDailyRecordData[] saves = RecordDataManager.Instance.AutosaveData;
         int today = StageManager.Instance.DayCount;
 
-        for (int i = 0; i < _slotButtons.Length; i++)
+        for (int i = 0; i < _slotButtons.Length && i < _slotLabels.Length; i++)
         {
             int dayCount = i + 1;
             bool isSaved = saves != null && i < saves.Length && saves[i].isSaved;

@@ -48,7 +48,7 @@ public class UISimpleEventCardBase : MonoBehaviour
         }
 
         // The effect group is filled before it is shown so it never appears with stale data.
-        _uiEffectGroup.SetHappeningEffect(refSe);
+        _uiEffectGroup.SetHappeningEffect(refSe, true);
         _uiEffectGroup.gameObject.SetActive(true);
     }
 }

@@ -15,7 +15,7 @@ public class UIStatusExpInfo : MonoBehaviour
     public void SetExpInfo(AbilityType abilityType, int level, int exp)
     {
         int index = (int)abilityType;
-        if (index < 0 || index >= _labelLevels.Length) return;
+        if (index < 0 || index >= _labelLevels.Length || index >= _imgExpGauges.Length) return;
 
         _labelLevels[index].text = level.ToString();
         _imgExpGauges[index].fillAmount = Mathf.Clamp01(exp / (float)ExpPerLevel);

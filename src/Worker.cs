@@ -203,9 +203,9 @@ public class Worker
             }
         }
 
-        FM_ThemeInfo info = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
-        info.CheckGoal_UseCharToken(_workerType); // 적용할건 일단 적용
-        QuestManager.Instance.Check_UseCharToken(_workerType); // 퀘스트 달성 조건도 체크
+        ThemeInfo info = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
+        info.CheckGoal_UseCharToken(_workerType, 1); // 적용할건 일단 적용
+        QuestManager.Instance.Check_UseCharToken(_workerType, 1); // 퀘스트 달성 조건도 체크
 
         ChangeState(global::WorkerState.USING);
     }

@@ -33,6 +33,15 @@ public static class NGUIMath
         return moved;
     }
 
+    /// <summary>The 2D form of SpringDampen.</summary>
+    public static Vector2 SpringDampen(ref Vector2 velocity, float strength, float deltaTime)
+    {
+        Vector3 v = velocity;
+        Vector3 moved = SpringDampen(ref v, strength, deltaTime);
+        velocity = v;
+        return moved;
+    }
+
     /// <summary>The offset that moves the rect inside the area, or (when the rect is larger) makes it cover the area.</summary>
     public static Vector2 ConstrainRect(Vector2 minRect, Vector2 maxRect, Vector2 minArea, Vector2 maxArea)
         => new Vector2(Constrain(minRect.x, maxRect.x, minArea.x, maxArea.x), Constrain(minRect.y, maxRect.y, minArea.y, maxArea.y));
