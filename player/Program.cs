@@ -3,7 +3,7 @@ using UnityEngine.InputSystem;
 
 /// <summary>
 /// Does what the engine does when the player opens the game: makes the first scene's root objects
-/// (Managers with its PlayerInput, LogoScene with its camera and renderers), steps the frame loop,
+/// (the UI root, Managers with its PlayerInput, LogoScene with its camera and renderers), steps the frame loop,
 /// and calls LogoScene.OnFinish once the logo has played, as the scene's timeline does. From there
 /// on the game's own code runs: the title view loads and enters.
 /// </summary>
@@ -19,6 +19,9 @@ public static class Program
     /// <summary>Opens the first scene and runs until the title view has entered (false if it never does).</summary>
     public static bool OpenFirstScene(int maxFrames = 60 * 60)
     {
+        // Every scene of the game draws its NGUI views through a UI Root with its UICamera; one stands for them all.
+        var uiRoot = new GameObject("UI Root", typeof(UIRoot), typeof(Camera), typeof(UICamera));
+        Object.DontDestroyOnLoad(uiRoot);
         GameObject managers = Object.Instantiate(Resources.Load<GameObject>("Managers"));
         managers.AddComponent<PlayerInput>();
         LogoScene logo = Object.Instantiate(Resources.Load<GameObject>("LogoScene")).GetComponent<LogoScene>();
@@ -29,6 +32,6 @@ public static class Program
         logo.OnFinish();
 
         return EngineLoop.RunUntil(() => ViewLoader.Instance.CurrentViewType == ViewType.TitleView
-            && ViewLoader.Instance.CurrentViewBase.IsEntered, maxFrames);
+            && ViewLoader.Instance.CurrentViewBase?.IsEntered == true, maxFrames);
     }
 }

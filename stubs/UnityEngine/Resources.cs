@@ -116,32 +116,53 @@ namespace UnityEngine
             return s_Components.TryGetValue(name, out var type) ? type : null;
         }
 
-        /// <summary>Gives empty serialized fields what Unity's loader would: empty strings, arrays and lists, new
-        /// [Serializable] objects; and, under holder, blank child GameObjects for GameObject/Component references
-        /// and blank ScriptableObjects, down to depth levels.</summary>
+        /// <summary>Gives empty serialized fields what Unity's loader would: empty strings, new [Serializable]
+        /// objects, and blank objects of their types for references (GameObjects and components as children of
+        /// holder, ScriptableObjects, other assets), down to depth levels; an empty array or list of references
+        /// gets one blank element.</summary>
         static void Fill(object target, GameObject holder, int depth)
         {
             foreach (var f in Cloner.SerializedFields(target.GetType(), false))
             {
-                if (f.GetValue(target) != null) continue;
                 Type ft = f.FieldType;
-                object v = null;
-                if (ft == typeof(string)) v = "";
-                else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
-                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
-                else if (depth <= 0 || ft.IsAbstract) continue;
-                else if (typeof(ScriptableObject).IsAssignableFrom(ft)) { var so = ScriptableObject.CreateInstance(ft); so.name = f.Name; Fill(so, null, depth - 1); v = so; }
-                else if (holder is object && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)))
+                object cur = f.GetValue(target);
+                bool isList = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
+                if (ft.IsArray || isList)
                 {
-                    var child = GameObject.CreateDetached(f.Name, ft == typeof(RectTransform));
-                    child.m_Transform.SetParentRaw(holder.m_Transform);
-                    v = ft == typeof(GameObject) ? child : (object)child.AddComponent(ft);
-                    if (v is MonoBehaviour mb) Fill(mb, child, depth - 1);
+                    Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                    var items = (System.Collections.IList)(cur ?? (ft.IsArray ? Array.CreateInstance(et, 0) : Activator.CreateInstance(ft)));
+                    if (items.Count == 0 && Blank(et, f.Name, holder, depth) is object one)
+                    {
+                        if (ft.IsArray) items = Array.CreateInstance(et, 1);
+                        if (ft.IsArray) items[0] = one; else items.Add(one);
+                    }
+                    f.SetValue(target, items);
+                    continue;
                 }
-                else if (!typeof(Object).IsAssignableFrom(ft) && ft.IsClass && ft.IsSerializable && !(ft.Namespace ?? "").StartsWith("System"))
+                if (cur != null) continue;
+                object v = ft == typeof(string) ? "" : Blank(ft, f.Name, holder, depth);
+                if (v == null && depth > 0 && !typeof(Object).IsAssignableFrom(ft) && ft.IsClass && ft.IsSerializable && !(ft.Namespace ?? "").StartsWith("System"))
                     v = Cloner.New(ft);
                 if (v != null) f.SetValue(target, v);
             }
+        }
+
+        /// <summary>A blank object of a reference type, or null where none can be made.</summary>
+        static object Blank(Type ft, string name, GameObject holder, int depth)
+        {
+            if (depth <= 0 || ft.IsAbstract || !typeof(Object).IsAssignableFrom(ft)) return null;
+            if (typeof(ScriptableObject).IsAssignableFrom(ft)) { var so = ScriptableObject.CreateInstance(ft); so.name = name; Fill(so, null, depth - 1); return so; }
+            if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
+            {
+                if (holder is null) return null;
+                var child = GameObject.CreateDetached(name, ft == typeof(RectTransform));
+                child.m_Transform.SetParentRaw(holder.m_Transform);
+                object v = ft == typeof(GameObject) ? child : (object)(child.GetComponent(ft) ?? child.AddComponent(ft));
+                if (v is MonoBehaviour mb) Fill(mb, child, depth - 1);
+                return v;
+            }
+            try { var asset = (Object)Activator.CreateInstance(ft, true); asset.name = name; return asset; }
+            catch (MissingMethodException) { return null; }
         }
     }
 
