@@ -38,6 +38,8 @@ public class IntermissionStagePreparing : MonoBehaviour
         if (!_isInit)
             Init();
 
+        _weekCode = RecordDataManager.Instance.CurWeekCode;
+
         // When an entry dialogue starts, the start button stays disabled until that dialogue
         // closes.
         if(CheckPlayingDialogueOnEnterPreparing())

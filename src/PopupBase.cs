@@ -23,13 +23,13 @@ public class PopupBase : MonoBehaviour
     /// </summary>
     public static T Show<T>(string path, PopupCloseCallback closeCallback) where T : PopupBase
     {
-        GameObject prefab = Resources.Load<GameObject>(path);
-        if (prefab == null || prefab.GetComponent<T>() == null)
+        T prefab = Resources.Load<T>(path);
+        if (prefab == null)
         {
             return null;
         }
 
-        GameObject popupObject = Instantiate(prefab);
+        GameObject popupObject = Instantiate(prefab.gameObject);
         popupObject.transform.SetParent(PopupLayer.Instance.transform);
         popupObject.transform.localPosition = Vector3.zero;
         popupObject.transform.localScale = Vector3.one;

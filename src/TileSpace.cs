@@ -432,8 +432,9 @@ public class TileSpace
 
 
     // 오픈 시점이 이번주인 경우만 반환함 ("새로운 오픈"임), _isNextPurchasable는 구매로 오픈된 것임.
-    public RoomTile NewUnlockedRoomTileOnThisWeek => _isRoomSpace && (_justUnlockStep != 0) ? _settableRooms[_justUnlockStep] : null;
-    public FacilTile NewUnlockedFacilTileOnThisWeek => !_isRoomSpace && (_justUnlockStep != 0) ? _settableFacils[_justUnlockStep] : null;
+    // The settable lists start at _ownedStep, so the step just opened sits at _justUnlockStep - _ownedStep.
+    public RoomTile NewUnlockedRoomTileOnThisWeek => _isRoomSpace && (_justUnlockStep != 0) ? _settableRooms[_justUnlockStep - _ownedStep] : null;
+    public FacilTile NewUnlockedFacilTileOnThisWeek => !_isRoomSpace && (_justUnlockStep != 0) ? _settableFacils[_justUnlockStep - _ownedStep] : null;
     public bool HasNewUnlockedOnThisWeek => _justUnlockStep != 0;
 
 

@@ -223,7 +223,7 @@ public class TimelineData
     }
 
     /// <summary>
-    /// Skills fill a single cost slot and set the second to NONE; happening items fill all four.
+    /// Skills fill a single cost slot and set the others to NONE; happening items fill all four.
     /// </summary>
     private TlcWorkerInfo? ExtractReturnWorkerInfo(object refEvent)
     {
@@ -240,6 +240,8 @@ public class TimelineData
                 workerCost1 = skill.CostValue,
                 workerType2 = WorkerType.NONE,
                 workerCost2 = 0,
+                workerType3 = WorkerType.NONE,
+                workerType4 = WorkerType.NONE,
             };
             return returnWorkerInfo;
         }
@@ -255,6 +257,8 @@ public class TimelineData
                 workerCost1 = skill.CostValue,
                 workerType2 = WorkerType.NONE,
                 workerCost2 = 0,
+                workerType3 = WorkerType.NONE,
+                workerType4 = WorkerType.NONE,
             };
             return returnWorkerInfo;
         }

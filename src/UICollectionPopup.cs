@@ -14,9 +14,10 @@ public class UICollectionPopup : FunctionPopupBase
         {
             if (_instance == null)
             {
-                GameObject obj = Instantiate(Resources.Load("Prefabs/UI/Popups/CollectionPopup"),
+                // Loaded as the popup component, so the prefab is found by the class it carries.
+                GameObject obj = Instantiate(Resources.Load<UICollectionPopup>("Prefabs/UI/Popups/CollectionPopup").gameObject,
                                             Vector3.zero,
-                                            Quaternion.identity) as GameObject;
+                                            Quaternion.identity);
 
                 obj.transform.SetParent(PopupLayer.Instance.gameObject.transform);
                 obj.transform.localScale = Vector3.one;

@@ -10,14 +10,14 @@ public class UIQuickLoad : MonoBehaviour
     [SerializeField] private UILabel[] _slotLabels;
 
     /// <summary>
-    /// Wires each slot to its day: slot 0 is day 1.
+    /// Wires each slot to its day: slot 0 is day 1, which QuickLoadStage takes as day index 0.
     /// </summary>
     public void GetSPList()
     {
         for (int i = 0; i < _slotButtons.Length; i++)
         {
-            int dayCount = i + 1;
-            EventDelegate.Set(_slotButtons[i].onClick, () => StageView.Instance.QuickLoadStage(dayCount));
+            int dayIndex = i;
+            EventDelegate.Set(_slotButtons[i].onClick, () => StageView.Instance.QuickLoadStage(dayIndex));
         }
     }
 

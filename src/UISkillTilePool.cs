@@ -27,9 +27,15 @@ public class UISkillTilePool : MonoBehaviour
 
     private void Start()
     {
-        SkillTileMap map = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.fmSkillTileMap : StageManager.Instance.skillTileMap;
-        var skillTiles = new List<SkillTile>(map.AdvSkillTiles);
-        skillTiles.AddRange(map.PilSkillTiles);
+        // The stage scene holds the story map and the free-mode one; which mode runs is known only once the view
+        // has loaded, after this, so both get their slots.
+        var skillTiles = new List<SkillTile>();
+        foreach (SkillTileMap map in new[] { StageManager.Instance?.skillTileMap, FM_StageManager.Instance?.fmSkillTileMap })
+        {
+            if (map == null) continue;
+            skillTiles.AddRange(map.AdvSkillTiles);
+            skillTiles.AddRange(map.PilSkillTiles);
+        }
 
         foreach (SkillTile skillTile in skillTiles)
         {

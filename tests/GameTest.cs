@@ -7,11 +7,16 @@ using Xunit;
 /// Base of the job tests: a fresh engine and save folder for each test, and the start as the player
 /// makes it (the first scene, the logo, then the title view).
 /// </summary>
-public abstract class GameTest : IDisposable
+public abstract partial class GameTest : IDisposable
 {
     protected GameTest()
     {
         EngineLoop.Reset();
+        ForgetLoadedAssets();
+        TipManager.ClearTips();
+        // Popups left open when the last test's objects went (a scene load would have closed them): a fresh process has none.
+        PopupBase.Popups.Clear();
+        FunctionPopupBase.Popups.Clear();
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
     }
 

@@ -117,6 +117,7 @@ public class UITable : UIWidgetContainer
 }
 
 /// <summary>Content moved inside its panel's clip region: moving the transform shifts the clip offset the other way.</summary>
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
     public enum Movement { Horizontal, Vertical, Unrestricted, Custom }

@@ -75,7 +75,9 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 var go = (GameObject)Load(path, typeof(GameObject));
-                return go.GetComponent(type) ?? (type.IsAbstract ? null : go.AddComponent(type));
+                var c = go.GetComponent(type);
+                if (c is null && !type.IsAbstract) Fill(c = go.AddComponent(type), go, 5);
+                return c;
             }
             if (type.IsAbstract) return null;
             Object asset;
@@ -90,7 +92,7 @@ namespace UnityEngine
         {
             var go = GameObject.CreateDetached(name, false);
             var type = ComponentType(name);
-            if (type != null) Fill(go.AddComponent(type), go, 3);
+            if (type != null) Fill(go.AddComponent(type), go, 5);
             return go;
         }
 
@@ -117,9 +119,9 @@ namespace UnityEngine
         }
 
         /// <summary>Gives empty serialized fields what Unity's loader would: empty strings, new [Serializable]
-        /// objects, and blank objects of their types for references (GameObjects and components as children of
-        /// holder, ScriptableObjects, other assets), down to depth levels; an empty array or list of references
-        /// gets one blank element.</summary>
+        /// objects, and blank objects of their types for references (GameObjects and components each in a group
+        /// child of holder, ScriptableObjects, other assets), down to depth levels; an empty array or list of references
+        /// gets one blank element, and a sized one blanks in its empty slots.</summary>
         static void Fill(object target, GameObject holder, int depth)
         {
             foreach (var f in Cloner.SerializedFields(target.GetType(), false))
@@ -136,6 +138,8 @@ namespace UnityEngine
                         if (ft.IsArray) items = Array.CreateInstance(et, 1);
                         if (ft.IsArray) items[0] = one; else items.Add(one);
                     }
+                    for (int i = 0; i < items.Count; i++)
+                        if (items[i] == null && typeof(Object).IsAssignableFrom(et)) items[i] = Blank(et, f.Name + i, holder, depth);
                     f.SetValue(target, items);
                     continue;
                 }
@@ -147,16 +151,40 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>For a field of an abstract component type (a text, a tweener): the first concrete subclass by name in
+        /// its assembly, as a prefab's field holds one of them.</summary>
+        static Type Concrete(Type abstractType)
+        {
+            Type[] types;
+            try { types = abstractType.Assembly.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
+            Type best = null;
+            foreach (var t in types)
+                if (t != null && !t.IsAbstract && !t.ContainsGenericParameters && abstractType.IsAssignableFrom(t)
+                    && (best == null || string.CompareOrdinal(t.Name, best.Name) < 0)) best = t;
+            return best;
+        }
+
         /// <summary>A blank object of a reference type, or null where none can be made.</summary>
         static object Blank(Type ft, string name, GameObject holder, int depth)
         {
-            if (depth <= 0 || ft.IsAbstract || !typeof(Object).IsAssignableFrom(ft)) return null;
+            if (ft.IsAbstract && typeof(Component).IsAssignableFrom(ft)) ft = Concrete(ft);
+            if (depth <= 0 || ft == null || ft.IsAbstract || !typeof(Object).IsAssignableFrom(ft)) return null;
             if (typeof(ScriptableObject).IsAssignableFrom(ft)) { var so = ScriptableObject.CreateInstance(ft); so.name = name; Fill(so, null, depth - 1); return so; }
             if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
             {
-                if (holder is null) return null;
+                if (holder is null)
+                {
+                    // An asset's reference to a GameObject or component is to a prefab: a blank one of its own.
+                    var prefab = GameObject.CreateDetached(name, false);
+                    object p = ft == typeof(GameObject) ? prefab : (object)prefab.AddComponent(ft);
+                    if (p is MonoBehaviour pm) Fill(pm, prefab, depth - 1);
+                    return p;
+                }
+                // Each sits in a group of its own, as a prefab's widgets sit in their sets (callers toggle transform.parent).
+                var group = GameObject.CreateDetached(name + " group", false);
+                group.m_Transform.SetParentRaw(holder.m_Transform);
                 var child = GameObject.CreateDetached(name, ft == typeof(RectTransform));
-                child.m_Transform.SetParentRaw(holder.m_Transform);
+                child.m_Transform.SetParentRaw(group.m_Transform);
                 object v = ft == typeof(GameObject) ? child : (object)(child.GetComponent(ft) ?? child.AddComponent(ft));
                 if (v is MonoBehaviour mb) Fill(mb, child, depth - 1);
                 return v;

@@ -1,0 +1,92 @@
+using System.Linq;
+using Xunit;
+
+/// <summary>Job 4: the lobby's week: both camps' status from the record, the lobby menu, leaving for the stage.</summary>
+public class LobbyTests : GameTest
+{
+    static InnStatusInLobby Status => LobbyManager.Instance.InnStatus;
+    static RecordData Saved(int slot) => ES3.Load<RecordDataManager>($"mainData{slot:D2}", DIConstants.SaveFilePath).RecordData;
+
+    [Fact]
+    public void NewWeekBuildsBothCampsFromTheRecordAndAutosaves()
+    {
+        LobbyOfWeek(2, r => { r.gold = 150; r.token_SEA = 3; r.token_MOU = 1; r.doubt_SEA = 30; r.doubt_MOU = 45; });
+
+        Assert.Equal("t01_week02", LobbyManager.Instance.CurWeekInitData.uName);
+        Assert.Equal((150, 3, 1), (Status.CurGold, Status.CurTokenSea, Status.CurTokenMou));
+        CampStatInLobby sea = Status.CampStatInLobby_Sea, mou = Status.CampStatInLobby_Mou;
+        Assert.Equal((30, 45), (sea.CurDoubt, mou.CurDoubt));
+        Assert.Equal(DIConstants.DefaultDoubtMAX + mou.FameInfos.GetBonusDoubtMaxValue, mou.CurMaxDoubt);
+        Assert.Equal(RecordDataManager.Instance.RecordData.fame_SEA, sea.CurFameValue);
+        Assert.Equal(new[] { "roomS_lv1" }, sea.RoomTiles.Select(t => t.UName));
+        Assert.Equal(new[] { "cafeS_lv1" }, sea.FacilTiles.Select(t => t.UName));
+        Assert.Equal(new[] { "roomM_lv1" }, mou.RoomTiles.Select(t => t.UName));
+        Assert.Equal(new[] { "cafeM_lv1" }, mou.FacilTiles.Select(t => t.UName));
+        Assert.False(RecordDataManager.Instance.RecordData.isNewGame);
+        Assert.Equal((150, 2), (Saved(0).gold, Saved(0).curThemeInfo.WeeklyNum));
+    }
+
+    [Fact]
+    public void PreparationsOpenTheLobbyMenuAndBackReturnsToTheAttic()
+    {
+        InnLobbyView lobby = LobbyOfWeek(2);
+        lobby.ClickToPreparations();
+        lobby.GoBack();
+        Assert.False(lobby.lobbyUI.activeSelf || lobby.intermissionPreparingPopup.gameObject.activeSelf);
+        Assert.True(InnAtticManager.Instance.gameObject.activeSelf);
+
+        lobby.ClickToPreparations();
+        Assert.True(lobby.lobbyUI.activeSelf && lobby.intermissionPreparingPopup.gameObject.activeSelf);
+        Assert.False(InnAtticManager.Instance.gameObject.activeSelf);
+
+        OkCancelPopup popup = OkCancelPopup.ShowOnlyConfirmBtn("t", "d", "ok");
+        lobby.GoBack();
+        Assert.True(lobby.lobbyUI.activeSelf, "back is ignored while a popup is open");
+        popup.Ok();
+    }
+
+    [Fact]
+    public void LeavingForTheStageSavesTheLobbyAndLoadsTheStage()
+    {
+        LobbyOfWeek(2, r => r.token_SEA = 3);
+        Status.SpendDirectlyToken(CampType.SEASIDE, 2);
+
+        LobbyManager.Instance.EnterStageView();
+
+        Assert.False(RecordDataManager.Instance.IsNewInitForLobby);
+        Assert.Equal(1, Saved(0).token_SEA);
+        Assert.False(Saved(0).isNewWeekInitForLobby);
+        RunUntil(() => ViewLoader.Instance.CurrentViewType == ViewType.StageView, "the stage view was not loaded", 120);
+    }
+
+    [Fact]
+    public void TokensCannotBeOverspent()
+    {
+        LobbyOfWeek(2, r => { r.token_ALL = 2; r.token_MOU = 1; });
+
+        Status.SpendDirectlySpecialToken(3);
+        Status.SpendDirectlyToken(CampType.MOUNTAIN, 4);
+
+        Assert.Equal((2, 0), (Status.CurTokenAll, Status.CurTokenMou));
+        Assert.Equal((2, 0), (RecordDataManager.Instance.RecordData.token_ALL, RecordDataManager.Instance.RecordData.token_MOU));
+    }
+
+    [Fact]
+    public void ALobbySaveLoadedBackKeepsTheWeeksPurchaseRefundable()
+    {
+        LobbyOfWeek(2);
+        TileSpace tavern = InnTileManager.Instance.FindTileSpaceForUIInnBoard(1, CampType.SEASIDE);
+        tavern.BuyInnTile();
+        InnTileManager.Instance.RecordTileSpaceInfosForStage();
+        CommonMethods.SaveGame(1, false);
+        tavern.RefundInnTile();
+
+        CommonMethods.LoadGame(1);
+        LobbyManager.Instance.InitForLoadWeek();
+
+        tavern = InnTileManager.Instance.FindTileSpaceForUIInnBoard(1, CampType.SEASIDE);
+        Assert.Equal("tavernS_lv1", tavern.CurSetFacilTile?.UName);
+        Assert.True(tavern.IsRefundable);
+        Assert.Contains(Status.CampStatInLobby_Sea.FacilTiles, t => t.UName == "tavernS_lv1");
+    }
+}

@@ -1,0 +1,83 @@
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// Job 5: managing the inn: tiles bought and refunded on the board's spaces, the board's totals, the weeks' openings.
+/// A purchase or refund through InnTileManager ends in UIManageInn.UpdateTokenNumbers, which needs the three token
+/// labels of the scene; with the one label of the placeholder it stops there, so purchases are made one step below,
+/// on the tile space, as InnTileManager.BuyFacilityTileInHand does after its token refresh (level-1 tiles cost no tokens).
+/// </summary>
+public class ManageInnTests : GameTest
+{
+    static TileSpace Space(int pos, CampType camp) => InnTileManager.Instance.FindTileSpaceForUIInnBoard(pos, camp);
+
+    static FacilTile Buy(TileSpace space)
+    {
+        FacilTile tile = space.PurchasableFacilTile;
+        Assert.True(InnTileManager.Instance.CheckEnoughToBuy(tile));
+        tile.PlaceTileOnBoard(tile.PossibleCamp);
+        space.BuyInnTile();
+        return tile;
+    }
+
+    [Fact]
+    public void FacilitiesAreBoughtOnTheirSpacesAndOnlyThisWeeksAreRefunded()
+    {
+        LobbyOfWeek(2);
+        Assert.True(InnTileManager.Instance.HasPurchasableTileInLobby);
+        Assert.False(InnTileManager.Instance.HasRefundableTileInLobby);
+
+        FacilTile tavern = Buy(Space(1, CampType.SEASIDE));
+        FacilTile fountain = Buy(Space(12, CampType.MOUNTAIN));
+        LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.RefreshFacilTilesList();
+        Assert.Equal(new[] { "cafeM_lv1", "fountainM_lv1" }, LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.FacilTiles.Select(t => t.UName));
+        Assert.Same(tavern, Space(1, CampType.SEASIDE).CurSetFacilTile);
+        Assert.True(InnTileManager.Instance.IsOwnedOrBought("tavernS_lv1") && InnTileManager.Instance.HasRefundableTileInLobby);
+
+        Space(12, CampType.MOUNTAIN).RefundInnTile();
+        fountain.ReturnTileToHand();
+        Assert.Null(Space(12, CampType.MOUNTAIN).CurSetFacilTile);
+        Assert.Same(fountain, Space(12, CampType.MOUNTAIN).PurchasableFacilTile);
+
+        FacilTile cafe = Space(0, CampType.SEASIDE).CurSetFacilTile;
+        InnTileManager.Instance.RefundFacilityTileInHand(cafe);   // owned before this week: refused
+        Assert.Same(cafe, Space(0, CampType.SEASIDE).CurSetFacilTile);
+        Assert.Equal(CampType.SEASIDE, cafe.BelongingCamp);
+
+        InnTileManager.Instance.RecordTileSpaceInfosForStage();
+        var record = RecordDataManager.Instance.PurchaseInfoOnSpaces;
+        Assert.Equal((0, 1), ((int)record["tileLocSea01"].Item1, (int)record["tileLocSea01"].Item2));
+        Assert.Equal((0, 0), ((int)record["tileLocMou12"].Item1, (int)record["tileLocMou12"].Item2));
+    }
+
+    [Fact]
+    public void TheBoardsPredictionForASelectedSpaceIsItsTotalAfterBuying()
+    {
+        LobbyOfWeek(2);
+        AllFacilityInfoForInnBoard before = InnTileManager.Instance.GetFacilityInfoStruct(null, CampType.SEASIDE);
+        AllFacilityInfoForInnBoard predicted = InnTileManager.Instance.GetFacilityInfoStruct("tileLocSea01", CampType.SEASIDE);
+
+        Buy(Space(1, CampType.SEASIDE));
+        AllFacilityInfoForInnBoard after = InnTileManager.Instance.GetFacilityInfoStruct(null, CampType.SEASIDE);
+
+        Assert.Equal(2, after.TotalBedNum);
+        Assert.True(after.TotalFameInDay > before.TotalFameInDay);
+        Assert.Equal((predicted.TotalFameInDay, predicted.TotalIncomeInDay, predicted.AllHpnCaseDataInfos),
+            (after.TotalFameInDay, after.TotalIncomeInDay, after.AllHpnCaseDataInfos));
+    }
+
+    [Theory]
+    [InlineData(1, false)]
+    [InlineData(2, true)]
+    public void TheFountainOpensInWeekTwoAndTilesStayAtLevelOneInTheTutorialMonth(int week, bool fountainOpen)
+    {
+        LobbyOfWeek(week);
+        Assert.Equal(fountainOpen, Space(12, CampType.SEASIDE).HasPurchasableThisWeek);
+        Assert.Equal(fountainOpen, InnTileManager.Instance.GetNewUnlockedFacilTiles(CampType.SEASIDE).Any(t => t.UName == "fountainS_lv1"));
+
+        TileSpace cafe = Space(0, CampType.SEASIDE);
+        cafe.BuyInnTile();
+        Assert.Equal((1, 1), cafe.GetTierAndLevelOfSet);
+        Assert.Null(cafe.PurchasableFacilTile);
+    }
+}

@@ -1,0 +1,91 @@
+using System.Linq;
+using Xunit;
+
+/// <summary>Job 9: the month's goals (theme 1: clear the month, earn gold, guests' visits) tracked as the stage plays,
+/// and judged with the month's rank when its last week ends.</summary>
+public class MonthlyGoalTests : GameTest
+{
+    static MonthlyGoal Goal(string name) => RecordDataManager.Instance.CurThemeInfo.CurMonGoals.Single(x => x.UName == name);
+    static int Visits => InnManagerOnStage.Instance.CampStat_Mou.TotalVisit + InnManagerOnStage.Instance.CampStat_Sea.TotalVisit;
+
+    /// <summary>Set to easy in the lobby, the month's goals take the easy criteria (300 gold, 10 visits; income
+    /// 200-400). In the stage the gold goal follows the gold in hand, a provisional verdict kept open until the month
+    /// ends, and the visit goal counts each guest who comes in.</summary>
+    [Fact]
+    public void GoalsFollowTheStageByTheCriteriaOfTheDifficultyChosenInTheLobby()
+    {
+        DressInnStay();
+        DressTurnResult();
+        EnterStage(4, record => record.SetCurDifficultyInLobby(DifficultyType.EASY));
+        Assert.Equal((200, 400), RecordDataManager.Instance.CurThemeInfo.MonthlyIncomeGoals);
+        MonthlyGoal gold = Goal("mg_earn_gold"), visit = Goal("mg_visit");
+        Assert.Equal("0/10", visit.StrProgressInfo);
+
+        PlayUntil(() => Visits > 0, "no guest came in", 60 * 300);
+        int inHand = InnManagerOnStage.Instance.CurGold;
+        Assert.Equal($"{inHand}/300", gold.StrProgressInfo);
+        Assert.Equal((MgState.IN_PROGRESS, inHand >= 300 ? MgCondState.SUCCESS : MgCondState.FAILED), (gold.State, gold.MgCondState));
+        Assert.Equal(inHand >= 300 ? UIMgState.SUCCESS_ING : UIMgState.FAIL_ING, gold.CurUImGoalState);
+        Assert.Equal(($"{Visits}/10", MgState.IN_PROGRESS, MgCondState.NOT_YET), (visit.StrProgressInfo, visit.State, visit.MgCondState));
+        Assert.Equal(UIMgState.ALWAYS, Goal("mg_clear_chap").CurUImGoalState);
+    }
+
+    /// <summary>What PlayUntil leaves to the player: a battle fought (no skill) once its window is ready, and a
+    /// happening at its last turn given its free choice. Always true.</summary>
+    static bool PlayerAnswers()
+    {
+        if (PhaseManager.Instance.CurrentType == PhaseType.Battle && BattleWindow.Instance.IsOpen && !PhaseManager.Instance.CurrentPhase.HasExecuted)
+        {
+            BattleWindow.Instance.SetReady();
+            FightBattle();
+        }
+        HappeningCase due = HappeningCaseManager.Instance.DrawnHpnCases.Find(x => x.State == HpnCaseState.NORMAL && x.RemainedTurn == 0);
+        due?.Reserve(due.HpnWhenCoped.Single(x => !x.HasCost));
+        return true;
+    }
+
+    /// <summary>Week 4 played to its end (battles fought, its happening coped), then passed on with the week result's
+    /// next button (the shipped week's guests fall short of its quest, so the week itself ends in a game over): the
+    /// goals are judged (the month cleared; visits short of 15 fail; the gold goal keeps its verdict), the rank is the
+    /// one their stickers reach (B from 10, A from 13, S from 16), the record keeps it with its trophy, and the
+    /// monthly result shows the verdicts. A second press of next judges nothing again.</summary>
+    [Fact]
+    public void TheMonthEndsWithItsGoalsJudgedAndTheRankTheyReach()
+    {
+        DressInnStay();
+        DressSkillDock();
+        DressBattle();
+        DressTurnResult();
+        EnterStage(4);
+        ThemeInfo month = RecordDataManager.Instance.CurThemeInfo;
+        PlayUntil(() => PlayerAnswers() && StageManager.Instance.IsLastTurn && PhaseManager.Instance.CurrentType == PhaseType.SetupTurn,
+            "the last turn did not come", 60 * 1200);
+        PlayUntil(() => PlayerAnswers() && (GameResultPopup.Instance.IsOpened || GameOverPopup.Instance.IsOpened), "the week did not end");
+        MonthlyGoal clear = Goal("mg_clear_chap"), gold = Goal("mg_earn_gold"), visit = Goal("mg_visit");
+        int inHand = InnManagerOnStage.Instance.CurGold, visits = Visits;
+        MgCondState goldVerdict = inHand >= 500 ? MgCondState.SUCCESS : MgCondState.FAILED;
+        Assert.True(visits < 15);
+        Assert.Equal(($"{visits}/15", MgCondState.NOT_YET), (visit.StrProgressInfo, visit.MgCondState));
+        Assert.Equal(goldVerdict, gold.MgCondState);
+
+        GameResultPopup.Instance.ClickToNext();
+        Assert.True(RecordDataManager.Instance.IsCurThemeDone);
+        Assert.All(month.CurMonGoals, x => Assert.Equal(MgState.DONE, x.State));
+        Assert.Equal((MgCondState.SUCCESS, MgCondState.FAILED, goldVerdict), (clear.MgCondState, visit.MgCondState, gold.MgCondState));
+        int stickers = 10 + (goldVerdict == MgCondState.SUCCESS ? 3 : 0);
+        ThemeRank rank = stickers >= 16 ? ThemeRank.RANK_S : stickers >= 13 ? ThemeRank.RANK_A : ThemeRank.RANK_B;
+        Assert.Equal((stickers, rank), (month.CurSmileCount_2_DoneSuccess, month.ThemeRank));
+        RecordData record = RecordDataManager.Instance.RecordData;
+        Assert.Equal(rank, record.themeProgressInfos[0].themeRank);
+        Assert.Equal(goldVerdict == MgCondState.SUCCESS, record.themeProgressInfos[0].monthlyGoals[gold.UID]);
+        Assert.True(RecordDataManager.Instance.HasUnlockedMemento(rank == ThemeRank.RANK_B ? 700001 : rank == ThemeRank.RANK_A ? 700002 : 700003));
+
+        RunUntil(() => ViewLoader.Instance.CurrentViewType == ViewType.MonthlyResultView, "the monthly result did not load", 600);
+        Assert.Equal((UIMgState.SUCCESSED, UIMgState.FAILED), (clear.CurUImGoalState, visit.CurUImGoalState));
+        Assert.Equal(goldVerdict == MgCondState.SUCCESS ? UIMgState.SUCCESSED : UIMgState.FAILED, gold.CurUImGoalState);
+
+        int goldSum = record.goldSum;
+        GameResultPopup.Instance.ClickToNext();
+        Assert.Equal((5, goldSum), (month.WeeklyNum, record.goldSum));
+    }
+}
