@@ -42,14 +42,7 @@ public abstract partial class GameTest
         choose(preparing);
         RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Stage", "the stage scene did not open", 600);
         if (dressed) ReopenStageScene(); else { OpenStageScene(); OpenFreeModeManager(); }
-        RunUntil(() => ViewLoader.Instance.CurrentViewType == ViewType.StageView
-            && ViewLoader.Instance.CurrentViewBase?.IsEntered == true, "the stage view did not enter");
-        // The camera's entry clip ends with an event that calls OnFinishStartAnimation.
-        var cam = Camera.main.GetComponent<CameraControl>();
-        RunUntil(() => GetField<System.Action>(cam, "_finishAnimCallback") != null, "the camera's entry did not start", 600);
-        cam.OnFinishStartAnimation();
-        RunUntil(() => PhaseManager.Instance.CurrentType == PhaseType.SetupTurn && PhaseManager.Instance.CurrentPhase.HasExecuted,
-            "the first turn did not start", 600);
+        RunToFirstTurn();
         Xunit.Assert.True(StageView.Instance.IsFreeMode);
         return StageView.Instance;
     }
