@@ -225,9 +225,9 @@ public class DialogueTutorialPanel : MonoBehaviour
 		var nodeData = DialogueManager.nodeData;
 		if (DialogueManager.isActive)
 		{
-			// The comment index is moved back by one before Interact so that the interaction lands
-			// on the previous comment.
-			nodeData.commentIndex = curIndex - 1;
+			// The comment index is moved back by two before Interact, whose Next moves it forward by
+			// one, so that the interaction lands on the previous comment.
+			nodeData.commentIndex = nodeData.commentIndex - 2;
 		}
 
 		DialoguePortraitPopup.Instance.Interact();

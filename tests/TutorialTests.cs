@@ -7,7 +7,7 @@ using Xunit;
 public class TutorialTests : GameTest
 {
     [Fact]
-    public void WeekThreesTutorialShowsImageAnimationAndVideoThenPointsAtPreparations()
+    public void WeekThreesTutorialShowsImageAnimationAndVideoGoesBackAPageThenPointsAtPreparations()
     {
         DressCollectionPopup();
         LobbyOfWeek(3);
@@ -37,6 +37,14 @@ public class TutorialTests : GameTest
         EngineLoop.Run(30);
         var video = GetField<VideoPlayer>(panel, "_videoPlayer");
         Assert.Equal(("TBL_TUTO_PREPARE_03", "tuto_prepare_03", true), (desc.text, video.clip.name, video.isPlaying));
+
+        // Back one page, then forward again.
+        panel.ClickLeft();
+        EngineLoop.Run(30);
+        Assert.Equal(("TBL_TUTO_PREPARE_02", "idle"), (desc.text, spine.AnimationName));
+        panel.ClickRight();
+        EngineLoop.Run(30);
+        Assert.Equal(("TBL_TUTO_PREPARE_03", "tuto_prepare_03"), (desc.text, video.clip.name));
 
         panel.ClickRight();
         Assert.True(RecordDataManager.Instance.IsOccuredEvent("ie_lobby_tuto"));
