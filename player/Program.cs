@@ -1,9 +1,11 @@
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.InputSystem;
 
 /// <summary>
 /// Does what the engine does when the player opens the game: makes the first scene's root objects
-/// (the UI root, Managers with its PlayerInput, LogoScene with its camera and renderers), steps the frame loop,
+/// (the UI root, Managers with its PlayerInput, LogoScene with its camera and renderers), gives the title view's
+/// placeholder the scene content its code indexes (DressTitleView), steps the frame loop,
 /// and calls LogoScene.OnFinish once the logo has played, as the scene's timeline does. From there
 /// on the game's own code runs: the title view loads and enters.
 /// </summary>
@@ -25,6 +27,7 @@ public static class Program
         GameObject managers = Object.Instantiate(Resources.Load<GameObject>("Managers"));
         managers.AddComponent<PlayerInput>();
         LogoScene logo = Object.Instantiate(Resources.Load<GameObject>("LogoScene")).GetComponent<LogoScene>();
+        DressTitleView();
 
         // The timeline calls OnFinish after the logo's animation has completed and the publisher logo has shown.
         EngineLoop.RunUntil(() => logo._logoAnimation.state.GetCurrent(0)?.IsComplete == true, maxFrames);
@@ -33,5 +36,20 @@ public static class Program
 
         return EngineLoop.RunUntil(() => ViewLoader.Instance.CurrentViewType == ViewType.TitleView
             && ViewLoader.Instance.CurrentViewBase?.IsEntered == true, maxFrames);
+    }
+
+    /// <summary>Scene content the title view's prefab has and its blank placeholder lacks: the seven SNS buttons on their grid.</summary>
+    static void DressTitleView()
+    {
+        var title = Resources.Load<TitleView>("Prefabs/UI/Views/TitleView");
+        FieldInfo field = typeof(TitleView).GetField("_snsButtons", BindingFlags.Instance | BindingFlags.NonPublic);
+        var grid = (UIGrid)typeof(TitleView).GetField("_snsGrid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(title);
+        var buttons = new GameObject[7];
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            buttons[i] = new GameObject("snsButton" + i);
+            buttons[i].transform.SetParent(grid.transform);
+        }
+        field.SetValue(title, buttons);
     }
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 public abstract partial class GameTest
 {
     /// <summary>Scene content the collection popup's prefab has in the editor and its placeholder lacks: a button
-    /// per tab, the keepsakes' two sub-tabs and counters, the adventurers' six thumbnails on their grid and the
+    /// per tab, the keepsakes' two sub-tabs (its counters: DressLobbyView), the adventurers' six thumbnails on their grid and the
     /// detail's three records, story lines and favor marks; the gallery's and the videos' image views start hidden.</summary>
     protected static void DressCollectionPopup()
     {
@@ -13,7 +13,6 @@ public abstract partial class GameTest
         var tabs = GetField<List<UITabButtonOnMenu>>(popup, "_tabButtons");
         while (tabs.Count < 6) tabs.Add(Part("UITabButtonOnMenu", popup.transform).GetComponent<UITabButtonOnMenu>());
         Fill<UIToggle>(popup.tabMementos, "_toggleTab", 2);
-        Fill<UILabel>(popup.tabMementos, "_textItemNumbers", 2);
         Transform grid = GetField<UIGrid>(popup.tabAdventurers, "_gridList").transform;
         for (int i = 0; i < 6; i++) Part("UICollectionAdvThumbItem", grid).name = "thumb" + i;
         var detail = GetField<UICollectionAdvDetail>(popup.tabAdventurers, "_containerRight");
@@ -24,15 +23,14 @@ public abstract partial class GameTest
         GetField<UIDialogueImageLoader>(popup.tabVideo, "_eventCG").gameObject.SetActive(false);
     }
 
-    /// <summary>The lobby of a new game's week 2, its record set up first; then the attic's collection opened, over
-    /// the lobby scene's UI pool (scene content). The attic plays its second feedback when the collection closes.</summary>
+    /// <summary>The lobby of a new game's week 2, its record set up first; then the attic's collection opened.
+    /// The attic plays its second feedback when the collection closes.</summary>
     protected static UICollectionPopup OpenCollection(System.Action<RecordData> setup)
     {
         DressCollectionPopup();
         var lobby = Resources.Load<InnLobbyView>("Prefabs/UI/Views/InnLobbyView");
         Fill<MoreMountains.Feedbacks.MMFeedbacks>(GetField<InnAtticManager>(lobby, "_atticManager"), "_mmFeedbacks", 2);
         LobbyOfWeek(2, setup);
-        new GameObject("UIResourcePool", typeof(UIResourcePool));
         InnAtticManager.Instance.OpenCollectionPopup();
         return UICollectionPopup.Instance;
     }

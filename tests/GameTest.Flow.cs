@@ -69,10 +69,11 @@ public abstract partial class GameTest
     }
 
     /// <summary>Title → any key → New Game → start → difficulty → prologue (skipped) → the inn lobby, run until its
-    /// OnEnter has set up the week (LobbyManager.InnStatus).</summary>
-    protected static InnLobbyView NewGameToLobby(DifficultyType difficulty = DifficultyType.NORMAL)
+    /// OnEnter has set up the week (LobbyManager.InnStatus). setup may change the fresh record first.</summary>
+    protected static InnLobbyView NewGameToLobby(DifficultyType difficulty = DifficultyType.NORMAL, System.Action<RecordData> setup = null)
     {
         StartNewGame(TitleWithMenu(), difficulty);
+        setup?.Invoke(RecordDataManager.Instance.RecordData);
         // The skip button's long press (its onLongPress is set in the scene) ends the prologue.
         EnterPrologue().EndPrologue();
         return EnterLobbyScene();
@@ -89,17 +90,18 @@ public abstract partial class GameTest
     protected static PrologueViewBase EnterPrologue()
     {
         RunUntil(() => ViewLoader.Instance.CurrentViewBase is PrologueViewBase p && p.IsEntered, "the prologue did not enter", 600);
+        NoSetUpFaults();
         return (PrologueViewBase)ViewLoader.Instance.CurrentViewBase;
     }
 
-    /// <summary>Runs a load of the inn lobby until its OnEnter has set up the week. The InnLobby scene's
-    /// LobbyManager object (scene content) is made when the scene opens.</summary>
+    /// <summary>Runs a load of the inn lobby until it has entered, its OnEnter having set up the week; its view's
+    /// placeholder dressed first (DressLobbyView).</summary>
     protected static InnLobbyView EnterLobbyScene()
     {
-        RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "InnLobby", "the InnLobby scene did not open", 600);
-        new GameObject("LobbyManager", typeof(LobbyManager));
-        RunUntil(() => ViewLoader.Instance.CurrentViewType == ViewType.InnLobbyView && LobbyManager.Instance.InnStatus != null,
-            "the inn lobby did not set up the week", 600);
+        DressLobbyView();
+        RunUntil(() => ViewLoader.Instance.CurrentViewBase is InnLobbyView lobby && lobby.IsEntered && LobbyManager.Instance.InnStatus != null,
+            "the inn lobby did not set up the week", 1200);
+        NoSetUpFaults();
         return InnLobbyView.Instance;
     }
 }

@@ -82,9 +82,7 @@ public abstract partial class GameTest
     {
         var view = Resources.Load<FM_ResultView>("Prefabs/UI/Views/FM_ResultView");
         var stickers = GetField<UIMGoalStickerList>(view, "_objStickers");
-        Fill<UIMGoalSticker>(stickers, "_mGoalStickers", 20);
-        Fill<GameObject>(stickers, "_objLineRanks", 3);
-        Fill<UIShowToolip>(stickers, "_rankTooltips", 3);
+        FillStickers(stickers);
         Fill<GameObject>(view, "_objRanks", 3);
         Fill<UILabel>(view, "_text_visitorsCount", 2);
         Fill<UILabel>(view, "_text_maxAPs", 4);

@@ -17,9 +17,7 @@ public abstract partial class GameTest
         Fill<UILabel>(result, "forestGuestCount", 4);
         Fill<UIShowToolip>(GetField<UIMonthIncomeSlider>(result, "_incomeSlider"), "_earnGoldTooltip", 2);
         var stickers = GetField<UIMGoalStickerList>(GetField<UIMGoalGroup>(result, "_uIMGoalGroup"), "_uIMGoalStickerList");
-        Fill<UIMGoalSticker>(stickers, "_mGoalStickers", 20);
-        Fill<GameObject>(stickers, "_objLineRanks", 3);
-        Fill<UIShowToolip>(stickers, "_rankTooltips", 3);
+        FillStickers(stickers);
         StageSuccessMsg msg = Carry<StageSuccessMsg>("Prefabs/Effects/StageSuccessMsg");
         SetField(msg, "animRoot", AnimatedRoot(msg));
     }

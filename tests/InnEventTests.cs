@@ -11,8 +11,6 @@ public class InnEventTests : GameTest
     [Fact]
     public void LobbyIntroEventPlaysItsDialogueOnceAndIsRecorded()
     {
-        DressCollectionPopup();
-        DressDialoguePopup();
         NewGameToLobby();
         // The week's pre-intermission event (weekInit: ie_lobby_intro) began as the lobby entered, and is recorded.
         Assert.True(RecordDataManager.Instance.IsOccuredEvent("ie_lobby_intro"));

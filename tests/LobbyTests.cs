@@ -1,7 +1,8 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Job 4: the lobby's week: both camps' status from the record, the lobby menu, leaving for the stage.</summary>
+/// <summary>Job 4: the lobby's week: both camps' status from the record and on the lobby's labels, the lobby menu and its
+/// keys, the week's event, leaving for the stage.</summary>
 public class LobbyTests : GameTest
 {
     static InnStatusInLobby Status => LobbyManager.Instance.InnStatus;
@@ -10,7 +11,7 @@ public class LobbyTests : GameTest
     [Fact]
     public void NewWeekBuildsBothCampsFromTheRecordAndAutosaves()
     {
-        LobbyOfWeek(2, r => { r.gold = 150; r.token_SEA = 3; r.token_MOU = 1; r.doubt_SEA = 30; r.doubt_MOU = 45; });
+        InnLobbyView lobby = LobbyOfWeek(2, r => { r.gold = 150; r.token_SEA = 3; r.token_MOU = 1; r.doubt_SEA = 30; r.doubt_MOU = 45; });
 
         Assert.Equal("t01_week02", LobbyManager.Instance.CurWeekInitData.uName);
         Assert.Equal((150, 3, 1), (Status.CurGold, Status.CurTokenSea, Status.CurTokenMou));
@@ -22,6 +23,8 @@ public class LobbyTests : GameTest
         Assert.Equal(new[] { "cafeS_lv1" }, sea.FacilTiles.Select(t => t.UName));
         Assert.Equal(new[] { "roomM_lv1" }, mou.RoomTiles.Select(t => t.UName));
         Assert.Equal(new[] { "cafeM_lv1" }, mou.FacilTiles.Select(t => t.UName));
+        Assert.Equal("150", GetField<UILabel>(lobby, "_text_totalGold").text);
+        Assert.Equal($"45 / {mou.CurMaxDoubt}", GetField<UILabel[]>(lobby, "_labelDoubts")[1].GetComponent<UIShowToolip>().tooltipDesc);
         Assert.False(RecordDataManager.Instance.RecordData.isNewGame);
         Assert.Equal((150, 2), (Saved(0).gold, Saved(0).curThemeInfo.WeeklyNum));
     }
@@ -30,7 +33,8 @@ public class LobbyTests : GameTest
     public void PreparationsOpenTheLobbyMenuAndBackReturnsToTheAttic()
     {
         InnLobbyView lobby = LobbyOfWeek(2);
-        lobby.ClickToPreparations();
+        Press("Execute");   // in the attic, as the preparations button
+        Assert.True(lobby.lobbyUI.activeSelf);
         lobby.GoBack();
         Assert.False(lobby.lobbyUI.activeSelf || lobby.intermissionPreparingPopup.gameObject.activeSelf);
         Assert.True(InnAtticManager.Instance.gameObject.activeSelf);
@@ -45,13 +49,21 @@ public class LobbyTests : GameTest
         popup.Ok();
     }
 
+    /// <summary>Week 1's lobby event (weekInit: ie_lobby_intro) talks as the lobby is entered; the start key waits for
+    /// it, then saves the lobby and loads the stage.</summary>
     [Fact]
-    public void LeavingForTheStageSavesTheLobbyAndLoadsTheStage()
+    public void TheStartKeyWaitsForTheWeeksEventThenSavesTheLobbyAndLoadsTheStage()
     {
-        LobbyOfWeek(2, r => r.token_SEA = 3);
+        InnLobbyView lobby = LobbyOfWeek(1, r => r.token_SEA = 3);
         Status.SpendDirectlyToken(CampType.SEASIDE, 2);
+        lobby.ClickToPreparations();
+        UnityEngine.EngineLoop.Run(30);   // the ready button's blink
+        Press("Execute");
+        Assert.True(RecordDataManager.Instance.IsNewInitForLobby, "the start did not wait for the week's event");
 
-        LobbyManager.Instance.EnterStageView();
+        Assert.NotEmpty(ReadDialogue());
+        Assert.True(RecordDataManager.Instance.IsOccuredEvent("ie_lobby_intro"));
+        Press("Execute");
 
         Assert.False(RecordDataManager.Instance.IsNewInitForLobby);
         Assert.Equal(1, Saved(0).token_SEA);

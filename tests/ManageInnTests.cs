@@ -1,69 +1,83 @@
+using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// Job 5: managing the inn: tiles bought and refunded on the board's spaces, the board's totals, the weeks' openings.
-/// A purchase or refund through InnTileManager ends in UIManageInn.UpdateTokenNumbers, which needs the three token
-/// labels of the scene; with the one label of the placeholder it stops there, so purchases are made one step below,
-/// on the tile space, as InnTileManager.BuyFacilityTileInHand does after its token refresh (level-1 tiles cost no tokens).
-/// </summary>
+/// <summary>Job 5: managing the inn: tiles bought and refunded on the board's spaces, the board's totals, the weeks' openings.</summary>
 public class ManageInnTests : GameTest
 {
     static TileSpace Space(int pos, CampType camp) => InnTileManager.Instance.FindTileSpaceForUIInnBoard(pos, camp);
 
-    static FacilTile Buy(TileSpace space)
+    /// <summary>The facility tile on that space of the camp's board in room management, pressed as the player does; returns
+    /// the tile detail it shows.</summary>
+    static BoardTileDetail PressTile(int pos, CampType camp)
     {
-        FacilTile tile = space.PurchasableFacilTile;
-        Assert.True(InnTileManager.Instance.CheckEnoughToBuy(tile));
-        tile.PlaceTileOnBoard(tile.PossibleCamp);
-        space.BuyInnTile();
+        var board = GetField<List<InnLobbyTileGroup>>(InnLobbyView.Instance.manageInn, "_innBoards")[camp == CampType.SEASIDE ? 0 : 1];
+        UIBoardTile tile = System.Array.Find(GetField<UIBoardTile[]>(board, "_arrayfacilTiles"), t => t.PosIndex == pos);
+        tile.gameObject.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        Assert.True(tile.IsSelected);
+        return InnLobbyView.Instance.manageInn.BoardTileDetail;
+    }
+
+    /// <summary>The facility offered on that space, bought with the tile detail's expand button.</summary>
+    static FacilTile Buy(int pos, CampType camp)
+    {
+        BoardTileDetail detail = PressTile(pos, camp);
+        FacilTile tile = Space(pos, camp).PurchasableFacilTile;
+        Assert.True(detail.IsAvailableToExpand);
+        detail.ClickExpandButton();
         return tile;
     }
 
     [Fact]
-    public void FacilitiesAreBoughtOnTheirSpacesAndOnlyThisWeeksAreRefunded()
+    public void FacilitiesAreBoughtAndRefundedOnTheBoardAndOnlyThisWeeksAreRefundable()
     {
-        LobbyOfWeek(2);
+        InnLobbyView lobby = LobbyOfWeek(2);
         Assert.True(InnTileManager.Instance.HasPurchasableTileInLobby);
         Assert.False(InnTileManager.Instance.HasRefundableTileInLobby);
+        lobby.ShowManageInnMenu();
 
-        FacilTile tavern = Buy(Space(1, CampType.SEASIDE));
-        FacilTile fountain = Buy(Space(12, CampType.MOUNTAIN));
-        LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.RefreshFacilTilesList();
+        FacilTile tavern = Buy(1, CampType.SEASIDE);
+        FacilTile fountain = Buy(12, CampType.MOUNTAIN);
         Assert.Equal(new[] { "cafeM_lv1", "fountainM_lv1" }, LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.FacilTiles.Select(t => t.UName));
         Assert.Same(tavern, Space(1, CampType.SEASIDE).CurSetFacilTile);
-        Assert.True(InnTileManager.Instance.IsOwnedOrBought("tavernS_lv1") && InnTileManager.Instance.HasRefundableTileInLobby);
+        Assert.True(InnTileManager.Instance.IsOwnedOrBought("tavernS_lv1") && PressTile(1, CampType.SEASIDE).IsAvailableToRefund);
 
-        Space(12, CampType.MOUNTAIN).RefundInnTile();
-        fountain.ReturnTileToHand();
+        PressTile(12, CampType.MOUNTAIN).ClickRefundButton();
         Assert.Null(Space(12, CampType.MOUNTAIN).CurSetFacilTile);
         Assert.Same(fountain, Space(12, CampType.MOUNTAIN).PurchasableFacilTile);
 
         FacilTile cafe = Space(0, CampType.SEASIDE).CurSetFacilTile;
-        InnTileManager.Instance.RefundFacilityTileInHand(cafe);   // owned before this week: refused
+        BoardTileDetail detail = PressTile(0, CampType.SEASIDE);
+        Assert.False(detail.IsAvailableToRefund);   // owned before this week
+        detail.ClickRefundButton();
         Assert.Same(cafe, Space(0, CampType.SEASIDE).CurSetFacilTile);
-        Assert.Equal(CampType.SEASIDE, cafe.BelongingCamp);
 
-        InnTileManager.Instance.RecordTileSpaceInfosForStage();
+        lobby.GoBack();   // leaving room management records the board for the stage
         var record = RecordDataManager.Instance.PurchaseInfoOnSpaces;
         Assert.Equal((0, 1), ((int)record["tileLocSea01"].Item1, (int)record["tileLocSea01"].Item2));
         Assert.Equal((0, 0), ((int)record["tileLocMou12"].Item1, (int)record["tileLocMou12"].Item2));
+        Assert.DoesNotContain("Exception", ErrorLog);
     }
 
+    /// <summary>A space pressed on the board shows the camp's totals with its offer bought, and the change from now.</summary>
     [Fact]
     public void TheBoardsPredictionForASelectedSpaceIsItsTotalAfterBuying()
     {
         LobbyOfWeek(2);
         AllFacilityInfoForInnBoard before = InnTileManager.Instance.GetFacilityInfoStruct(null, CampType.SEASIDE);
-        AllFacilityInfoForInnBoard predicted = InnTileManager.Instance.GetFacilityInfoStruct("tileLocSea01", CampType.SEASIDE);
+        InnLobbyView.Instance.ShowManageInnMenu();
+        PressTile(1, CampType.SEASIDE);
+        string Shown(string label) => GetField<UILabel>(InnLobbyView.Instance.manageInn, label).text;
+        var predicted = (Shown("_capacityNumber"), Shown("_totalGoldCharge"), Shown("_totalFameBonus"), Shown("_varFameBonus"));
 
-        Buy(Space(1, CampType.SEASIDE));
+        Buy(1, CampType.SEASIDE);
         AllFacilityInfoForInnBoard after = InnTileManager.Instance.GetFacilityInfoStruct(null, CampType.SEASIDE);
 
         Assert.Equal(2, after.TotalBedNum);
         Assert.True(after.TotalFameInDay > before.TotalFameInDay);
-        Assert.Equal((predicted.TotalFameInDay, predicted.TotalIncomeInDay, predicted.AllHpnCaseDataInfos),
-            (after.TotalFameInDay, after.TotalIncomeInDay, after.AllHpnCaseDataInfos));
+        Assert.Equal((after.TotalBedNum.ToString(), after.TotalIncomeInDay.ToString(), after.TotalFameInDay.ToString(),
+            TextEffect.AddPlusSign(after.TotalFameInDay - before.TotalFameInDay)), predicted);
     }
 
     [Theory]

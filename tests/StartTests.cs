@@ -1,27 +1,18 @@
-using System;
-using System.IO;
 using Xunit;
 
-/// <summary>Job 1: the start reaches the title, with every table loaded.</summary>
+/// <summary>Job 1: the start reaches the title, with every table loaded and the title's set-up run to its end.</summary>
 public class StartTests : GameTest
 {
     [Fact]
     public void TitleAppearsAfterTheLogoWithTheTablesLoaded()
     {
-        var log = new StringWriter();
-        TextWriter stdout = Console.Out, stderr = Console.Error;
-        Console.SetOut(log);
-        Console.SetError(log);
-        try
-        {
-            TitleView title = StartToTitle();
-            Assert.Equal(ViewType.TitleView, title.ViewType);
-            Assert.Equal("Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        }
-        finally { Console.SetOut(stdout); Console.SetError(stderr); }
-        Assert.DoesNotContain("Can't Load", log.ToString());
-        Assert.DoesNotContain("failed to parse", log.ToString());
-        Assert.DoesNotContain("JsonSerializationException", log.ToString());
+        TitleView title = StartToTitle();
+        Assert.Equal(ViewType.TitleView, title.ViewType);
+        Assert.Equal("Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.False(SettingsPopup.Instance.IsOpened, "the title's set-up made the settings popup hidden");
+        Assert.DoesNotContain("Can't Load", ErrorLog);
+        Assert.DoesNotContain("failed to parse", ErrorLog);
+        Assert.DoesNotContain("JsonSerializationException", ErrorLog);
         Assert.NotNull(TableDataManager.Instance.FindWeekInitData(1));
     }
 }

@@ -9,10 +9,8 @@ public class TutorialTests : GameTest
     [Fact]
     public void WeekThreesTutorialShowsImageAnimationAndVideoThenPointsAtPreparations()
     {
-        DressCollectionPopup();
         LobbyOfWeek(3);
-        // The lobby scene's UI pool and the preparations button's place in the layout (scene content).
-        Object.DontDestroyOnLoad(new GameObject("UIResourcePool", typeof(UIResourcePool)));
+        // The preparations button's place in the layout (scene content).
         GetField<UIButton>(InnLobbyView.Instance, "_btn_preparations").transform.position = new Vector3(0.4f, -0.3f, 0f);
         var panel = GetField<DialogueTutorialPanel>(DialoguePortraitPopup.Instance, "_dialoguePanel");
         GameObject arrow = GetField<UIButton>(panel, "_btnArrow").gameObject;
