@@ -59,7 +59,7 @@ public class StageResultTests : GameTest
         Assert.False(CommonMethods.HasContinuableStage);
         Assert.Equal(1, RecordDataManager.Instance.CurStageNum);
         Assert.False(GameOverPopup.Instance.IsOpened);
-        RunUntil(() => ViewLoader.Instance.CurrentViewType == ViewType.InnLobbyView, "the lobby did not load", 600);
+        EnterLobbyScene();
     }
 
     /// <summary>Week 2 on easy, whose table places four mountain guests, enough for the goal: on the last turn's result the
@@ -98,6 +98,6 @@ public class StageResultTests : GameTest
         Assert.True(RecordDataManager.Instance.IsOccuredEvent("ie_stage_talk"));
         Assert.True(RecordDataManager.Instance.IsOccuredEvent("ie_stage_end"));
         Assert.False(CommonMethods.HasContinuableStage);
-        RunUntil(() => ViewLoader.Instance.CurrentViewType == ViewType.InnLobbyView, "the lobby did not load", 600);
+        EnterLobbyScene();
     }
 }
