@@ -5,8 +5,9 @@ using UnityEngine;
 public abstract partial class GameTest
 {
     /// <summary>Scene content the collection popup's prefab has in the editor and its placeholder lacks: a button
-    /// per tab, the keepsakes' two sub-tabs (its counters: DressLobbyView), the adventurers' six thumbnails on their grid and the
-    /// detail's three records, story lines and favor marks; the gallery's and the videos' image views start hidden.</summary>
+    /// per tab, the keepsakes' two sub-tabs (their counters come with the lobby: DressLobbyView), the adventurers' six
+    /// thumbnails on their grid and the detail's three records, story lines and favor marks; the gallery's and the videos'
+    /// image views start hidden.</summary>
     protected static void DressCollectionPopup()
     {
         var popup = Resources.Load<UICollectionPopup>("Prefabs/UI/Popups/CollectionPopup");
