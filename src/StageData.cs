@@ -324,51 +324,45 @@ public struct StageDailyRecordData
     /// This is false in a default-built record, so unfilled slots of a record array read as not
     /// saved.
     /// </summary>
-    public bool isSaved; // 저장 여부
+    public bool isSaved;
 
     // 워커데이타
-    // 저장 정보
-    public SaveInfo_Worker[] workerInfos; // 일꾼 정보
+    public SaveInfo_Worker[] workerInfos;
     // 스킬데이타.  케릭터 데이타
-    // 스킬 정보
-    public SaveInfo_mSkill[] mSkillInfos; // 이동 스킬 정보
-    public SaveInfo_SkillTile[] skillTileInfos; // 슬롯에 배치한 스킬 정보, [0]: 성장(mSkill1, mSkill3), [1]: 파일럿(mSkill2, mSkill4, mSkill5)
-    public SaveInfo_bSkill[] bSkillInfos; // 전투 스킬 정보
-    public string[] lockedSkillUNames; // 새 스킬 데드라인에 의해 봉쇄된 스킬 목록, [0]~[3] 각각 고유명이지만 비우면 ""로 채울 것
-    // 숙소 정보
-    public SaveInfo_InnStat innStatInfo; // 숙소 GameData
-    public SaveInfo_CampStat campStatInfo_Mou; // 산악도시 CampGameData
-    public SaveInfo_CampStat campStatInfo_Sea; // 항구도시 CampGameData
+    public SaveInfo_mSkill[] mSkillInfos;
+    public SaveInfo_SkillTile[] skillTileInfos;
+    public SaveInfo_bSkill[] bSkillInfos;
+    public string[] lockedSkillUNames;
+    public SaveInfo_InnStat innStatInfo;
+    public SaveInfo_CampStat campStatInfo_Mou;
+    public SaveInfo_CampStat campStatInfo_Sea;
 
-    // 유닛(인간) 정보
-    public RefInfoDB_UnitStat[] refInfoDB_UnitStats; // DB에서 참조한 기반 스탯 (FM Mode에서 무효)
-    public SaveInfo_UnitStat[] curUnitStatsOnField; // 현재 유닛 일자별 스탯 (필드 위)
+    public RefInfoDB_UnitStat[] refInfoDB_UnitStats;
+    public SaveInfo_UnitStat[] curUnitStatsOnField;
 
-    // 유닛, 이벤트의 Spawn 정보 (DrawId랑 다름)
-    public SaveInfo_SpawnIdsPerTurn spawnIds_forest; // 산악도시 - (char, est, stage, stageHard)
-    public SaveInfo_SpawnIdsPerTurn spawnIds_seaside; // 항구도시 - (char, est, stage, stageHard)
+    public SaveInfo_SpawnIdsPerTurn spawnIds_forest;
+    public SaveInfo_SpawnIdsPerTurn spawnIds_seaside;
 
     // 이벤트데이타
-    public SaveInfo_InnEvents[] innEventFlags; // 숙소 이벤트 중 판정을 이미 했는지 알기 위한 Flag
+    public SaveInfo_InnEvents[] innEventFlags;
 
-    public SaveInfo_SpecEventIdsPerTurn specEventDrawIds; // 스페셜 이벤트 이미 맥락 이벤트 출현 여부 (ID별)
+    public SaveInfo_SpecEventIdsPerTurn specEventDrawIds;
     /// <summary>
     /// Int16 limits each stored id to -32768 through 32767.
     /// </summary>
-    public Int16[] drawnReactHpnIds; // 해프닝 발생 가능성 판정 중 Trigger는 이미 맥락 해프닝 한 묶음이 나왔는지에 대한 여부 (ID별)
-    public SaveInfo_HpnIdsPerTurn hpnDrawIds; // 이미 맥락 해프닝 뭉치 중 아무개 해프닝이 나왔는지에 대한 여부 (ID별)
-    public SaveInfo_HpnCase[] hpnCaseInfos; // 해프닝 Case (현재 상태)
-    public SaveInfo_HpnItem[] hpnItemInfos; // 해프닝 Item(현재 상태, Noti, A, B)
+    public Int16[] drawnReactHpnIds;
+    public SaveInfo_HpnIdsPerTurn hpnDrawIds;
+    public SaveInfo_HpnCase[] hpnCaseInfos;
+    public SaveInfo_HpnItem[] hpnItemInfos;
 
-    public SaveInfo_QuestIdsPerTurn questDrawIds; // 이미 의뢰 뭉치 중 아무개 의뢰가 나왔는지에 대한 여부 (ID별)
-    public SaveInfo_Quest[] questInfos; // 의뢰 Case (현재 상태)
+    public SaveInfo_QuestIdsPerTurn questDrawIds;
+    public SaveInfo_Quest[] questInfos;
 
     /// <summary>
     /// A record never given a time holds DateTime.MinValue.
     /// </summary>
-    public DateTime savedTime; // 저장 시각(년월일시간 단위)
-    // FM Mode (플레이어블 팁 캐릭터 - 팀원 정보)
-    public SaveInfo_MonthlyGoal[] mgInfos; // 월간 목표 Case (현재 상태)
+    public DateTime savedTime;
+    public SaveInfo_MonthlyGoal[] mgInfos;
 
 }
 

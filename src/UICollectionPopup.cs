@@ -14,10 +14,9 @@ public class UICollectionPopup : FunctionPopupBase
         {
             if (_instance == null)
             {
-                // Loaded as the popup component, so the prefab is found by the class it carries.
-                GameObject obj = Instantiate(Resources.Load<UICollectionPopup>("Prefabs/UI/Popups/CollectionPopup").gameObject,
+                GameObject obj = Instantiate(Resources.Load("Prefabs/UI/Popups/CollectionPopup"),
                                             Vector3.zero,
-                                            Quaternion.identity);
+                                            Quaternion.identity) as GameObject;
 
                 obj.transform.SetParent(PopupLayer.Instance.gameObject.transform);
                 obj.transform.localScale = Vector3.one;

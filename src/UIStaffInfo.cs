@@ -17,8 +17,6 @@ public class UIStaffInfo : MonoBehaviour
     public void SetWorker(WorkerType type, WorkerState state, int curAP)
     {
         int index = (int)type - (int)WorkerType.SARA;
-        if (index < 0 || index >= _slots.Length || index >= _labelAPs.Length || index >= _imgFaces.Length) return;
-
         if (_hasWorker == null) _hasWorker = new bool[_slots.Length];
         _hasWorker[index] = true;
 

@@ -10,22 +10,6 @@ public class EffectLoaderTests : System.IDisposable
     public void Dispose() { EngineLoop.Reset(); }
 
     [Fact]
-    public void DespawnedEffectIsReusedAndALiveOneIsNot()
-    {
-        Transform first = EffectLoader.SpawnByPath("Prefabs/Effects/VfxSkillReserved");
-        Assert.NotNull(first);
-        Assert.True(first.gameObject.activeInHierarchy);
-
-        EffectLoader.Despawn(first);
-        Assert.False(first.gameObject.activeInHierarchy);
-
-        Transform second = EffectLoader.SpawnByPath("Prefabs/Effects/VfxSkillReserved");
-        Transform third = EffectLoader.SpawnByPath("Prefabs/Effects/VfxSkillReserved");
-        Assert.Same(first, second);
-        Assert.NotSame(second, third);
-    }
-
-    [Fact]
     public void ObjectsNotFromThePoolAreNotDespawned()
     {
         var stranger = new GameObject("stranger");

@@ -9,7 +9,7 @@ public abstract partial class GameTest
     /// detail's three records, story lines and favor marks; the gallery's and the videos' image views start hidden.</summary>
     protected static void DressCollectionPopup()
     {
-        var popup = Resources.Load<UICollectionPopup>("Prefabs/UI/Popups/CollectionPopup");
+        var popup = Carry<UICollectionPopup>("Prefabs/UI/Popups/CollectionPopup");
         var tabs = GetField<List<UITabButtonOnMenu>>(popup, "_tabButtons");
         while (tabs.Count < 6) tabs.Add(Part("UITabButtonOnMenu", popup.transform).GetComponent<UITabButtonOnMenu>());
         Fill<UIToggle>(popup.tabMementos, "_toggleTab", 2);

@@ -29,6 +29,8 @@ public abstract partial class GameTest : IDisposable
     /// <summary>Runs the start to the title view and returns it.</summary>
     protected static TitleView StartToTitle()
     {
+        // The lobby opens the collection popup from its prefab, which carries the popup (prefab content).
+        Carry<UICollectionPopup>("Prefabs/UI/Popups/CollectionPopup");
         Assert.True(Program.OpenFirstScene(), "the title view was not reached");
         return (TitleView)ViewLoader.Instance.CurrentViewBase;
     }

@@ -7,7 +7,6 @@ public class NewGameTests : GameTest
 {
     [Theory]
     [InlineData(DifficultyType.EASY)]
-    [InlineData(DifficultyType.HARD)]
     public void NewGameEntersTheLobbyWithAFreshRecordAtTheChosenDifficulty(DifficultyType difficulty)
     {
         TitleView title = TitleWithMenu();

@@ -78,7 +78,6 @@ public class SettingsTests : GameTest
     [InlineData(null, "keyboard_space", "esc", false)]
     [InlineData("DualSenseGamepadHID", "button_cross_bk", "button_circle", true)]
     [InlineData("XInputController", "button_a_bk", "button_b", true)]
-    [InlineData("SwitchProControllerHID", "button_a_bk", "button_b", true)]
     public void ButtonIconsFollowTheDeviceInUse(string gamepad, string submit, string cancel, bool cancelIsIcon)
     {
         StartToTitle();

@@ -14,19 +14,9 @@ public class StaffTests : GameTest
     static List<TimelineCellReturnWorkerItem> ReturnCell(int turn) => GetField<List<TimelineCellReturnWorkerItem>>(
         GetField<UITimelineCellReturnWorkers>(StageView.Instance.uiTimelineTable.WholeUITimeLineTurns[turn - 1], "_uiTlcWisps"), "_tlcReturnWorkerItems");
 
-    /// <summary>Scene content of the staff panel: a slot, an AP label and a face for each of the four staff.</summary>
-    static void DressStaffPanel()
-    {
-        var panel = Resources.Load<GameObject>("Prefabs/UI/Views/StageView").GetComponent<StageView>().UIStaffInfo;
-        Fill<GameObject>(panel, "_slots", 4);
-        Fill<UILabel>(panel, "_labelAPs", 4);
-        Fill<UISprite>(panel, "_imgFaces", 4);
-    }
-
     [Fact]
     public void WispiesSentWithASkillShowOnTheTimelineAndComeBackOnTheirTurn()
     {
-        DressStaffPanel();
         EnterMovePhase();
         MoveSkill slow = SkillManager.Instance.MoveSkills.Single();
         SkillManager.Instance.UnlockSkillAndSetReady(slow.UName);   // as the week's story unlocks it
@@ -72,7 +62,6 @@ public class StaffTests : GameTest
     {
         ForgetLoadedAssets();
         DressSkillDock();
-        DressStaffPanel();
         EnterFreeMode();
         Assert.Equal((0, 0), (Sara.CurAP, Sara.MaxAP));
         RunUntil(() => WispiesHelpPopup.Instance.IsOpened, "the wispies' shop did not open", 600);
