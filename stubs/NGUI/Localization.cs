@@ -125,7 +125,4 @@ public static class Localization
     }
 
     public static string Format(string key, params object[] parameters) => string.Format(Get(key), parameters);
-
-    /// <summary>Whether the key has an entry in the current language.</summary>
-    public static bool Exists(string key) => Lookup(key) != null;
 }

@@ -64,22 +64,6 @@ public class EventDelegate
         list.Add(del);
         return del;
     }
-
-    public static void Add(List<EventDelegate> list, EventDelegate ev)
-    {
-        if (list != null && ev != null && !list.Contains(ev)) list.Add(ev);
-    }
-
-    public static bool Remove(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null) return false;
-        int i = list.FindIndex(d => d != null && d.Equals(callback));
-        if (i < 0) return false;
-        list.RemoveAt(i);
-        return true;
-    }
-
-    public static bool Remove(List<EventDelegate> list, EventDelegate ev) => list != null && list.Remove(ev);
 }
 
 /// <summary>A growable list with a public buffer and size, as the atlas interface returns sprite names in.</summary>
@@ -87,23 +71,6 @@ public class BetterList<T> : IEnumerable<T>
 {
     public T[] buffer = new T[8];
     public int size;
-
-    public T this[int i] { get => buffer[i]; set => buffer[i] = value; }
-
-    public void Add(T item)
-    {
-        if (size == buffer.Length) Array.Resize(ref buffer, size * 2);
-        buffer[size++] = item;
-    }
-
-    public void Clear() { Array.Clear(buffer, 0, size); size = 0; }
-
-    public T[] ToArray()
-    {
-        var a = new T[size];
-        Array.Copy(buffer, a, size);
-        return a;
-    }
 
     public IEnumerator<T> GetEnumerator() { for (int i = 0; i < size; i++) yield return buffer[i]; }
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
@@ -120,8 +87,6 @@ public static class RealTime
 [Serializable]
 public class UISpriteData
 {
-    public string name = "Sprite";
-    public int x, y, width, height;
 }
 
 /// <summary>A font asset; a dynamic one draws with a TrueType Font.</summary>

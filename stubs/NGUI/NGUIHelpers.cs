@@ -6,9 +6,6 @@ public static class NGUITools
 {
     /// <summary>True when the object exists and is active in the hierarchy.</summary>
     public static bool GetActive(GameObject go) => go != null && go.activeInHierarchy;
-
-    /// <summary>True when the behaviour exists, is enabled and its object is active in the hierarchy.</summary>
-    public static bool GetActive(Behaviour mb) => mb != null && mb.enabled && mb.gameObject.activeInHierarchy;
 }
 
 public static class NGUIMath

@@ -70,22 +70,6 @@ public class UICamera : MonoBehaviour
         finally { mNotifying--; }
     }
 
-    /// <summary>A click as the mouse gives it: press, release, then OnClick, with the hover on the object.</summary>
-    public static void Click(GameObject go)
-    {
-        int touch = currentTouchID;
-        currentTouchID = -1;
-        try
-        {
-            hoveredObject = go;
-            Notify(go, "OnPress", true);
-            selectedObject = go;
-            Notify(go, "OnPress", false);
-            Notify(go, "OnClick", null);
-        }
-        finally { currentTouchID = touch; }
-    }
-
     /// <summary>
     /// Whether the screen point is over the UI, i.e. over one of the widgets of the hovered object (any point when no
     /// camera draws the UI).

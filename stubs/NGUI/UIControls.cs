@@ -20,8 +20,6 @@ public class UIButtonColor : UIWidgetContainer
     protected bool mInitDone;
     protected UIWidget mWidget;
 
-    public State state { get => mState; set => SetState(value, false); }
-
     public virtual bool isEnabled { get => enabled; set => enabled = value; }
 
     protected virtual void OnInit()
@@ -176,7 +174,6 @@ public class UIProgressBar : UIWidgetContainer
     [SerializeField] protected float mValue = 1f;
 
     public UIWidget foregroundWidget { get => mFG; set { mFG = value; ForceUpdate(); } }
-    public FillDirection fillDirection { get => mFill; set { mFill = value; ForceUpdate(); } }
 
     public float value
     {

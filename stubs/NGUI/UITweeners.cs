@@ -41,11 +41,6 @@ public abstract class UITweener : MonoBehaviour
         }
     }
 
-    /// <summary>Progress, 0..1.</summary>
-    public float tweenFactor { get => mFactor; set => mFactor = Mathf.Clamp01(value); }
-
-    public Direction direction => amountPerDelta < 0f ? Direction.Reverse : Direction.Forward;
-
     protected virtual void Start() => DoUpdate();
 
     protected virtual void Update() => DoUpdate();
@@ -88,7 +83,6 @@ public abstract class UITweener : MonoBehaviour
     public void SetOnFinished(EventDelegate.Callback del) => EventDelegate.Set(onFinished, del);
     public void SetOnFinished(EventDelegate del) => EventDelegate.Set(onFinished, del);
     public void AddOnFinished(EventDelegate.Callback del) => EventDelegate.Add(onFinished, del);
-    public void AddOnFinished(EventDelegate del) => EventDelegate.Add(onFinished, del);
     public void RemoveOnFinished(EventDelegate del) => onFinished.Remove(del);
 
     /// <summary>Applies the eased factor to the tweened value.</summary>

@@ -10,24 +10,9 @@ public abstract class UIRect : MonoBehaviour
     public Transform cachedTransform { get { if (mTrans == null) mTrans = transform; return mTrans; } }
 
     public abstract float alpha { get; set; }
-
-    /// <summary>Alpha multiplied by the final alpha of the nearest panel above.</summary>
-    public virtual float finalAlpha
-    {
-        get
-        {
-            float a = alpha;
-            for (Transform t = cachedTransform; t != null; t = t.parent)
-            {
-                var p = t.GetComponent<UIPanel>();
-                if (p != null && p != this) { a *= p.finalAlpha; break; }
-            }
-            return a;
-        }
-    }
 }
 
-/// <summary>A rectangle drawn in a panel: colour, size, depth and pivot.</summary>
+/// <summary>A rectangle drawn in a panel: colour, size and pivot.</summary>
 public class UIWidget : UIRect
 {
     public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
@@ -35,7 +20,6 @@ public class UIWidget : UIRect
     [SerializeField] protected Color mColor = Color.white;
     [SerializeField] protected int mWidth = 100;
     [SerializeField] protected int mHeight = 100;
-    [SerializeField] protected int mDepth;
     [SerializeField] protected Pivot mPivot = Pivot.Center;
     [SerializeField] protected Material mMat;
 
@@ -46,10 +30,7 @@ public class UIWidget : UIRect
     public override float alpha { get => mColor.a; set => mColor.a = Mathf.Clamp01(value); }
     public virtual int width { get => mWidth; set => mWidth = Mathf.Max(0, value); }
     public virtual int height { get => mHeight; set => mHeight = Mathf.Max(0, value); }
-    public int depth { get => mDepth; set => mDepth = value; }
-    public Pivot pivot { get => mPivot; set => mPivot = value; }
     public Material material { get => mMat; set => mMat = value; }
-    public UIPanel panel => GetComponentInParent<UIPanel>();
 
     /// <summary>Pivot as 0..1 from the bottom-left corner.</summary>
     Vector2 pivotOffset
@@ -168,8 +149,6 @@ public class UIPanel : UIRect
 
     public override float alpha { get => mAlpha; set => mAlpha = Mathf.Clamp01(value); }
 
-    /// <summary>Clip centre (x, y) and size (z, w) before the offset.</summary>
-    public Vector4 baseClipRegion { get => mClipRange; set => mClipRange = value; }
     public Vector2 clipOffset
     {
         get => mClipOffset;
@@ -191,7 +170,6 @@ public class UIRoot : MonoBehaviour
     public static List<UIRoot> list = new List<UIRoot>();
 
     public int manualWidth = 1280;
-    public int manualHeight = 720;
 
     protected virtual void OnEnable() { if (!list.Contains(this)) list.Add(this); }
     protected virtual void OnDisable() { list.Remove(this); }

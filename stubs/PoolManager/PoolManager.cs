@@ -18,8 +18,6 @@ namespace PathologicalGames
         readonly Dictionary<string, SpawnPool> pools = new Dictionary<string, SpawnPool>();
 
         public SpawnPool this[string key] => TryGetValue(key, out SpawnPool pool) ? pool : Create(key);
-        public int Count => pools.Count;
-        public bool ContainsKey(string poolName) => TryGetValue(poolName, out _);
 
         public bool TryGetValue(string poolName, out SpawnPool pool)
         {
@@ -71,8 +69,6 @@ namespace PathologicalGames
 
         public PrefabPool(Transform prefab) { this.prefab = prefab; }
         public string prefabName => prefab.name;
-        public List<Transform> spawnedItems => spawned;
-        public List<Transform> despawnedItems => despawned;
         public int totalCount => spawned.Count + despawned.Count;
     }
 
@@ -123,7 +119,6 @@ namespace PathologicalGames
         }
 
         public Transform Spawn(GameObject prefab) => Spawn(prefab.transform, Vector3.zero, Quaternion.identity, null);
-        public Transform Spawn(Transform prefab) => Spawn(prefab, Vector3.zero, Quaternion.identity, null);
 
         /// <summary>Takes a despawned instance of the prefab or makes a new one (the oldest spawned one is reused when
         /// the pool's limit is reached with limitFIFO; null without), activates it at pos/rot under parent (or

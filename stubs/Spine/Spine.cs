@@ -77,8 +77,6 @@ namespace Spine
             Skin = skin;
         }
 
-        public void SetSkin(Skin newSkin) { Skin = newSkin ?? Data.DefaultSkin; }
-
         /// <summary>Bounds of the skeleton's setup box (the data's X, Y, Width, Height), flipped and scaled.</summary>
         public void GetBounds(out float x, out float y, out float width, out float height, ref float[] vertexBuffer)
         {
@@ -141,25 +139,6 @@ namespace Spine
             if (animation == null) throw new ArgumentNullException(nameof(animation));
             var entry = new TrackEntry { Animation = animation, Loop = loop, TrackIndex = trackIndex };
             SetCurrent(trackIndex, entry);
-            return entry;
-        }
-
-        /// <summary>Queues an animation after the track's last entry; delay &lt;= 0 starts it when that entry
-        /// completes (plus delay).</summary>
-        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
-        {
-            var entry = new TrackEntry { Animation = Find(animationName), Loop = loop, TrackIndex = trackIndex };
-            TrackEntry last = GetCurrent(trackIndex);
-            if (last == null) { entry.Delay = Math.Max(0f, delay); SetCurrent(trackIndex, entry); return entry; }
-            while (last.Next != null) last = last.Next;
-            if (delay <= 0)
-            {
-                float duration = last.Animation.Duration;
-                if (duration > 0) delay += last.Loop ? duration * (1 + (int)(last.TrackTime / duration)) : Math.Max(duration, last.TrackTime);
-                else delay += last.TrackTime;
-            }
-            entry.Delay = delay;
-            last.Next = entry;
             return entry;
         }
 

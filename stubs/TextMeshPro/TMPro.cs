@@ -24,7 +24,6 @@ namespace TMPro
         static readonly Regex Tags = new Regex("<[^>]*>");
         [SerializeField] protected string m_text = "";
         public virtual string text { get => m_text; set => m_text = value ?? ""; }
-        public TMP_FontAsset font { get; set; }
         public float fontSize { get; set; } = 36f;
         public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
 

@@ -8,8 +8,6 @@ using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-
     public enum SystemLanguage
     {
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
@@ -22,10 +20,6 @@ namespace UnityEngine
     public static class Application
     {
         static string persistent;
-
-        /// <summary>The folder the game's assembly (and its Resources folder) lives in.</summary>
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
 
         /// <summary>A writable folder that exists: local app data/companyName/productName, or under /tmp;
         /// tests may point it elsewhere.</summary>
@@ -47,17 +41,6 @@ namespace UnityEngine
 
         public static string productName => "Game";
         public static string companyName => "DefaultCompany";
-        public static string version => "1.0";
-        public static string unityVersion => "2021.3.0f1";
-        public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
-        public static bool isFocused { get; set; } = true;
-        public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
-
-        public static RuntimePlatform platform =>
-            OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 
         /// <summary>From the current UI culture; English when the culture names no language.</summary>
         public static SystemLanguage systemLanguage
@@ -97,39 +80,17 @@ namespace UnityEngine
 
     public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
 
-    [Serializable]
-    public struct Resolution
-    {
-        public int width, height;
-        public int refreshRate;
-        public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
-    }
-
-    /// <summary>A 1920x1080 display; SetResolution and the full-screen setters store what they are given.</summary>
+    /// <summary>A 1920x1080 display; the full-screen setters store what they are given.</summary>
     public static class Screen
     {
-        static Resolution display = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
-
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static float dpi => 96f;
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
         public static bool fullScreen
         {
             get => fullScreenMode != FullScreenMode.Windowed;
             set { if (value != fullScreen) fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
         }
-        public static Resolution currentResolution => fullScreen ? new Resolution { width = width, height = height, refreshRate = display.refreshRate } : display;
-        public static Resolution[] resolutions => new[]
-        {
-            new Resolution { width = 1280, height = 720, refreshRate = 60 },
-            new Resolution { width = 1600, height = 900, refreshRate = 60 },
-            display
-        };
-
-        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
-        public static void SetResolution(int w, int h, bool full) => SetResolution(w, h, full ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
-        public static void SetResolution(int w, int h, bool full, int preferredRefreshRate) => SetResolution(w, h, full);
     }
 
     /// <summary>Preferences kept in memory, read from and written to PlayerPrefs.json in
@@ -170,15 +131,8 @@ namespace UnityEngine
         static T Get<T>(string key, T defaultValue) { lock (gate) return Prefs.TryGetValue(key, out var v) && v is T t ? t : defaultValue; }
         static void Set(string key, object value) { lock (gate) Prefs[key] = value; }
 
-        public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-        public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
-        public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
-        public static bool HasKey(string key) { lock (gate) return Prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (gate) Prefs.Remove(key); }
-        public static void DeleteAll() { lock (gate) Prefs.Clear(); }
 
         public static void Save()
         {

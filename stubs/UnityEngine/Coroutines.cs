@@ -48,20 +48,6 @@ namespace UnityEngine
         public override void Reset() { m_WaitUntil = -1; }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
-
     /// <summary>
     /// A running routine owned by a MonoBehaviour. Yielded values: null (next frame), WaitForSeconds,
     /// WaitForEndOfFrame, WaitForFixedUpdate, a nested IEnumerator (run inline, CustomYieldInstruction included),

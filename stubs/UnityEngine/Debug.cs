@@ -24,20 +24,10 @@ namespace UnityEngine
         }
 
         public static void Log(object message) => Write(LogType.Log, Text(message));
-        public static void Log(object message, Object context) => Write(LogType.Log, Text(message));
         public static void LogFormat(string format, params object[] args) => Write(LogType.Log, Format(format, args));
-        public static void LogFormat(Object context, string format, params object[] args) => Write(LogType.Log, Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, Text(message));
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, Text(message));
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, Text(message));
-        public static void LogError(object message, Object context) => Write(LogType.Error, Text(message));
         public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, Format(format, args));
-        public static void LogErrorFormat(Object context, string format, params object[] args) => Write(LogType.Error, Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception == null ? "Null" : exception.ToString());
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, Text(message)); }
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
         public static float realtimeSinceStartup => (float)s_Realtime;
         public static int frameCount { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get => s_TimeScale; set => s_TimeScale = Math.Max(0f, value); }
 
         internal static void Advance(float dt)
         {

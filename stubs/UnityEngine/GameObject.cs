@@ -19,7 +19,6 @@ namespace UnityEngine
         int m_Layer;
         string m_Tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }
         public GameObject(string name, params Type[] components)
         {
@@ -92,7 +91,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { foreach (var c in m_Components) if (c is T t) return t; return default; }
         public Component GetComponent(Type type) { foreach (var c in m_Components) if (type.IsInstanceOfType(c)) return c; return null; }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 
         public T[] GetComponents<T>()
         {
@@ -101,7 +99,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             var all = GetComponentsInChildren<T>(includeInactive);
@@ -121,18 +118,6 @@ namespace UnityEngine
             if (!includeInactive && !go.activeInHierarchy) return;
             foreach (var c in go.m_Components) if (c is T t) list.Add(t);
             foreach (var child in go.m_Transform.m_Children) Collect(child.m_GameObject, includeInactive, list);
-        }
-
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            for (var t = m_Transform; t is object; t = t.m_Parent)
-            {
-                if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
-                var c = t.m_GameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
         }
 
         /// <summary>Calls the named method on every MonoBehaviour of this object.</summary>
@@ -164,25 +149,6 @@ namespace UnityEngine
             if (!activeInHierarchy) return;
             SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
             foreach (var child in m_Transform.m_Children.ToArray()) child.m_GameObject.BroadcastMessage(methodName, parameter, options);
-        }
-
-        /// <summary>An active object by name, or by path ("a/b/c") from a root.</summary>
-        public static GameObject Find(string name)
-        {
-            if (string.IsNullOrEmpty(name)) return null;
-            foreach (var go in Lifecycle.s_Objects)
-            {
-                if (go.m_Destroyed || !go.activeInHierarchy) continue;
-                if (name.IndexOf('/') < 0) { if (go.m_Name == name) return go; continue; }
-                string path = name.TrimStart('/');
-                int i = path.IndexOf('/');
-                if (go.m_Transform.m_Parent is null && go.m_Name == path.Substring(0, i))
-                {
-                    var t = go.m_Transform.Find(path.Substring(i + 1));
-                    if (t is object && t.m_GameObject.activeInHierarchy) return t.m_GameObject;
-                }
-            }
-            return null;
         }
     }
 }

@@ -18,8 +18,6 @@ namespace UnityEngine
             set { var c = this as Component; if (c is object && c.m_GameObject is object) c.m_GameObject.m_Name = value ?? ""; else m_Name = value ?? ""; }
         }
 
-        public int GetInstanceID() => m_Id;
-
         static bool IsNull(Object o) => o is null || o.m_Destroyed;
 
         public static bool operator ==(Object x, Object y)

@@ -38,7 +38,6 @@ namespace UnityEngine
         }
 
         public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             var r = new ResourceRequest(path, type);
@@ -219,10 +218,8 @@ namespace UnityEngine
     {
         readonly byte[] m_Bytes;
 
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
-        public byte[] bytes => (byte[])m_Bytes.Clone();
         public string text
         {
             get

@@ -11,15 +11,12 @@ namespace UnityEngine.SceneManagement
     }
 
     /// <summary>Loading a scene in Single mode destroys every root object not kept by DontDestroyOnLoad and makes the
-    /// named scene the active one. LoadScene takes effect at the next frame; LoadSceneAsync over two frames.</summary>
+    /// named scene the active one. LoadSceneAsync takes effect over two frames.</summary>
     public static class SceneManager
     {
         internal static string s_Active = "";
 
         public static Scene GetActiveScene() => new Scene { m_Name = s_Active };
-
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Lifecycle.AddOperation(new SceneLoad(sceneName, mode, 1));
 
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)

@@ -38,7 +38,6 @@ namespace UnityEngine
             get => m_Parent is null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation;
             set => m_LocalRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         /// <summary>World scale, ignoring the skew that rotated parents would add.</summary>
         public Vector3 lossyScale => m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 
@@ -96,17 +95,13 @@ namespace UnityEngine
         }
 
         List<Transform> Siblings => m_Parent is object ? m_Parent.m_Children : Lifecycle.s_Roots;
-        public int GetSiblingIndex() => System.Math.Max(0, Siblings.IndexOf(this));
         public void SetSiblingIndex(int index)
         {
             var s = Siblings;
             if (!s.Remove(this)) return;
             s.Insert(System.Math.Max(0, System.Math.Min(index, s.Count)), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren() { foreach (var c in m_Children.ToArray()) c.SetParent(null, true); }
 
         /// <summary>True for this transform itself and for any descendant of p.</summary>
         public bool IsChildOf(Transform p)
@@ -114,34 +109,14 @@ namespace UnityEngine
             for (var t = this; t is object; t = t.m_Parent) if (ReferenceEquals(t, p)) return true;
             return false;
         }
-
-        /// <summary>A descendant by child name or by path ("a/b").</summary>
-        public Transform Find(string n)
-        {
-            var t = this;
-            foreach (var part in n.Split('/'))
-            {
-                if (part.Length == 0) continue;
-                Transform next = null;
-                foreach (var c in t.m_Children) if (c.m_GameObject.m_Name == part) { next = c; break; }
-                if (next is null) return null;
-                t = next;
-            }
-            return t;
-        }
     }
 
-    /// <summary>A Transform with a size and pivot for UI layout; anchoredPosition is the local x/y.</summary>
+    /// <summary>A Transform with a size and pivot for UI layout.</summary>
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
-        public Vector2 anchoredPosition
-        {
-            get { var p = localPosition; return new Vector2(p.x, p.y); }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
     }
 }

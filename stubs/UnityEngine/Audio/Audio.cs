@@ -24,17 +24,9 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public float pitch { get; set; } = 1f;
-        public bool mute { get; set; }
         public bool loop { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
         public bool isPlaying { get { return m_Playing || m_OneShots.Count > 0; } }
-
-        /// <summary>Playback position in seconds within the clip.</summary>
-        public float time
-        {
-            get { return m_Time; }
-            set { m_Time = clip != null ? Mathf.Clamp(value, 0f, clip.length) : 0f; }
-        }
 
         public void Play()
         {
@@ -89,6 +81,5 @@ namespace UnityEngine.Audio
 
     public class AudioMixerGroup : Object
     {
-        public AudioMixer audioMixer { get; set; }
     }
 }

@@ -3,18 +3,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class RuntimeAnimatorController : Object { }
-
     public struct AnimatorStateInfo
     {
         internal string m_Name;
-        public int fullPathHash { get { return Animator.StringToHash(m_Name ?? ""); } }
-        public int shortNameHash { get { return fullPathHash; } }
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
         public float speed { get; internal set; }
         public bool loop { get; internal set; }
-        public bool IsName(string name) { return name == m_Name || Animator.StringToHash(name) == fullPathHash; }
     }
 
     /// <summary>Scripts on the controller's states; OnStateEnter/OnStateExit run as the Animator's state changes.</summary>
@@ -36,7 +31,6 @@ namespace UnityEngine
         private AnimatorStateInfo m_State;
         private bool m_InState, m_Ticking;
 
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
         /// <summary>Length in seconds given to each state that is played.</summary>
         public float stateLength { get; set; } = 1f;
@@ -53,15 +47,6 @@ namespace UnityEngine
         }
 
         public void SetTrigger(string name) { m_Params[StringToHash(name)] = true; }
-        public void ResetTrigger(string name) { m_Params.Remove(StringToHash(name)); }
-        public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value; }
-        public bool GetBool(string name) { return m_Params.TryGetValue(StringToHash(name), out var v) && v is bool b && b; }
-        public void SetInteger(string name, int value) { m_Params[StringToHash(name)] = value; }
-        public int GetInteger(string name) { return m_Params.TryGetValue(StringToHash(name), out var v) && v is int i ? i : 0; }
-        public void SetFloat(string name, float value) { m_Params[StringToHash(name)] = value; }
-        public float GetFloat(string name) { return m_Params.TryGetValue(StringToHash(name), out var v) && v is float f ? f : 0f; }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return m_State; }
 
         public T GetBehaviour<T>() where T : StateMachineBehaviour
         {
@@ -122,9 +107,7 @@ namespace UnityEngine
         {
             internal ParticleSystem m_System;
             public bool enabled { get { return m_System.m_EmissionEnabled; } set { m_System.m_EmissionEnabled = value; } }
-            public int burstCount { get { return m_System.m_Bursts.Length; } }
             public void SetBursts(Burst[] bursts) { m_System.m_Bursts = (Burst[])bursts.Clone(); }
-            public Burst GetBurst(int index) { return m_System.m_Bursts[index]; }
         }
 
         private bool m_EmissionEnabled = true;
@@ -133,6 +116,5 @@ namespace UnityEngine
         public EmissionModule emission { get { return new EmissionModule { m_System = this }; } }
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
     }
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
         private readonly Dictionary<int, object> m_Props = new Dictionary<int, object>();
 
         public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
             shader = source.shader;
@@ -31,7 +30,6 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         private T Get<T>(int id, T fallback) { return m_Props.TryGetValue(id, out var v) && v is T t ? t : fallback; }
 
@@ -42,21 +40,14 @@ namespace UnityEngine
         public float GetFloat(int nameID) { return Get(nameID, 0f); }
         public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
         public void SetInt(int nameID, int value) { SetFloat(nameID, value); }
-        public void SetInt(string name, int value) { SetFloat(name, value); }
-        public int GetInt(int nameID) { return (int)GetFloat(nameID); }
-        public int GetInt(string name) { return GetInt(Shader.PropertyToID(name)); }
         public void SetColor(int nameID, Color value) { m_Props[nameID] = value; }
         public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
         public Color GetColor(int nameID) { return Get(nameID, Color.white); }
         public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
         public void SetVector(int nameID, Vector4 value) { m_Props[nameID] = value; }
         public void SetVector(string name, Vector4 value) { SetVector(Shader.PropertyToID(name), value); }
-        public Vector4 GetVector(int nameID) { return Get(nameID, Vector4.zero); }
-        public Vector4 GetVector(string name) { return GetVector(Shader.PropertyToID(name)); }
         public void SetTexture(int nameID, Texture value) { m_Props[nameID] = value; }
         public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }
-        public Texture GetTexture(int nameID) { return Get<Texture>(nameID, null); }
-        public Texture GetTexture(string name) { return GetTexture(Shader.PropertyToID(name)); }
     }
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
@@ -150,20 +141,8 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
-
-        /// <summary>pivot is normalized in the rect, as in Unity; the Sprite keeps it in pixels.</summary>
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-        {
-            return new Sprite
-            {
-                texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit,
-                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-            };
-        }
     }
 
     public class Font : Object { }

@@ -12,22 +12,13 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The legacy input state, set by the caller through SetMouseButton; a press made between frames
-    /// counts as "down" during the next frame. mousePosition is the current mouse's.
+    /// The legacy input state: the mouse buttons held (none unless one is set) and the current mouse's position.
     /// </summary>
     public static class Input
     {
         private static readonly HashSet<int> s_Held = new HashSet<int>();
-        private static readonly Dictionary<int, int> s_DownTick = new Dictionary<int, int>();
-
-        public static void SetMouseButton(int button, bool held)
-        {
-            if (held && s_Held.Add(button)) s_DownTick[button] = InputFrame.tick;
-            else if (!held) s_Held.Remove(button);
-        }
 
         public static bool GetMouseButton(int button) { return s_Held.Contains(button); }
-        public static bool GetMouseButtonDown(int button) { return s_DownTick.TryGetValue(button, out int t) && t == InputFrame.tick; }
 
         public static Vector3 mousePosition
         {

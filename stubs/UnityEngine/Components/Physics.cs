@@ -1,4 +1,4 @@
-// Plain stand-in for the Unity engine (colliders, Physics, Physics2D, Ray, LayerMask): not the engine itself.
+// Plain stand-in for the Unity engine (colliders, Physics, Ray, LayerMask): not the engine itself.
 // Colliders are axis-aligned boxes (rotation is ignored); queries go over the enabled colliders on active objects.
 using System.Collections.Generic;
 
@@ -18,7 +18,6 @@ namespace UnityEngine
         public Collider collider { get; set; }
         public Vector3 point { get; set; }
         public float distance { get; set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     /// <summary>
@@ -41,8 +40,6 @@ namespace UnityEngine
             s_Names.Add(layerName);
             return s_Names.Count - 1;
         }
-
-        public static string LayerToName(int layer) { return layer >= 0 && layer < s_Names.Count ? s_Names[layer] ?? "" : ""; }
     }
 
     internal static class ColliderRegistry<T> where T : Component
@@ -110,12 +107,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public Vector2 offset { get; set; }
         public virtual Bounds bounds { get { return new Bounds(transform.TransformPoint(offset), Vector3.zero); } }
-
-        public virtual bool OverlapPoint(Vector2 point)
-        {
-            var b = bounds;
-            return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
-        }
     }
 
     public class BoxCollider2D : Collider2D
@@ -151,18 +142,6 @@ namespace UnityEngine
             var hits = RaycastAll(ray, maxDistance, layerMask);
             hitInfo = hits.Length > 0 ? hits[0] : default;
             return hits.Length > 0;
-        }
-    }
-
-    public static class Physics2D
-    {
-        public const int DefaultRaycastLayers = ~(1 << 2);
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-        {
-            foreach (var c in ColliderRegistry<Collider2D>.Live(layerMask, x => x.enabled))
-                if (c.OverlapPoint(point)) return c;
-            return null;
         }
     }
 }

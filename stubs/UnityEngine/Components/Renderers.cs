@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         private Material m_Shared, m_Instance;
 
-        public bool enabled { get; set; } = true;
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
@@ -34,8 +33,6 @@ namespace UnityEngine
         }
     }
 
-    public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
-
     public class SpriteRenderer : Renderer
     {
         private Sprite m_Sprite;
@@ -48,12 +45,8 @@ namespace UnityEngine
         }
 
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
-        public SpriteDrawMode drawMode { get; set; }
         /// <summary>Drawn size in world units; setting the sprite resets it to the sprite's size.</summary>
         public Vector2 size { get { return m_Size; } set { m_Size = value; } }
-        public SpriteMaskInteraction maskInteraction { get; set; }
     }
 
     public class MeshRenderer : Renderer { }
@@ -77,12 +70,6 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-        public Vector3 GetPosition(int index) { return m_Positions[index]; }
-
-        public void SetPositions(Vector3[] positions)
-        {
-            System.Array.Copy(positions, m_Positions, Mathf.Min(positions.Length, m_Positions.Length));
-        }
 
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;

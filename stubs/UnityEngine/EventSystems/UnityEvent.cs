@@ -11,16 +11,12 @@ namespace UnityEngine.Events
     {
         internal readonly List<System.Delegate> listeners = new List<System.Delegate>();
         protected void Add(System.Delegate d) { if (d != null) listeners.Add(d); }
-        protected void Remove(System.Delegate d) { listeners.RemoveAll(x => x.Equals(d)); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         protected System.Delegate[] Snapshot() { return listeners.ToArray(); }
     }
 
     [System.Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
         public void Invoke() { foreach (UnityAction a in Snapshot()) a(); }
     }
 
@@ -28,7 +24,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Snapshot()) a(arg0); }
     }
 }

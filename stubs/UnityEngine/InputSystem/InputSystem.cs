@@ -89,12 +89,7 @@ namespace UnityEngine.InputSystem
             internal InputAction m_Action;
             internal InputActionPhase m_Phase;
             internal InputControl m_Control;
-            public InputAction action { get { return m_Action; } }
             public InputControl control { get { return m_Control; } }
-            public InputActionPhase phase { get { return m_Phase; } }
-            public bool started { get { return m_Phase == InputActionPhase.Started; } }
-            public bool performed { get { return m_Phase == InputActionPhase.Performed; } }
-            public bool canceled { get { return m_Phase == InputActionPhase.Canceled; } }
             public TValue ReadValue<TValue>() where TValue : struct { return m_Action.ReadValue<TValue>(); }
         }
 
@@ -223,7 +218,6 @@ namespace UnityEngine.InputSystem
         public string name { get; }
         public InputActionAsset asset { get; internal set; }
         private readonly List<InputAction> m_Actions = new List<InputAction>();
-        public IReadOnlyList<InputAction> actions { get { return m_Actions; } }
         public bool enabled { get; private set; }
 
         public InputAction AddAction(string name, InputActionType type = InputActionType.Value, string binding = null)
@@ -241,8 +235,6 @@ namespace UnityEngine.InputSystem
             return AddAction(actionNameOrId);
         }
 
-        public InputAction this[string actionNameOrId] { get { return FindAction(actionNameOrId, true); } }
-
         public void Enable() { enabled = true; foreach (var a in m_Actions) a.Enable(); }
         public void Disable() { enabled = false; foreach (var a in m_Actions) a.Disable(); }
     }
@@ -251,7 +243,6 @@ namespace UnityEngine.InputSystem
     public class InputActionAsset : ScriptableObject
     {
         private readonly List<InputActionMap> m_Maps = new List<InputActionMap>();
-        public IReadOnlyList<InputActionMap> actionMaps { get { return m_Maps; } }
         private bool m_Enabled;
 
         public InputActionMap AddActionMap(string name)
@@ -289,21 +280,7 @@ namespace UnityEngine.InputSystem
             set { m_Actions = value; m_CurrentActionMap = null; }
         }
 
-        public string defaultActionMap { get { return m_DefaultActionMap; } set { m_DefaultActionMap = value; } }
         public string currentControlScheme { get; private set; }
-
-        public InputActionMap currentActionMap
-        {
-            get { return m_CurrentActionMap; }
-            set
-            {
-                m_CurrentActionMap?.Disable();
-                m_CurrentActionMap = value;
-                if (isActiveAndEnabled) m_CurrentActionMap?.Enable();
-            }
-        }
-
-        public void SwitchCurrentActionMap(string mapNameOrId) { currentActionMap = actions.FindActionMap(mapNameOrId); }
 
         public bool SwitchCurrentControlScheme(string controlScheme, params InputDevice[] devices)
         {

@@ -33,15 +33,5 @@ namespace UnityEngine
                 return new Vector2((float)(Math.Cos(ang) * r), (float)(Math.Sin(ang) * r));
             }
         }
-
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                Vector3 p;
-                do p = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (p.sqrMagnitude > 1f);
-                return p;
-            }
-        }
     }
 }

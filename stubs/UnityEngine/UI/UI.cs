@@ -28,7 +28,6 @@ namespace UnityEngine.UI
 
     public class RawImage : MaskableGraphic
     {
-        public Texture texture { get; set; }
     }
 
     public class Selectable : UIBehaviour

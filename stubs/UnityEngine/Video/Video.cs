@@ -46,7 +46,6 @@ namespace UnityEngine.Video
             if (!m_Ticking) { m_Ticking = true; EngineLoop.Ticked += Tick; }
         }
 
-        public void Pause() { if (isPlaying) { isPlaying = false; isPaused = true; } }
         public void Stop() { isPlaying = false; isPaused = false; isPrepared = false; time = 0.0; }
 
         private void Tick()
