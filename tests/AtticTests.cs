@@ -106,9 +106,11 @@ public class AtticTests : GameTest
     [Fact]
     public void BackFromTheLobbyTheCachedRoomReturnsWithItsBubblesPlacedOnce()
     {
+        DressDialoguePopup();
         AtticRoomGroup room = EnterAttic();
         GameObject balloons = GetField<GameObject>(Attic, "_uiBalloonsRoot");
         InnLobbyView.Instance.ClickToPreparations();
+        GameTest.ReadDialogue();   // week 2's first visit to the lobby menu tells of it
         Assert.False(Attic.gameObject.activeSelf);
 
         InnLobbyView.Instance.GoBack();

@@ -12,7 +12,7 @@ public class LobbyTests : GameTest
     {
         LobbyOfWeek(2, r => { r.gold = 150; r.token_SEA = 3; r.token_MOU = 1; r.doubt_SEA = 30; r.doubt_MOU = 45; });
 
-        Assert.Equal("t01_week02", LobbyManager.Instance.CurWeekInitData.uName);
+        Assert.Equal("theme01_stage02", LobbyManager.Instance.CurWeekInitData.uName);
         Assert.Equal((150, 3, 1), (Status.CurGold, Status.CurTokenSea, Status.CurTokenMou));
         CampStatInLobby sea = Status.CampStatInLobby_Sea, mou = Status.CampStatInLobby_Mou;
         Assert.Equal((30, 45), (sea.CurDoubt, mou.CurDoubt));
@@ -29,8 +29,10 @@ public class LobbyTests : GameTest
     [Fact]
     public void PreparationsOpenTheLobbyMenuAndBackReturnsToTheAttic()
     {
+        DressDialoguePopup();
         InnLobbyView lobby = LobbyOfWeek(2);
         lobby.ClickToPreparations();
+        ReadDialogue();   // week 2's first visit to the lobby menu tells of it
         lobby.GoBack();
         Assert.False(lobby.lobbyUI.activeSelf || lobby.intermissionPreparingPopup.gameObject.activeSelf);
         Assert.True(InnAtticManager.Instance.gameObject.activeSelf);

@@ -24,7 +24,7 @@ public class NewGameTests : GameTest
         Assert.Equal(difficulty, RecordDataManager.Instance.GetCurDifficulty);
         Assert.All(record.themeProgressInfos, t => Assert.Equal(new[] { difficulty, difficulty, difficulty, difficulty }, t.diffcultiesEachWeek));
         Assert.Equal((1, 1, 1), (record.curThemeNum, RecordDataManager.Instance.CurWeekNum, RecordDataManager.Instance.CurStageNum));
-        Assert.Equal("t01_week01", RecordDataManager.Instance.CurWeekCode);
+        Assert.Equal("theme01_stage01", RecordDataManager.Instance.CurWeekCode);
         Assert.Equal(DIConstants.CurVerInfoM, record.curVerInfo);
         Assert.False(record.isNewGame);
         Assert.True(ES3.KeyExists("mainData00", DIConstants.SaveFilePath), "the lobby's autosave did not write slot 0");
@@ -58,6 +58,6 @@ public class NewGameTests : GameTest
         RunUntil(() => ViewLoader.Instance.CurrentViewType != ViewType.TitleView, "the title did not leave", 600);
         Assert.Equal(first, ViewLoader.Instance.CurrentViewType);
         Assert.Equal(stage, RecordDataManager.Instance.CurStageNum);
-        Assert.Equal($"t01_week0{stage}", RecordDataManager.Instance.CurWeekCode);
+        Assert.Equal($"theme01_stage0{stage}", RecordDataManager.Instance.CurWeekCode);
     }
 }

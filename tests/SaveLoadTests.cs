@@ -52,7 +52,7 @@ public class SaveLoadTests : GameTest
         EnterLobbyScene();
         RecordData loaded = RecordDataManager.Instance.RecordData;
         Assert.NotSame(saved, loaded);
-        Assert.Equal((DifficultyType.HARD, 1, "t01_week01"), (loaded.curDifficulty, loaded.CurStageNum, loaded.CurWeekCode));
+        Assert.Equal((DifficultyType.HARD, 1, "theme01_stage01"), (loaded.curDifficulty, loaded.CurStageNum, loaded.CurWeekCode));
         Assert.Equal(names, loaded.characters.Select(c => c.UName));
         Assert.Equal(spaces, loaded.purchaseInfoOnSpaces);
         Assert.Equal(gold, loaded.gold);
@@ -143,7 +143,7 @@ public class SaveLoadTests : GameTest
         Assert.Null(RecordDataManager.Instance.RecordData);
         title.PopupContinue();
         TopPopup<OkCancelPopup>().Ok();
-        Assert.Equal(("t01_week01", DifficultyType.NORMAL), (RecordDataManager.Instance.CurWeekCode, RecordDataManager.Instance.GetCurDifficulty));
+        Assert.Equal(("theme01_stage01", DifficultyType.NORMAL), (RecordDataManager.Instance.CurWeekCode, RecordDataManager.Instance.GetCurDifficulty));
         RunUntil(() => ViewLoader.Instance.CurrentViewType == ViewType.StageView, "the stage did not load", 600);
     }
 
