@@ -85,4 +85,35 @@ public class EpilogueTests : GameTest
         Press("Cancel");
         Assert.False(UIRulebook.Instance.IsOpened);
     }
+
+    /// <summary>The last month's fourth week (theme 6, started from the title's week field) played to its end and
+    /// passed on from the week's result: the month's result closes on the epilogue, not on a next month's prologue.</summary>
+    [Fact]
+    public void TheLastMonthsResultLeadsToTheEpilogue()
+    {
+        DressWeekOfGuests();
+        DressSkillDock();
+        DressBattle();
+        DressTurnResult();
+        // Prefab content: an arrival's thumbnail; the month result's three character pictures, two reward icons, its
+        // income bar's two goal tips and its goal stickers (two rows of ten, three rank lines and tips).
+        Carry<ArrivalCharacterThumb>("Prefabs/UI/Common/UICharacterThumbForArrival");
+        var month = Resources.Load<MonthlyResultView>("Prefabs/UI/Views/MonthlyResultView");
+        Fill<UIShowToolip>(GetField<UIMonthIncomeSlider>(month, "_monthIncomeSlider"), "_earnGoldTooltip", 2);
+        Fill<SpriteRenderer>(month, "_charactersSeq", 3);
+        Fill<UIHappeningEffectIcon>(month, "_monthlyRewardsIcon", 2);
+        var stickers = GetField<UIMGoalStickerList>(month, "_objStickers");
+        Fill<UIMGoalSticker>(stickers, "_mGoalStickers", 20);
+        Fill<GameObject>(stickers, "_objLineRanks", 3);
+        Fill<UIShowToolip>(stickers, "_rankTooltips", 3);
+        EnterStage(24);
+        Assert.Equal((6, "theme06_stage04"), (RecordDataManager.Instance.CurThemeNum, RecordDataManager.Instance.CurWeekCode));
+        PlayUntil(() => PlayerAnswers() && (GameResultPopup.Instance.IsOpened || GameOverPopup.Instance.IsOpened), "the week did not end", 60 * 1500);
+        GameResultPopup.Instance.ClickToNext();
+        RunUntil(() => Entered(ViewType.MonthlyResultView), "the monthly result did not load", 600);
+
+        ((MonthlyResultView)ViewLoader.Instance.CurrentViewBase).ClickButtonClose();
+        RunUntil(() => Entered(ViewType.EpilogueView), "the epilogue did not load", 600);
+        Assert.Equal(6, RecordDataManager.Instance.CurThemeNum);
+    }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 public abstract partial class GameTest
@@ -32,5 +33,19 @@ public abstract partial class GameTest
             if (DialogueManager.isActive) DialoguePortraitPopup.Instance.Interact();
             return done();
         }, what, maxFrames);
+    }
+
+    /// <summary>What PlayUntil leaves to the player: a battle fought (no skill) once its window is ready, and a
+    /// happening at its last turn given its free choice. Always true.</summary>
+    protected static bool PlayerAnswers()
+    {
+        if (PhaseManager.Instance.CurrentType == PhaseType.Battle && BattleWindow.Instance.IsOpen && !PhaseManager.Instance.CurrentPhase.HasExecuted)
+        {
+            BattleWindow.Instance.SetReady();
+            FightBattle();
+        }
+        HappeningCase due = HappeningCaseManager.Instance.DrawnHpnCases.Find(x => x.State == HpnCaseState.NORMAL && x.RemainedTurn == 0);
+        due?.Reserve(due.HpnWhenCoped.Single(x => !x.HasCost));
+        return true;
     }
 }

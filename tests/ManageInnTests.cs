@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -79,5 +80,42 @@ public class ManageInnTests : GameTest
         cafe.BuyInnTile();
         Assert.Equal((1, 1), cafe.GetTierAndLevelOfSet);
         Assert.Null(cafe.PurchasableFacilTile);
+    }
+
+    /// <summary>Scene content the placeholder lacks: the board's three token labels (sea, mountain, all), which a
+    /// purchase or refund through InnTileManager and LobbyManager refreshes.</summary>
+    static void DressTokenLabels() =>
+        Fill<UILabel>(Resources.Load<InnLobbyView>("Prefabs/UI/Views/InnLobbyView").manageInn, "_labelTokenNum", 3);
+
+    [Fact]
+    public void FromMonthTwoAnOwnedTileIsUpgradedToItsNextLevelForItsCampTokens()
+    {
+        DressTokenLabels();
+        LobbyOfWeek(6);
+        TileSpace cafe = Space(0, CampType.SEASIDE);
+        FacilTile next = cafe.PurchasableFacilTile;
+        Assert.Equal("cafeS_lv2", next.UName);
+        int tokens = LobbyManager.Instance.InnStatus.CurTokenSea;
+
+        InnTileManager.Instance.BuyFacilityTileInHand(next);
+        Assert.Equal((1, 2), cafe.GetTierAndLevelOfSet);
+        Assert.Same(next, cafe.CurSetFacilTile);
+        Assert.Equal(tokens - 2, LobbyManager.Instance.InnStatus.CurTokenSea);
+        Assert.Null(cafe.PurchasableFacilTile);   // the third level waits for week 10
+    }
+
+    [Fact]
+    public void InMonthFiveTheDormitoriesCloseAndTheirLevelsTokensComeBack()
+    {
+        DressTokenLabels();
+        int sea = 0, mou = 0;
+        LobbyOfWeek(18, r =>
+        {
+            (sea, mou) = (r.token_SEA, r.token_MOU);
+            r.purchaseInfoOnSpaces["tileLocSea13"] = (2, 2);   // bought last month, to its second level
+        });
+        Assert.Equal((sea + 2 + 2, mou), (LobbyManager.Instance.InnStatus.CurTokenSea, LobbyManager.Instance.InnStatus.CurTokenMou));
+        Assert.Equal((0, 0), ((int)RecordDataManager.Instance.PurchaseInfoOnSpaces["tileLocSea13"].Item1, (int)RecordDataManager.Instance.PurchaseInfoOnSpaces["tileLocSea13"].Item2));
+        Assert.Equal(0, Space(13, CampType.SEASIDE).OwnedStep);
     }
 }

@@ -30,20 +30,6 @@ public class MonthlyGoalTests : GameTest
         Assert.Equal(UIMgState.ALWAYS, Goal("mg_clear_chap").CurUImGoalState);
     }
 
-    /// <summary>What PlayUntil leaves to the player: a battle fought (no skill) once its window is ready, and a
-    /// happening at its last turn given its free choice. Always true.</summary>
-    static bool PlayerAnswers()
-    {
-        if (PhaseManager.Instance.CurrentType == PhaseType.Battle && BattleWindow.Instance.IsOpen && !PhaseManager.Instance.CurrentPhase.HasExecuted)
-        {
-            BattleWindow.Instance.SetReady();
-            FightBattle();
-        }
-        HappeningCase due = HappeningCaseManager.Instance.DrawnHpnCases.Find(x => x.State == HpnCaseState.NORMAL && x.RemainedTurn == 0);
-        due?.Reserve(due.HpnWhenCoped.Single(x => !x.HasCost));
-        return true;
-    }
-
     /// <summary>Week 4 played to its end (battles fought, its happening coped), then passed on with the week result's
     /// next button (the shipped week's guests fall short of its quest, so the week itself ends in a game over): the
     /// goals are judged (the month cleared; visits short of 15 fail; the gold goal keeps its verdict), the rank is the
