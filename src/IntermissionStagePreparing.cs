@@ -26,6 +26,12 @@ public class IntermissionStagePreparing : MonoBehaviour
         _dev_menu.SetActive(false);
     }
 
+    // The lobby shows this popup with its other UIs (InnLobbyView.SetActiveLobbyUIs), not only through OpenWindow.
+    private void OnEnable()
+    {
+        _weekCode = RecordDataManager.Instance.CurWeekCode;
+    }
+
     public void OpenWindow(Action callbackClose)
     {
         // Opening while already active is ignored, so the close callback and blur are not set a
@@ -37,8 +43,6 @@ public class IntermissionStagePreparing : MonoBehaviour
 
         if (!_isInit)
             Init();
-
-        _weekCode = RecordDataManager.Instance.CurWeekCode;
 
         // When an entry dialogue starts, the start button stays disabled until that dialogue
         // closes.

@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 /// <summary>Job 4: the lobby's week: both camps' status from the record, the lobby menu, leaving for the stage.</summary>
@@ -19,9 +20,9 @@ public class LobbyTests : GameTest
         Assert.Equal(DIConstants.DefaultDoubtMAX + mou.FameInfos.GetBonusDoubtMaxValue, mou.CurMaxDoubt);
         Assert.Equal(RecordDataManager.Instance.RecordData.fame_SEA, sea.CurFameValue);
         Assert.Equal(new[] { "roomS_lv1" }, sea.RoomTiles.Select(t => t.UName));
-        Assert.Equal(new[] { "cafeS_lv1" }, sea.FacilTiles.Select(t => t.UName));
+        Assert.Equal(new[] { "cafeS_Normal_lv1" }, sea.FacilTiles.Select(t => t.UName));
         Assert.Equal(new[] { "roomM_lv1" }, mou.RoomTiles.Select(t => t.UName));
-        Assert.Equal(new[] { "cafeM_lv1" }, mou.FacilTiles.Select(t => t.UName));
+        Assert.Equal(new[] { "cafeM_Normal_lv1" }, mou.FacilTiles.Select(t => t.UName));
         Assert.False(RecordDataManager.Instance.RecordData.isNewGame);
         Assert.Equal((150, 2), (Saved(0).gold, Saved(0).curThemeInfo.WeeklyNum));
     }
@@ -87,8 +88,25 @@ public class LobbyTests : GameTest
         LobbyManager.Instance.InitForLoadWeek();
 
         tavern = InnTileManager.Instance.FindTileSpaceForUIInnBoard(1, CampType.SEASIDE);
-        Assert.Equal("tavernS_lv1", tavern.CurSetFacilTile?.UName);
+        Assert.Equal("tavernS_Normal_lv1", tavern.CurSetFacilTile?.UName);
         Assert.True(tavern.IsRefundable);
-        Assert.Contains(Status.CampStatInLobby_Sea.FacilTiles, t => t.UName == "tavernS_lv1");
+        Assert.Contains(Status.CampStatInLobby_Sea.FacilTiles, t => t.UName == "tavernS_Normal_lv1");
+    }
+
+    /// <summary>Week 2's tutorial: before the manage view has told of the two tiles to buy, starting the week only plays
+    /// its reminder, and the lobby stays. Scene content the placeholder lacks: the preparing popup's two dev toggles.</summary>
+    [Fact]
+    public void WeekTwosStartIsHeldByItsTutorialsReminder()
+    {
+        DressDialoguePopup();
+        Fill<UIToggle>(Resources.Load<InnLobbyView>("Prefabs/UI/Views/InnLobbyView").intermissionPreparingPopup, "_toggleActivePossibleUniqueAdv", 2);
+        InnLobbyView lobby = LobbyOfWeek(2);
+        lobby.ClickToPreparations();
+        ReadDialogue();   // the lobby menu's own
+        lobby.intermissionPreparingPopup.EnterGame();
+        Assert.Equal(new[] { "TBL_DIAG_W02_LOBBY_02" }, ReadDialogue());
+        EngineLoop.Run(60);
+        Assert.Equal(ViewType.InnLobbyView, ViewLoader.Instance.CurrentViewType);
+        Assert.Equal("InnLobby", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 }

@@ -31,9 +31,9 @@ public class ManageInnTests : GameTest
         FacilTile tavern = Buy(Space(1, CampType.SEASIDE));
         FacilTile fountain = Buy(Space(12, CampType.MOUNTAIN));
         LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.RefreshFacilTilesList();
-        Assert.Equal(new[] { "cafeM_lv1", "fountainM_lv1" }, LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.FacilTiles.Select(t => t.UName));
+        Assert.Equal(new[] { "cafeM_Normal_lv1", "fountainM_Normal_lv1" }, LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.FacilTiles.Select(t => t.UName));
         Assert.Same(tavern, Space(1, CampType.SEASIDE).CurSetFacilTile);
-        Assert.True(InnTileManager.Instance.IsOwnedOrBought("tavernS_lv1") && InnTileManager.Instance.HasRefundableTileInLobby);
+        Assert.True(InnTileManager.Instance.IsOwnedOrBought("tavernS_Normal_lv1") && InnTileManager.Instance.HasRefundableTileInLobby);
 
         Space(12, CampType.MOUNTAIN).RefundInnTile();
         fountain.ReturnTileToHand();
@@ -74,7 +74,7 @@ public class ManageInnTests : GameTest
     {
         LobbyOfWeek(week);
         Assert.Equal(fountainOpen, Space(12, CampType.SEASIDE).HasPurchasableThisWeek);
-        Assert.Equal(fountainOpen, InnTileManager.Instance.GetNewUnlockedFacilTiles(CampType.SEASIDE).Any(t => t.UName == "fountainS_lv1"));
+        Assert.Equal(fountainOpen, InnTileManager.Instance.GetNewUnlockedFacilTiles(CampType.SEASIDE).Any(t => t.UName == "fountainS_Normal_lv1"));
 
         TileSpace cafe = Space(0, CampType.SEASIDE);
         cafe.BuyInnTile();
@@ -94,7 +94,7 @@ public class ManageInnTests : GameTest
         LobbyOfWeek(6);
         TileSpace cafe = Space(0, CampType.SEASIDE);
         FacilTile next = cafe.PurchasableFacilTile;
-        Assert.Equal("cafeS_lv2", next.UName);
+        Assert.Equal("cafeS_Normal_lv2", next.UName);
         int tokens = LobbyManager.Instance.InnStatus.CurTokenSea;
 
         InnTileManager.Instance.BuyFacilityTileInHand(next);
