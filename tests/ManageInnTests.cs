@@ -3,10 +3,12 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 5: managing the inn: tiles bought and refunded on the board's spaces, the board's totals, the weeks' openings.
+/// Job 5: managing the inn: tiles bought and refunded on the board's spaces, the board's totals, the weeks' openings,
+/// upgrades from month 2, the dormitories closed in month 5.
 /// A purchase or refund through InnTileManager ends in UIManageInn.UpdateTokenNumbers, which needs the three token
 /// labels of the scene; with the one label of the placeholder it stops there, so purchases are made one step below,
-/// on the tile space, as InnTileManager.BuyFacilityTileInHand does after its token refresh (level-1 tiles cost no tokens).
+/// on the tile space, as InnTileManager.BuyFacilityTileInHand does after its token refresh (level-1 tiles cost no tokens),
+/// or the labels are dressed (DressTokenLabels) where tokens are spent or given back.
 /// </summary>
 public class ManageInnTests : GameTest
 {
@@ -87,6 +89,7 @@ public class ManageInnTests : GameTest
     static void DressTokenLabels() =>
         Fill<UILabel>(Resources.Load<InnLobbyView>("Prefabs/UI/Views/InnLobbyView").manageInn, "_labelTokenNum", 3);
 
+    /// <summary>From month 2 a tile owned at level 1 takes its next level (the tile's next uid) for its camp tokens.</summary>
     [Fact]
     public void FromMonthTwoAnOwnedTileIsUpgradedToItsNextLevelForItsCampTokens()
     {
@@ -104,6 +107,8 @@ public class ManageInnTests : GameTest
         Assert.Null(cafe.PurchasableFacilTile);   // the third level waits for week 10
     }
 
+    /// <summary>From month 5 the rooms are split out of the dormitories: a week's lobby closes them and gives back
+    /// the camp tokens of the levels owned.</summary>
     [Fact]
     public void InMonthFiveTheDormitoriesCloseAndTheirLevelsTokensComeBack()
     {
@@ -115,7 +120,8 @@ public class ManageInnTests : GameTest
             r.purchaseInfoOnSpaces["tileLocSea13"] = (2, 2);   // bought last month, to its second level
         });
         Assert.Equal((sea + 2 + 2, mou), (LobbyManager.Instance.InnStatus.CurTokenSea, LobbyManager.Instance.InnStatus.CurTokenMou));
-        Assert.Equal((0, 0), ((int)RecordDataManager.Instance.PurchaseInfoOnSpaces["tileLocSea13"].Item1, (int)RecordDataManager.Instance.PurchaseInfoOnSpaces["tileLocSea13"].Item2));
+        var record = RecordDataManager.Instance.PurchaseInfoOnSpaces["tileLocSea13"];
+        Assert.Equal((0, 0), ((int)record.Item1, (int)record.Item2));
         Assert.Equal(0, Space(13, CampType.SEASIDE).OwnedStep);
     }
 }
