@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 /// <summary>Job 4: the lobby's week: both camps' status from the record and on the lobby's labels, the lobby menu and its
@@ -11,22 +12,22 @@ public class LobbyTests : GameTest
     [Fact]
     public void NewWeekBuildsBothCampsFromTheRecordAndAutosaves()
     {
-        InnLobbyView lobby = LobbyOfWeek(2, r => { r.gold = 150; r.token_SEA = 3; r.token_MOU = 1; r.doubt_SEA = 30; r.doubt_MOU = 45; });
+        InnLobbyView lobby = LobbyOfWeek(3, r => { r.gold = 150; r.token_SEA = 3; r.token_MOU = 1; r.doubt_SEA = 30; r.doubt_MOU = 45; });
 
-        Assert.Equal("t01_week02", LobbyManager.Instance.CurWeekInitData.uName);
+        Assert.Equal("theme01_stage03", LobbyManager.Instance.CurWeekInitData.uName);
         Assert.Equal((150, 3, 1), (Status.CurGold, Status.CurTokenSea, Status.CurTokenMou));
         CampStatInLobby sea = Status.CampStatInLobby_Sea, mou = Status.CampStatInLobby_Mou;
         Assert.Equal((30, 45), (sea.CurDoubt, mou.CurDoubt));
         Assert.Equal(DIConstants.DefaultDoubtMAX + mou.FameInfos.GetBonusDoubtMaxValue, mou.CurMaxDoubt);
         Assert.Equal(RecordDataManager.Instance.RecordData.fame_SEA, sea.CurFameValue);
         Assert.Equal(new[] { "roomS_lv1" }, sea.RoomTiles.Select(t => t.UName));
-        Assert.Equal(new[] { "cafeS_lv1" }, sea.FacilTiles.Select(t => t.UName));
+        Assert.Equal(new[] { "cafeS_Normal_lv1" }, sea.FacilTiles.Select(t => t.UName));
         Assert.Equal(new[] { "roomM_lv1" }, mou.RoomTiles.Select(t => t.UName));
-        Assert.Equal(new[] { "cafeM_lv1" }, mou.FacilTiles.Select(t => t.UName));
+        Assert.Equal(new[] { "cafeM_Normal_lv1" }, mou.FacilTiles.Select(t => t.UName));
         Assert.Equal("150", GetField<UILabel>(lobby, "_text_totalGold").text);
         Assert.Equal($"45 / {mou.CurMaxDoubt}", GetField<UILabel[]>(lobby, "_labelDoubts")[1].GetComponent<UIShowToolip>().tooltipDesc);
         Assert.False(RecordDataManager.Instance.RecordData.isNewGame);
-        Assert.Equal((150, 2), (Saved(0).gold, Saved(0).curThemeInfo.WeeklyNum));
+        Assert.Equal((150, 3), (Saved(0).gold, Saved(0).curThemeInfo.WeeklyNum));
     }
 
     [Fact]
@@ -34,6 +35,7 @@ public class LobbyTests : GameTest
     {
         InnLobbyView lobby = LobbyOfWeek(2);
         Press("Execute");   // in the attic, as the preparations button
+        ReadDialogue();   // week 2's first visit to the lobby menu tells of it
         Assert.True(lobby.lobbyUI.activeSelf);
         lobby.GoBack();
         Assert.False(lobby.lobbyUI.activeSelf || lobby.intermissionPreparingPopup.gameObject.activeSelf);
@@ -97,8 +99,23 @@ public class LobbyTests : GameTest
         LobbyManager.Instance.InitForLoadWeek();
 
         tavern = InnTileManager.Instance.FindTileSpaceForUIInnBoard(1, CampType.SEASIDE);
-        Assert.Equal("tavernS_lv1", tavern.CurSetFacilTile?.UName);
+        Assert.Equal("tavernS_Normal_lv1", tavern.CurSetFacilTile?.UName);
         Assert.True(tavern.IsRefundable);
-        Assert.Contains(Status.CampStatInLobby_Sea.FacilTiles, t => t.UName == "tavernS_lv1");
+        Assert.Contains(Status.CampStatInLobby_Sea.FacilTiles, t => t.UName == "tavernS_Normal_lv1");
+    }
+
+    /// <summary>Week 2's tutorial: before the manage view has told of the two tiles to buy, starting the week only plays
+    /// its reminder, and the lobby stays. </summary>
+    [Fact]
+    public void WeekTwosStartIsHeldByItsTutorialsReminder()
+    {
+        InnLobbyView lobby = LobbyOfWeek(2);
+        lobby.ClickToPreparations();
+        ReadDialogue();   // the lobby menu's own
+        lobby.intermissionPreparingPopup.EnterGame();
+        Assert.Equal(new[] { "TBL_DIAG_W02_LOBBY_02" }, ReadDialogue());
+        EngineLoop.Run(60);
+        Assert.Equal(ViewType.InnLobbyView, ViewLoader.Instance.CurrentViewType);
+        Assert.Equal("InnLobby", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 }

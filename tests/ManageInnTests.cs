@@ -3,7 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 5: managing the inn: tiles bought and refunded on the board's spaces, the board's totals, the weeks' openings.</summary>
+/// <summary>Job 5: managing the inn: tiles bought and refunded on the board's spaces, the board's totals, the weeks' openings,
+/// upgrades from month 2, the dormitories closed in month 5.</summary>
 public class ManageInnTests : GameTest
 {
     static TileSpace Space(int pos, CampType camp) => InnTileManager.Instance.FindTileSpaceForUIInnBoard(pos, camp);
@@ -32,16 +33,16 @@ public class ManageInnTests : GameTest
     [Fact]
     public void FacilitiesAreBoughtAndRefundedOnTheBoardAndOnlyThisWeeksAreRefundable()
     {
-        InnLobbyView lobby = LobbyOfWeek(2);
+        InnLobbyView lobby = LobbyOfWeek(4);
         Assert.True(InnTileManager.Instance.HasPurchasableTileInLobby);
         Assert.False(InnTileManager.Instance.HasRefundableTileInLobby);
         lobby.ShowManageInnMenu();
 
         FacilTile tavern = Buy(1, CampType.SEASIDE);
         FacilTile fountain = Buy(12, CampType.MOUNTAIN);
-        Assert.Equal(new[] { "cafeM_lv1", "fountainM_lv1" }, LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.FacilTiles.Select(t => t.UName));
+        Assert.Equal(new[] { "cafeM_Normal_lv1", "fountainM_Normal_lv1" }, LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.FacilTiles.Select(t => t.UName));
         Assert.Same(tavern, Space(1, CampType.SEASIDE).CurSetFacilTile);
-        Assert.True(InnTileManager.Instance.IsOwnedOrBought("tavernS_lv1") && PressTile(1, CampType.SEASIDE).IsAvailableToRefund);
+        Assert.True(InnTileManager.Instance.IsOwnedOrBought("tavernS_Normal_lv1") && PressTile(1, CampType.SEASIDE).IsAvailableToRefund);
 
         PressTile(12, CampType.MOUNTAIN).ClickRefundButton();
         Assert.Null(Space(12, CampType.MOUNTAIN).CurSetFacilTile);
@@ -87,11 +88,45 @@ public class ManageInnTests : GameTest
     {
         LobbyOfWeek(week);
         Assert.Equal(fountainOpen, Space(12, CampType.SEASIDE).HasPurchasableThisWeek);
-        Assert.Equal(fountainOpen, InnTileManager.Instance.GetNewUnlockedFacilTiles(CampType.SEASIDE).Any(t => t.UName == "fountainS_lv1"));
+        Assert.Equal(fountainOpen, InnTileManager.Instance.GetNewUnlockedFacilTiles(CampType.SEASIDE).Any(t => t.UName == "fountainS_Normal_lv1"));
 
         TileSpace cafe = Space(0, CampType.SEASIDE);
         cafe.BuyInnTile();
         Assert.Equal((1, 1), cafe.GetTierAndLevelOfSet);
         Assert.Null(cafe.PurchasableFacilTile);
+    }
+
+    /// <summary>From month 2 a tile owned at level 1 takes its next level (the tile's next uid) for its camp tokens.</summary>
+    [Fact]
+    public void FromMonthTwoAnOwnedTileIsUpgradedToItsNextLevelForItsCampTokens()
+    {
+        LobbyOfWeek(6);
+        TileSpace cafe = Space(0, CampType.SEASIDE);
+        FacilTile next = cafe.PurchasableFacilTile;
+        Assert.Equal("cafeS_Normal_lv2", next.UName);
+        int tokens = LobbyManager.Instance.InnStatus.CurTokenSea;
+
+        InnTileManager.Instance.BuyFacilityTileInHand(next);
+        Assert.Equal((1, 2), cafe.GetTierAndLevelOfSet);
+        Assert.Same(next, cafe.CurSetFacilTile);
+        Assert.Equal(tokens - 2, LobbyManager.Instance.InnStatus.CurTokenSea);
+        Assert.Null(cafe.PurchasableFacilTile);   // the third level waits for week 10
+    }
+
+    /// <summary>From month 5 the rooms are split out of the dormitories: a week's lobby closes them and gives back
+    /// the camp tokens of the levels owned.</summary>
+    [Fact]
+    public void InMonthFiveTheDormitoriesCloseAndTheirLevelsTokensComeBack()
+    {
+        int sea = 0, mou = 0;
+        LobbyOfWeek(18, r =>
+        {
+            (sea, mou) = (r.token_SEA, r.token_MOU);
+            r.purchaseInfoOnSpaces["tileLocSea13"] = (2, 2);   // bought last month, to its second level
+        });
+        Assert.Equal((sea + 2 + 2, mou), (LobbyManager.Instance.InnStatus.CurTokenSea, LobbyManager.Instance.InnStatus.CurTokenMou));
+        var record = RecordDataManager.Instance.PurchaseInfoOnSpaces["tileLocSea13"];
+        Assert.Equal((0, 0), ((int)record.Item1, (int)record.Item2));
+        Assert.Equal(0, Space(13, CampType.SEASIDE).OwnedStep);
     }
 }
