@@ -42,4 +42,19 @@ public class MoveSkillTests : GameTest
         Assert.DoesNotContain(slowed.ActionController.SupFXsOnUnit, f => f.SupType == SupportType.U_SPEED_DOWN);
         Assert.Equal(power, slowed.CurMovPower);
     }
+
+    /// <summary>Rain (week 3's second day) lays a muddy road: on its first rainy turn a weather skill stands on one normal
+    /// row's skill tile, and its move-cost effect makes that row cost a step more, for immune visitors too.</summary>
+    [Fact]
+    public void RainLaysAMuddyRoadThatCostsAStepMore()
+    {
+        EnterStage(3);
+        PlayUntil(() => WeatherManager.Instance.WeatherTypeOnThisTurn == WeatherType.RAINY && PhaseManager.Instance.CurrentType == PhaseType.Move,
+            "no rainy turn came", 60 * 300);
+        var tiles = StageManager.Instance.skillTileMap.AdvSkillTiles.Concat(StageManager.Instance.skillTileMap.PilSkillTiles);
+        SkillTile mud = tiles.Single(t => t.RefSkillOnTile != null);
+        Assert.Equal(("mSkill_Wea_MuddyRoad", SkillGeneratorType.Weather), (mud.RefSkillOnTile.UName, mud.RefSkillOnTile.GeneratorType));
+        Assert.Equal(UsableTileType.NormalTile, mud.SkillTileType);
+        Assert.Equal((2, 2), (mud.MoveCost(false), mud.MoveCost(true)));
+    }
 }
