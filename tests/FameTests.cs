@@ -15,7 +15,7 @@ public class FameTests : GameTest
 
     /// <summary>A save whose mountain lodge holds 99 fame, one short of its wood tier's visitor bonus (50% of 200):
     /// week 4's first day's guest brings the lodge fame that the night's checkout adds, and the next turn's setup unlocks
-    /// the bonus (10% of the week's arrivals visit, up to rare ones) and shows it in the fame popup, which closes
+    /// the bonus (the week's drawn arrivals visit, unique ones too) and shows it in the fame popup, which closes
     /// only once shown (Next pressed at once does nothing) and then lets the turn go on; the seaside camp, short of
     /// its bonus, shows nothing.</summary>
     [Fact]
@@ -25,15 +25,15 @@ public class FameTests : GameTest
         DressFamePopup();
         EnterStage(4, r => r.fame_MOU = 99);
         Assert.Equal((99, FameTier.WOOD), (Mountain.CurFameValue, Mountain.CurFameTier));
-        Assert.Equal(((sbyte)0, (sbyte)0), Mountain.FameInfos.GetBaseDataForSpawnVisitor);
+        Assert.Equal(((sbyte)100, (sbyte)1), Mountain.FameInfos.GetBaseDataForSpawnVisitor);
 
         PlayUntil(() => InnCheckoutPopup.Instance.IsOpened, "the night's checkout did not show", 60 * 60);
         int fame = Mountain.CalculateCampStatsVarInAllDay().fVarSum;
         Assert.True(fame > 0);
         PlayUntil(() => FameInfoPopup.Instance.IsOpened, "the fame popup did not show", 60 * 30);
         Assert.Equal((5, 99 + fame), (StageManager.Instance.TurnCount, Mountain.CurFameValue));
-        Assert.Equal(((sbyte)10, (sbyte)1), Mountain.FameInfos.GetBaseDataForSpawnVisitor);
-        Assert.Equal(((sbyte)0, (sbyte)0), InnManagerOnStage.Instance.CampStat_Sea.FameInfos.GetBaseDataForSpawnVisitor);
+        Assert.Equal(((sbyte)100, (sbyte)2), Mountain.FameInfos.GetBaseDataForSpawnVisitor);
+        Assert.Equal(((sbyte)100, (sbyte)1), InnManagerOnStage.Instance.CampStat_Sea.FameInfos.GetBaseDataForSpawnVisitor);
         Assert.Equal((99 + fame).ToString(), GetField<UILabel>(FameInfoPopup.Instance, "_lableCurrentFame").text);
         Assert.Equal(PhaseType.SetupTurn, PhaseManager.Instance.CurrentType);
 
@@ -56,7 +56,7 @@ public class FameTests : GameTest
         DressFamePopup();
         EnterStage(4, r => r.fame_MOU = 219);
         Assert.Equal((219, FameTier.WOOD), (Mountain.CurFameValue, Mountain.CurFameTier));
-        Assert.Equal(((sbyte)10, (sbyte)1), Mountain.FameInfos.GetBaseDataForSpawnVisitor);
+        Assert.Equal(((sbyte)100, (sbyte)2), Mountain.FameInfos.GetBaseDataForSpawnVisitor);
 
         GetField<UICampStatusFame>(StageView.Instance.CampStatInfo_Forest, "_statFame").ClickFameIcon();
         Assert.True(FameInfoPopup.Instance.IsOpened);

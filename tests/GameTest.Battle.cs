@@ -26,13 +26,15 @@ public abstract partial class GameTest
 
     /// <summary>Week 4's stage (EnterStage), whose first guests of the two camps (mouN01, seaN01: 1 power, 2 health,
     /// set on the lanes' first row) reach the inn together at the sixth turn, played to that turn's battle: the battle
-    /// window open, and ready as the end of its opening clip makes it (SetReady).</summary>
+    /// window open, and ready as the end of its opening clip makes it (SetReady). None of the drawn arrivals comes in
+    /// with them (NoArrivalWantsToVisit).</summary>
     protected static BattleWindow PlayToBattle()
     {
         DressInnStay();
         DressSkillDock();
         DressBattle();
         EnterStage(4);
+        NoArrivalWantsToVisit();
         PlayUntil(() => PhaseManager.Instance.CurrentType == PhaseType.Battle && BattleWindow.Instance.IsOpen, "no battle came", 60 * 300);
         BattleWindow.Instance.SetReady();
         return BattleWindow.Instance;

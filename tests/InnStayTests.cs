@@ -38,6 +38,7 @@ public class InnStayTests : GameTest
         var (doubt, fame, income, _) = Mountain.CalculateCampStatsVarInAllDay();
         Assert.Equal(income, Mountain.CurIncomeOnDay);
         int gold = InnManagerOnStage.Instance.CurGold, fameBefore = Mountain.CurFameValue, doubtBefore = Mountain.CurDoubt;
+        int seasideIncome = InnManagerOnStage.Instance.CampStat_Sea.CalculateCampStatsVarInAllDay().Item3;
         EngineLoop.Run(30);
         var panels = GetField<System.Collections.Generic.List<UICheckoutVisitor>>(GetField<UICheckoutVisitorList>(InnCheckoutPopup.Instance, "_visitorListInForest"), "_visitorPanels");
         Assert.Equal(1, panels.Count(x => x.gameObject.activeSelf));
@@ -45,7 +46,7 @@ public class InnStayTests : GameTest
         InnCheckoutPopup.Instance.OK();
         InnCheckoutPopup.Instance.OK();
         RunUntil(() => PhaseManager.Instance.CurrentPhase.HasExecuted, "the checkout did not close", 600);
-        Assert.Equal(gold + income, InnManagerOnStage.Instance.CurGold);
+        Assert.Equal(gold + income + seasideIncome, InnManagerOnStage.Instance.CurGold);
         Assert.Equal((fameBefore + fame, doubtBefore + doubt), (Mountain.CurFameValue, Mountain.CurDoubt));
         Assert.Equal((income, 0), (Mountain.SumAllIncome, (int)Mountain.CurIncomeOnDay));
         Assert.DoesNotContain(guest, CharacterManager.Instance.Characters);

@@ -45,14 +45,14 @@ public class MonthlyGoalTests : GameTest
     }
 
     /// <summary>Week 4 played to its end (battles fought, its happening coped), then passed on with the week result's
-    /// next button (the shipped week's guests fall short of its quest, so the week itself ends in a game over): the
+    /// next button: the
     /// goals are judged (the month cleared; visits short of 15 fail; the gold goal keeps its verdict), the rank is the
     /// one their stickers reach (B from 10, A from 13, S from 16), the record keeps it with its trophy, and the
     /// monthly result shows the verdicts. A second press of next judges nothing again.</summary>
     [Fact]
     public void TheMonthEndsWithItsGoalsJudgedAndTheRankTheyReach()
     {
-        DressInnStay();
+        DressWeekOfGuests();
         DressSkillDock();
         DressBattle();
         DressTurnResult();
@@ -87,5 +87,26 @@ public class MonthlyGoalTests : GameTest
         int goldSum = record.goldSum;
         GameResultPopup.Instance.ClickToNext();
         Assert.Equal((5, goldSum), (month.WeeklyNum, record.goldSum));
+    }
+
+    /// <summary>A week's goal met by play: with the wood tier's visitor bonus, open from no fame on, every drawn arrival
+    /// of week 3 is minded to come in (an attraction of 50 or more), and the week played through on normal (battles
+    /// fought, happenings coped) meets its goal of 6 guests: the week ends in its result, not a game over.</summary>
+    [Fact]
+    public void DrawnArrivalsComeInSoTheWeeksGoalIsMetByPlay()
+    {
+        DressWeekOfGuests();
+        DressSkillDock();
+        DressBattle();
+        DressTurnResult();
+        EnterStage(3);
+        var drawn = SpawnManager.Instance.SpawnTimeTable_Forest.Concat(SpawnManager.Instance.SpawnTimeTable_Seaside).Where(x => x != null).SelectMany(x => x).ToList();
+        Assert.NotEmpty(drawn);
+        Assert.All(drawn, x => Assert.InRange(x.AttrScore, 50, 60));
+        Quest goal = QuestManager.Instance.AllQuestItems.Single(x => x.IsEssential);
+        PlayReading(() => PlayerAnswers() && (GameResultPopup.Instance.IsOpened || GameOverPopup.Instance.IsOpened), "the week did not end", 60 * 1200);
+        Assert.True(GameResultPopup.Instance.IsOpened);
+        Assert.True(goal.IsSuccess);
+        Assert.InRange(Visits, 6, drawn.Count + 2);
     }
 }

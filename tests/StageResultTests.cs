@@ -10,13 +10,14 @@ public class StageResultTests : GameTest
     static void PlayToTheWeeksEnd() =>
         PlayUntil(() => GameOverPopup.Instance.IsOpened || GameResultPopup.Instance.IsOpened, "the week did not end", 60 * 600);
 
-    /// <summary>A week played without enough visitors fails its essential goal on the last turn: the game-over popup
+    /// <summary>A week played without enough visitors (no drawn arrival comes in) fails its essential goal on the last turn: the game-over popup
     /// types the goal's failure, lists it, then offers the quick load; giving up is asked first and can be called off;
     /// the day-1 slot turns the stage back to its first turn.</summary>
     [Fact]
     public void AFailedGoalEndsTheWeekInGameOverAndItsQuickLoadRestartsDayOne()
     {
         EnterStage();
+        NoArrivalWantsToVisit();
         PlayToTheWeeksEnd();
         GameOverPopup popup = GameOverPopup.Instance;
         Assert.True(popup.IsOpened);
@@ -52,6 +53,7 @@ public class StageResultTests : GameTest
     public void GivingUpAFailedWeekReloadsItsLobbySave()
     {
         EnterStage();
+        NoArrivalWantsToVisit();
         Assert.True(CommonMethods.HasContinuableStage);
         PlayToTheWeeksEnd();
         GameOverPopup.Instance.GoToLobby();
@@ -62,7 +64,7 @@ public class StageResultTests : GameTest
         RunUntil(() => ViewLoader.Instance.CurrentViewType == ViewType.InnLobbyView, "the lobby did not load", 600);
     }
 
-    /// <summary>Week 2 on easy, whose table places four mountain guests, enough for the goal: on the last turn's result the
+    /// <summary>Week 2 on easy, whose table places four mountain guests, enough for the goal (no drawn arrival comes in): on the last turn's result the
     /// success banner plays, then the week's closing story; the result popup shows the week's guests, income and goal;
     /// going on records the week (gold, the stage's story events), ends the stage's continue and opens the lobby.</summary>
     [Fact]
@@ -70,6 +72,7 @@ public class StageResultTests : GameTest
     {
         DressWeekOfGuests();
         EnterStage(2, r => r.SetCurDifficultyInLobby(DifficultyType.EASY));
+        NoArrivalWantsToVisit();
         PlayReading(() => Object.FindObjectOfType<StageSuccessMsg>() != null, "the success banner did not show", 60 * 600);
         Assert.Equal((20, PhaseType.Result), (Turn, PhaseManager.Instance.CurrentType));
         Quest goal = QuestManager.Instance.AllQuestItems.Single();

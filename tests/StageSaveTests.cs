@@ -13,7 +13,7 @@ public class StageSaveTests : GameTest
     [Fact]
     public void EachDayIsAutosavedAndQuickLoadTurnsTheStageBackToASavedDay()
     {
-        DressDialoguePopup();
+        DressWeekOfGuests();
         EnterStage();
         RecordDataManager record = RecordDataManager.Instance;
         Assert.True(record.IsSavedIndex(1));

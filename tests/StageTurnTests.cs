@@ -53,11 +53,13 @@ public class StageTurnTests : GameTest
         RunUntil(() => PhaseManager.Instance.CurrentType == PhaseType.Move, "the notice did not lead on to the move phase", 600);
     }
 
-    /// <summary>After its twentieth turn the week ends: no twenty-first turn, the week's result shows.</summary>
+    /// <summary>After its twentieth turn the week ends: no twenty-first turn, the week's result shows (no drawn arrival
+    /// comes in to battle on the way).</summary>
     [Fact]
     public void TheWeekEndsAfterItsTwentiethTurn()
     {
         EnterStage();
+        NoArrivalWantsToVisit();
         PlayUntil(() => StageManager.Instance.IsLastTurn && PhaseManager.Instance.CurrentType == PhaseType.SetupTurn, "the last turn did not come", 60 * 600);
         PlayUntil(() => GameResultPopup.Instance.IsOpened || GameOverPopup.Instance.IsOpened, "the week did not end", 60 * 120);
         Assert.Equal(20, StageManager.Instance.TurnCount);
@@ -66,11 +68,13 @@ public class StageTurnTests : GameTest
     }
 
     /// <summary>Each day has the week's weather (week 3: sunny, then rain on day 2): its icon on the view, and the
-    /// weather effect's clouds and birds for sun, rain and its ripples for rain.</summary>
+    /// weather effect's clouds and birds for sun, rain and its ripples for rain. No drawn arrival comes in to battle on
+    /// the way (NoArrivalWantsToVisit).</summary>
     [Fact]
     public void EachDayShowsAndPlaysItsWeather()
     {
         StageView view = EnterStage(3);
+        NoArrivalWantsToVisit();
         StageManager stage = StageManager.Instance;
         Assert.Equal(WeatherType.SUNNY, WeatherManager.Instance.WeatherTypeOnThisTurn);
         Assert.Equal("icon_weather_sunny", view.weatherIconImg.spriteName);
