@@ -13,11 +13,11 @@ public class FameTests : GameTest
         foreach (string icon in new[] { "_imgFameCurrent", "_imgFameNext" }) GetField<UISprite>(popup, icon).gameObject.AddComponent<UIShowToolip>();
     }
 
-    /// <summary>A save whose mountain lodge holds 99 fame, one short of its wood tier's visitor bonus (50% of 200):
+    /// <summary>A save whose mountain lodge holds 99 fame, one short of its wood tier's second visitor bonus (50% of 200):
     /// week 4's first day's guest brings the lodge fame that the night's checkout adds, and the next turn's setup unlocks
     /// the bonus (the week's drawn arrivals visit, unique ones too) and shows it in the fame popup, which closes
     /// only once shown (Next pressed at once does nothing) and then lets the turn go on; the seaside camp, short of
-    /// its bonus, shows nothing.</summary>
+    /// its second bonus, keeps the first (open from no fame) and shows nothing.</summary>
     [Fact]
     public void TheDaysFameUnlocksTheLodgesBonusAtTheNextTurnWithItsPopup()
     {
@@ -46,7 +46,7 @@ public class FameTests : GameTest
     }
 
     /// <summary>A save whose mountain lodge holds 219 fame, past its wood tier's mark of 200: theme 1 lets no lodge climb
-    /// past wood, so the lobby keeps it there, the bonus of that tier is open from the start, and the lodge's fame icon
+    /// past wood, so the lobby keeps it there, the bonuses of that tier are open from the start, and the lodge's fame icon
     /// shows it in the popup over a full gauge until the phase moves on. The day's fame then stops at 110% of the mark
     /// (220), and no bonus is news at the next turn.</summary>
     [Fact]
