@@ -91,9 +91,6 @@ public class EpilogueTests : GameTest
     [Fact]
     public void TheLastMonthsResultLeadsToTheEpilogue()
     {
-        DressWeekOfGuests();
-        DressSkillDock();
-        DressBattle();
         DressTurnResult();
         // Prefab content: an arrival's thumbnail; the month result's three character pictures, two reward icons, its
         // income bar's two goal tips and its goal stickers (two rows of ten, three rank lines and tips).

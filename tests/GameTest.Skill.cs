@@ -59,7 +59,6 @@ public abstract partial class GameTest
     protected static StageView EnterMovePhase(int week = 1)
     {
         ForgetLoadedAssets();
-        DressSkillDock();
         DressTurnResult();
         StageView view = EnterStage(week);
         ToMovePhase(1);

@@ -56,7 +56,6 @@ public class InnEventTests : GameTest
     [Fact]
     public void TheStagesSpecialEventPlaysItsDialogueOnItsTurn()
     {
-        DressWeekOfGuests();
         EnterStage(2);
         string[] timeTable = StageManager.Instance.SpecDiagEventTimeTable;
         Assert.Equal("ie_stage_talk", timeTable[1]);
@@ -78,7 +77,6 @@ public class InnEventTests : GameTest
     [Fact]
     public void TheStagesCountEventsStartFromTheRecordAndCountOnTheStage()
     {
-        DressWeekOfGuests();
         EnterStage(2, r => { r.countEventValues.regCount_BlackMarket_M = 1; r.countEventValues.regCount_Rumor_S = 2; });
         InnManagerOnStage inn = InnManagerOnStage.Instance;
         Assert.Equal((1, 2, 0), (inn.BlackMarketEventCon.CurTickCount, inn.RumorEventCon.CurTickCount, inn.SimpleEventCon.CurTickCount));
@@ -106,7 +104,6 @@ public class InnEventTests : GameTest
     [Fact]
     public void AUniqueGuestsFavorOpensItsStoryButNotItsRank()
     {
-        DressWeekOfGuests();
         EnterStage(2);
         CharacterInStage unique = CharacterManager.Instance.Characters.First(c => c.UName == "mouU01");
         Assert.True(unique.HasUniqueHpn);

@@ -61,7 +61,6 @@ public class StaffTests : GameTest
     public void AStaffSpendsAnAPPerJobAndTheNextWeekRestoresIt()
     {
         ForgetLoadedAssets();
-        DressSkillDock();
         EnterFreeMode();
         Assert.Equal((0, 0), (Sara.CurAP, Sara.MaxAP));
         RunUntil(() => WispiesHelpPopup.Instance.IsOpened, "the wispies' shop did not open", 600);

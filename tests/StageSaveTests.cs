@@ -13,7 +13,6 @@ public class StageSaveTests : GameTest
     [Fact]
     public void EachDayIsAutosavedAndQuickLoadTurnsTheStageBackToASavedDay()
     {
-        DressDialoguePopup();
         EnterStage();
         RecordDataManager record = RecordDataManager.Instance;
         Assert.True(record.IsSavedIndex(1));
