@@ -80,7 +80,7 @@ public class BattleTests : GameTest
         Assert.Equal(WinRateGrade.MUSTLOSE, Battle.GetWinGrade_Normal(CampType.SEASIDE));
         CharacterForBattle guard = Battle.AllBTCharacters.Single(x => x.IsNPC);
         Assert.False(guard.IsEnabled);
-        BattleSkill guardSkill = Skill("bSkill_guard_lv1");
+        BattleSkill guardSkill = Skill("bSkill_Inn_Guard");
 
         ClickCard(guardSkill);
         window.ClickToSelectAdvCampForReservingSkill();

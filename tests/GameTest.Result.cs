@@ -33,15 +33,9 @@ public abstract partial class GameTest
         }, what, maxFrames);
     }
 
-    /// <summary>What PlayUntil leaves to the player: a battle fought (no skill) once its window is ready, and a
-    /// happening at its last turn given its free choice. Always true.</summary>
+    /// <summary>What PlayUntil leaves to the player: a happening at its last turn given its free choice. Always true.</summary>
     protected static bool PlayerAnswers()
     {
-        if (PhaseManager.Instance.CurrentType == PhaseType.Battle && BattleWindow.Instance.IsOpen && !PhaseManager.Instance.CurrentPhase.HasExecuted)
-        {
-            BattleWindow.Instance.SetReady();
-            FightBattle();
-        }
         HappeningCase due = HappeningCaseManager.Instance.DrawnHpnCases.Find(x => x.State == HpnCaseState.NORMAL && x.RemainedTurn == 0);
         due?.Reserve(due.HpnWhenCoped.Single(x => !x.HasCost));
         return true;

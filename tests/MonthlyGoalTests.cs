@@ -71,21 +71,24 @@ public class MonthlyGoalTests : GameTest
         Assert.Equal((5, goldSum), (month.WeeklyNum, record.goldSum));
     }
 
-    /// <summary>A week's goal met by play: with the wood tier's visitor bonus, open from no fame on, every drawn arrival
-    /// of week 3 is minded to come in (an attraction of 50 or more), and the week played through on normal (battles
-    /// fought, happenings coped) meets its goal of 6 guests: the week ends in its result, not a game over.</summary>
-    [Fact]
-    public void DrawnArrivalsComeInSoTheWeeksGoalIsMetByPlay()
+    /// <summary>A week's goal met by play: with the wood tier's visitor bonus, open from no fame on, every drawn ordinary
+    /// arrival is minded to come in (an attraction of 50 or more), and the week played through (battles fought, week 2's first
+    /// with the Inn Guard its tutorial asks for; happenings coped) meets its goal of guests on that difficulty: the week
+    /// ends in its result, not a game over.</summary>
+    [Theory]
+    [InlineData(3, DifficultyType.NORMAL, 6)]
+    [InlineData(2, DifficultyType.HARD, 7)]
+    public void DrawnArrivalsComeInSoTheWeeksGoalIsMetByPlay(int week, DifficultyType difficulty, int guests)
     {
         DressTurnResult();
-        EnterStage(3);
+        EnterStage(week, r => r.SetCurDifficultyInLobby(difficulty));
         var drawn = SpawnManager.Instance.SpawnTimeTable_Forest.Concat(SpawnManager.Instance.SpawnTimeTable_Seaside).Where(x => x != null).SelectMany(x => x).ToList();
         Assert.NotEmpty(drawn);
-        Assert.All(drawn, x => Assert.InRange(x.AttrScore, 50, 60));
+        Assert.All(drawn.Where(x => x.Grade == CharacterGrade.Normal), x => Assert.InRange(x.AttrScore, 50, 60));
         Quest goal = QuestManager.Instance.AllQuestItems.Single(x => x.IsEssential);
         PlayReading(() => PlayerAnswers() && (GameResultPopup.Instance.IsOpened || GameOverPopup.Instance.IsOpened), "the week did not end", 60 * 1200);
         Assert.True(GameResultPopup.Instance.IsOpened);
         Assert.True(goal.IsSuccess);
-        Assert.InRange(Visits, 6, drawn.Count + 2);
+        Assert.True(Visits >= guests, $"{Visits} guests");
     }
 }

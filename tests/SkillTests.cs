@@ -25,7 +25,7 @@ public class SkillTests : GameTest
         UISkillCardList dock = StageView.Instance.skillCardListForMoveAndBattle;
         Assert.Equal(RecordDataManager.Instance.EquippedMoveSkillUNames, SkillManager.Instance.MoveSkills.Select(s => s.UName));
         Assert.Equal(SkillManager.Instance.MoveSkills, dock.MoveSkillCards.Select(c => c.RefSkill));
-        Assert.Equal(new[] { "bSkill_guard_lv1", "bSkill_cheer_lv1" }, SkillManager.Instance.BattleSkills.Select(s => s.UName));
+        Assert.Equal(new[] { "bSkill_Inn_Guard", "bSkill_cheer_lv1" }, SkillManager.Instance.BattleSkills.Select(s => s.UName));
         Assert.Equal(SkillManager.Instance.BattleSkills, dock.BattleSkillCards.Select(c => c.RefSkill));
         // Before stage 4 the draw cards sit behind their lock; with no count yet, a click on one draws nothing.
         Assert.True(GetField<GameObject>(dock, "_lockedPanelForDrawSkill").activeSelf);
