@@ -7,7 +7,7 @@ public abstract partial class GameTest
     /// <summary>
     /// The inn lobby of a new game started at the given week: week 1 through its prologue (NewGameToLobby); any
     /// other week set as the title's own starting week (startingWeekNoForTest), which the title's new-game entry
-    /// takes straight to the lobby. setup may change the fresh record before the lobby sets up the week. Runs
+    /// takes to the lobby, through the theme's prologue in a month's first week. setup may change the fresh record before the lobby sets up the week. Runs
     /// until the lobby's OnEnter has set up the week (LobbyManager.InnStatus).
     /// </summary>
     protected static InnLobbyView LobbyOfWeek(int week, Action<RecordData> setup = null)
@@ -20,6 +20,7 @@ public abstract partial class GameTest
         ChooseDifficulty(DifficultyType.NORMAL);
         Xunit.Assert.Equal(week, RecordDataManager.Instance.CurStageNum);
         setup?.Invoke(RecordDataManager.Instance.RecordData);
+        if (week % 4 == 1) EnterPrologue().EndPrologue();   // a month's first week opens with its theme's prologue (skipped)
         return EnterLobbyScene();
     }
 

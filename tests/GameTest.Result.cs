@@ -33,11 +33,11 @@ public abstract partial class GameTest
         }, what, maxFrames);
     }
 
-    /// <summary>What PlayUntil leaves to the player: a happening at its last turn given its free choice. Always true.</summary>
+    /// <summary>What PlayUntil leaves to the player: a happening at its last turn given its first free choice. Always true.</summary>
     protected static bool PlayerAnswers()
     {
         HappeningCase due = HappeningCaseManager.Instance.DrawnHpnCases.Find(x => x.State == HpnCaseState.NORMAL && x.RemainedTurn == 0);
-        due?.Reserve(due.HpnWhenCoped.Single(x => !x.HasCost));
+        due?.Reserve(due.HpnWhenCoped.First(x => !x.HasCost));
         return true;
     }
 }

@@ -72,12 +72,13 @@ public class MonthlyGoalTests : GameTest
     }
 
     /// <summary>A week's goal met by play: with the wood tier's visitor bonus, open from no fame on, every drawn ordinary
-    /// arrival is minded to come in (an attraction of 50 or more), and the week played through (battles fought, week 2's first
-    /// with the Inn Guard its tutorial asks for; happenings coped) meets its goal of guests on that difficulty: the week
+    /// arrival is minded to come in (an attraction of 50 or more), and the week played through (battles fought, weeks 2's and
+    /// 9's first with the skill their tutorial asks for; happenings coped) meets its goal of guests on that difficulty: the week
     /// ends in its result, not a game over.</summary>
     [Theory]
     [InlineData(3, DifficultyType.NORMAL, 6)]
     [InlineData(2, DifficultyType.HARD, 7)]
+    [InlineData(9, DifficultyType.EASY, 4)]
     public void DrawnArrivalsComeInSoTheWeeksGoalIsMetByPlay(int week, DifficultyType difficulty, int guests)
     {
         DressTurnResult();
