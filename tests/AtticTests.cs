@@ -106,7 +106,6 @@ public class AtticTests : GameTest
     [Fact]
     public void BackFromTheLobbyTheCachedRoomReturnsWithItsBubblesPlacedOnce()
     {
-        DressDialoguePopup();
         AtticRoomGroup room = EnterAttic();
         GameObject balloons = GetField<GameObject>(Attic, "_uiBalloonsRoot");
         InnLobbyView.Instance.ClickToPreparations();
