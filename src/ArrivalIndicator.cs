@@ -255,7 +255,7 @@ public class ArrivalIndicator : MonoBehaviour
             pointLine.SetPosition(1, arrowDir);
             pointLine.SetPosition(2, arrowPos);
 
-            TargetArrow.transform.position = transform.InverseTransformVector(arrowPos);
+            TargetArrow.transform.position = arrowPos;
             TargetArrow.transform.localRotation = Quaternion.Euler(0, 0, _target.Camp == CampType.ALLIES ? -90 : 90);
 
             // enable
