@@ -251,8 +251,13 @@ public class BattleWindow : MonoBehaviour
         List<BattleCharacterThumb> _refUiTokens = (camp == CampType.MOUNTAIN) ? _uiTokensInForest : _uiTokensInSeaside;
         Transform parentObj = (camp == CampType.MOUNTAIN) ? gridAdvUnits.transform : gridPilUnits.transform;
         // Always builds 14 token slots per camp, more than NUM_OF_TOKEN_OBJS (10), so the list can
-        // show every enabled unit once a camp passes that limit. Init adds 14 more on each call to
-        // Open, because the lists are never cleared here.
+        // show every enabled unit once a camp passes that limit. Slots from an earlier Open are
+        // destroyed first, so each camp keeps 14.
+        foreach (var oldToken in _refUiTokens)
+        {
+            Destroy(oldToken.gameObject);
+        }
+        _refUiTokens.Clear();
         for (int ii = 0; ii < 14; ++ii)
         {
             BattleCharacterThumb instantToken = Instantiate(refCharThumb);
@@ -287,8 +292,8 @@ public class BattleWindow : MonoBehaviour
 
         // With more than NUM_OF_TOKEN_OBJS tokens, each enabled unit gets one slot, drawn with its
         // MaxHP and the flag set to true. Otherwise each alive token gets its own slot with the
-        // flag false and a value of 1. In this branch, slots stay hidden from the loop above,
-        // since SetActive is not called again.
+        // flag false and a value of 1. In this branch, SetCharacterThumbnail shows each slot bound
+        // to a unit again after the loop above hid it.
         if (_refTokenMaster.Count > NUM_OF_TOKEN_OBJS)
         {
             // Runs over all 14 slots. Units beyond slot 14 are not shown, and slots past the unit
@@ -862,6 +867,11 @@ public class BattleWindow : MonoBehaviour
         createdObj.transform.localScale = Vector3.one * 50f * 1.0f;
         createdObj.OnDied += OnDiedCharacter;
         BattleManager.Instance.AddCharacter(createdObj);
+
+        BattleManager.Instance.CalculateBattleData();
+        _advCountBeforeBattle = BattleManager.Instance.AllBTCharacters.FindAll(x => x.Camp == CampType.MOUNTAIN).Count;
+        _pilCountBeforeBattle = BattleManager.Instance.AllBTCharacters.FindAll(x => x.Camp == CampType.SEASIDE).Count;
+        RefreshUITokens();
     }
 
     /// <summary> 팀 정보 리플랙팅 및 전투창 갱신을 진행한다 </summary>
