@@ -73,13 +73,13 @@ public class BoardTileDetailCard : MonoBehaviour
     {
         // The spawned object is renamed to its prefab name in LoadBoardTile, so comparing names
         // here skips a respawn when the same prefab is requested again.
+        UIBoardTileGroup _tileGroup = null;
         if (_loadedBoardTile != null)
         {
             if (tilePrefabName == _loadedBoardTile.name)
             {
-                // An early return also skips re-running Init, so a card showing the same prefab
-                // for a different tileUName keeps the old tile data.
-                return;
+                // The spawned object is reused, and Init below still runs for the new tileUName.
+                _tileGroup = _loadedBoardTile.GetComponent<UIBoardTileGroup>();
             }
             else
             {
@@ -88,7 +88,10 @@ public class BoardTileDetailCard : MonoBehaviour
         }
 
         // If loading fails, _loadedBoardTile still points at the despawned object from before.
-        UIBoardTileGroup _tileGroup = LoadBoardTile(tilePrefabName, _objTilePosition.transform);
+        if (_tileGroup == null)
+        {
+            _tileGroup = LoadBoardTile(tilePrefabName, _objTilePosition.transform);
+        }
         if (_tileGroup == null)
         {
             return;
