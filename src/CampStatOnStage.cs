@@ -186,8 +186,8 @@ public class CampStatOnStage
 		{
 			_fameInfos.Init(campStatSave.curFame, campStatSave.curFameTier, false);
 			_curDoubt = campStatSave.curDoubt;
-			// This reuses the _maxDoubt set at construction. The cap is not recomputed from the
-			// fame tier just loaded.
+			// The cap is recomputed from the fame tier just loaded.
+			_maxDoubt = DIConstants.DefaultDoubtMAX + _fameInfos.GetBonusDoubtMaxValue;
 			_curDoubtState = CommonMethods.GetDoubtState(_curDoubt, _maxDoubt);
 			_totalVisit = campStatSave.totalVisit;
 			_totalDeath = campStatSave.totalDeath;
