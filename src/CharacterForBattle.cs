@@ -61,9 +61,8 @@ public class CharacterForBattle : MonoBehaviour
                     var convert = CommonMethods.ConvertSupParamToInt(sup.Param);
                     //출력 값이 max이면 유효 인수를 %로 처리, min이면 수치 그대로
                     int paramChanged = sup.SupType == SupportType.BT_U_TOKEN_UP ? convert.Item2 : convert.Item2 * (-1);
-                    // A percent flag multiplies by the parameter as it is, with no division by
-                    // 100.
-                    if (convert.Item1) afterTokenChanged += afterTokenChanged * paramChanged; //백분율 단위 처리
+                    // A percent flag multiplies by the parameter divided by 100.
+                    if (convert.Item1) afterTokenChanged += afterTokenChanged * paramChanged / 100; //백분율 단위 처리
                     else afterTokenChanged += paramChanged; //수치 단위 처리
                     // Clamped after each effect, so maximum health never falls below 1 partway
                     // through the loop.
@@ -314,6 +313,7 @@ public class CharacterForBattle : MonoBehaviour
             if (_battleID.Contains("innAmnesia") || _battleID.Contains("innDebuffFog"))
             {
                 Disappear();
+                return;
             }
         }
         _skeletonAnimation.timeScale = 1f;
@@ -341,7 +341,7 @@ public class CharacterForBattle : MonoBehaviour
             if (_relatedBtUnit != null)
             {
                 CancelApplyPolymorph(true);
-                _relatedBtUnit.BattleWin(0f);
+                _relatedBtUnit.StartCoroutine(_relatedBtUnit.BattleWin(0f));
                 _relatedBtUnit = null;
             }
             if (_battleID.Contains("innGuard") || _battleID.Contains("innButter"))
@@ -376,7 +376,7 @@ public class CharacterForBattle : MonoBehaviour
             if (_relatedBtUnit != null)
             {
                 CancelApplyPolymorph(true);
-                _relatedBtUnit.Die(0f);
+                _relatedBtUnit.StartCoroutine(_relatedBtUnit.Die(0f));
                 _relatedBtUnit = null;
             }
             Disappear();
