@@ -34,6 +34,8 @@ public class CharacterForBattle : MonoBehaviour
     public bool IsEnabled => _isEnabled;
 
     private BattleCharacterHUD hud;
+
+    private EventTrigger.Entry[] _triggerEntries = null;
     public System.Action<CharacterForBattle> OnDied;
     public System.Action OnBattleWin;
 
@@ -300,6 +302,17 @@ public class CharacterForBattle : MonoBehaviour
             }
             _body = null;
             _skeletonAnimation = null;
+
+            if (_triggerEntries != null)
+            {
+                EventTrigger trigger = GetComponent<EventTrigger>();
+                foreach (EventTrigger.Entry e in _triggerEntries)
+                {
+                    trigger.triggers.Remove(e);
+                }
+                _triggerEntries = null;
+            }
+
             UILoader.Despawn(hud.transform);
             CharacterResourceLoader.Instance.Despawn(transform); //battleCharacterHUD는 content와 함께 destroy됨.
             // Only this component is removed; the object goes back to the resource loader.
@@ -508,6 +521,8 @@ public class CharacterForBattle : MonoBehaviour
         entry_Pointerclick.callback.AddListener((data) => { OnPointerClickDelegate((PointerEventData)data); });
 
         eventTrigger.triggers.Add(entry_Pointerclick as EventTrigger.Entry);
+
+        _triggerEntries = new EventTrigger.Entry[] { entry_PointerEnter, entry_PointerExit, entry_Pointerclick };
     }
     private void OnPointerEnterDelegate(PointerEventData data)
     {

@@ -34,6 +34,8 @@ public class CharacterForCheckout : MonoBehaviour
 
     private int _nIndex = -1;
 
+    private EventTrigger.Entry[] _triggerEntries = null;
+
     /// <summary>
     /// Expects an EventTrigger on the same object, since CreateEventTrigger adds entries to it
     /// without a null check.
@@ -188,6 +190,16 @@ public class CharacterForCheckout : MonoBehaviour
         _body = null;
         _skeletonAnimation = null;
 
+        if (_triggerEntries != null)
+        {
+            EventTrigger trigger = GetComponent<EventTrigger>();
+            foreach (EventTrigger.Entry e in _triggerEntries)
+            {
+                trigger.triggers.Remove(e);
+            }
+            _triggerEntries = null;
+        }
+
         CharacterResourceLoader.Instance.Despawn(transform);
         Destroy(this);
     }
@@ -260,6 +272,8 @@ public class CharacterForCheckout : MonoBehaviour
         entry3.eventID = EventTriggerType.PointerClick;
         entry3.callback.AddListener((data) => { OnPointerClickDelegate((PointerEventData)data); });
         trigger.triggers.Add(entry3);
+
+        _triggerEntries = new EventTrigger.Entry[] { entry, entry2, entry3 };
     }
 
     void OnPointerEnterDelegate(PointerEventData data)

@@ -38,6 +38,8 @@ public class CharacterForTodayLog : MonoBehaviour
 
     private GameObject _hpnMark = null;
 
+    private EventTrigger.Entry[] _triggerEntries = null;
+
     public void Init(CharacterInStage body, Vector3 pos0, Vector3 pos1, Vector3 myPos, int myIndex)
     {
         _body = body;
@@ -115,6 +117,16 @@ public class CharacterForTodayLog : MonoBehaviour
     {
         _body = null;
         _skeletonAnimation = null;
+
+        if (_triggerEntries != null)
+        {
+            EventTrigger trigger = GetComponent<EventTrigger>();
+            foreach (EventTrigger.Entry e in _triggerEntries)
+            {
+                trigger.triggers.Remove(e);
+            }
+            _triggerEntries = null;
+        }
 
         DettachHpnMark();
 
@@ -212,6 +224,8 @@ public class CharacterForTodayLog : MonoBehaviour
         entry3.eventID = EventTriggerType.PointerClick;
         entry3.callback.AddListener((data) => { OnPointerClickDelegate((PointerEventData)data); });
         trigger.triggers.Add(entry3);
+
+        _triggerEntries = new EventTrigger.Entry[] { entry, entry2, entry3 };
     }
 
     void OnPointerEnterDelegate(PointerEventData data)
