@@ -341,7 +341,7 @@ public class CharacterManager : MonoBehaviour
     public void RegisterUsingFacilitiesByStayingUnit()
     {
         var stayingUnits = _stayingCharacters;
-        if (stayingUnits != null) stayingUnits.OrderByDescending(x => x.Grade);
+        if (stayingUnits != null) stayingUnits = stayingUnits.OrderByDescending(x => x.Grade).ToList();
 
 
         for (int i = 0; i < stayingUnits.Count; i++)
