@@ -139,7 +139,7 @@ public class CharacterSpawnData
             _visitCount = exRecordData.VisitCount;
             _favorScore = exRecordData.FavorScore;
             _doubtSum = exRecordData.DoubtValue;
-            _doubtWeight = (sbyte)(_doubtWeight * 0.1f);
+            _doubtWeight = (sbyte)(exRecordData.DoubtValue * 0.1f);
             _clearedUnitHpnStep = exRecordData.ClearedUnitHpnStep;
             for (int i = 0; i < _varUnitHpnType.Length; i++)
             {
