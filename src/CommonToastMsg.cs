@@ -10,7 +10,7 @@ public class CommonToastMsg : UIMecanimEffect
     public UISprite bgImg;
 
     /// <summary>
-    /// Toasts currently shown; their count sets where the next one appears.
+    /// Toasts currently shown; the slots they occupy set where the next one appears.
     /// </summary>
     private static List<CommonToastMsg> _msgs = new List<CommonToastMsg>();
     private static float defaultPrintY = 440;
@@ -25,9 +25,12 @@ public class CommonToastMsg : UIMecanimEffect
         }
 
         go.SetParent(PopupLayer.Instance.transform);
-        // Each new toast sits 144 units below the last: the third (two live) goes at 440 - 288 =
-        // 152.
-        go.localPosition = new Vector3(0, defaultPrintY + (spaceY * _msgs.Count), 0);
+        // Each new toast takes the highest free slot, 144 units apart: with the first two slots
+        // taken it goes at 440 - 288 = 152.
+        int slot = 0;
+        while (_msgs.Exists(m => Mathf.Approximately(m.transform.localPosition.y, defaultPrintY + (spaceY * slot))))
+            slot++;
+        go.localPosition = new Vector3(0, defaultPrintY + (spaceY * slot), 0);
         go.localScale = Vector3.one;
 
         var script = go.GetComponent<CommonToastMsg>();
@@ -48,8 +51,8 @@ public class CommonToastMsg : UIMecanimEffect
     public override void OnFinished()
     {
         gameObject.SetActive(false);
-        // Removing frees a slot, but remaining toasts keep their positions; only later toasts use
-        // the new count.
+        // Removing frees a slot, but remaining toasts keep their positions; a later toast can
+        // take the freed slot.
         _msgs.Remove(this);
         UILoader.Despawn(transform);
     }

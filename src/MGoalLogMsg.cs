@@ -10,7 +10,7 @@ public class MGoalLogMsg : UIMecanimEffect
     UILabel _msgLabel;
 
     /// <summary>
-    /// Live messages in spawn order; the count sets the slot of the next one.
+    /// Live messages in spawn order; the slots they occupy set where the next one appears.
     /// </summary>
     static List<MGoalLogMsg> _msgs = new List<MGoalLogMsg>();
     private static float defaultPrintX = -1280f;
@@ -26,8 +26,12 @@ public class MGoalLogMsg : UIMecanimEffect
         }
 
         t.SetParent(PopupLayer.Instance.transform);
-        // Each open message sits 100 lower, e.g. with two open the new one goes at y 200.
-        t.localPosition = new Vector3(defaultPrintX, defaultPrintY + (spaceY * _msgs.Count),0f);
+        // Each new message takes the highest free slot, 100 apart: with the first two slots taken
+        // it goes at y 200.
+        int slot = 0;
+        while (_msgs.Exists(m => Mathf.Approximately(m.transform.localPosition.y, defaultPrintY + (spaceY * slot))))
+            slot++;
+        t.localPosition = new Vector3(defaultPrintX, defaultPrintY + (spaceY * slot),0f);
         t.localScale = Vector3.one;
 
         MGoalLogMsg tdi = t.GetComponent<MGoalLogMsg>();
@@ -75,8 +79,8 @@ public class MGoalLogMsg : UIMecanimEffect
     public override void OnFinished()
     {
         gameObject.SetActive(false);
-        // Removal frees a slot, but messages still open keep their positions, so a new one can
-        // overlap them.
+        // Removal frees a slot, but messages still open keep their positions; a later message can
+        // take the freed slot.
         _msgs.Remove(this);
         UILoader.Despawn(transform);
     }

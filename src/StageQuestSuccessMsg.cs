@@ -23,9 +23,11 @@ public class StageQuestSuccessMsg : UIMecanimEffect
             return;
 
         spawn.SetParent(PopupLayer.Instance.transform);
-        // The position uses the count at spawn time; the ones still showing do not move when an
-        // earlier message is removed.
-        spawn.localPosition = new Vector3(0.0f, defaultPrintY + (spaceY * _msgs.Count), 0.0f);
+        // Each new message takes the highest free slot, so it never sits on one still showing.
+        int slot = 0;
+        while (_msgs.Exists(m => Mathf.Approximately(m.transform.localPosition.y, defaultPrintY + (spaceY * slot))))
+            slot++;
+        spawn.localPosition = new Vector3(0.0f, defaultPrintY + (spaceY * slot), 0.0f);
         spawn.localScale = Vector3.one;
 
         StageQuestSuccessMsg msg = spawn.GetComponent<StageQuestSuccessMsg>();
