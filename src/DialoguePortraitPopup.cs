@@ -89,7 +89,7 @@ public class DialoguePortraitPopup : MonoBehaviour
         _btnSkip_for_dev.SetActive(false);
         defaultFontColor = ColorUtility.ToHtmlStringRGB(NPC_Text.color);
 
-        ColorUtility.TryParseHtmlString("ffffff", out var color);
+        ColorUtility.TryParseHtmlString("#ffffff", out var color);
         NPC_Text.color = color;
 
         var bodyNames = new string[] { "staff_sara_portrait", "staff_butter_portrait", "staff_bami_portrait", "staff_dora_portrait", "staff_wisp_portrait" };
@@ -147,6 +147,7 @@ public class DialoguePortraitPopup : MonoBehaviour
         if (!dialogueContainer.activeSelf)
         {
             _diagEndCallbackInfos = (callbackEnd, target);
+            isLoading = true;
             StartCoroutine(BeginAfterTime(diagName, 0.1f));
         }
         else
@@ -154,7 +155,6 @@ public class DialoguePortraitPopup : MonoBehaviour
             dialogueQueue.Enqueue(diagName);
             _diagEndCallbackInfosQueue.Enqueue((callbackEnd, target));
         }
-        isLoading = true;
         isEnd = false;
         dialogueContainer.SetActive(true);
         NPCPortraitR.ResetActor();
@@ -175,6 +175,7 @@ public class DialoguePortraitPopup : MonoBehaviour
         {
             _diagEndCallbackInfos = (callbackEnd, target);
             _btnSkip_for_rel.SetActive(true);
+            isLoading = true;
             StartCoroutine(BeginAfterTime(diagName, 0.1f));
         }
         else
@@ -182,7 +183,6 @@ public class DialoguePortraitPopup : MonoBehaviour
             dialogueQueue.Enqueue(diagName);
             _diagEndCallbackInfosQueue.Enqueue((callbackEnd, target));
         }
-        isLoading = true;
         isEnd = false;
         dialogueContainer.SetActive(true);
         NPCPortraitR.ResetActor();
@@ -372,9 +372,8 @@ public class DialoguePortraitPopup : MonoBehaviour
             {
                 if (targetSkeleton.CurrentActor.actor != data.actor)
                 {
-                    // The dictionary indexer throws on a name Awake did not load; it does not
-                    // return null.
-                    var data2 = characterDataAssets[data.sprite];
+                    // A name Awake did not load gives null, and the portrait is left as it is.
+                    characterDataAssets.TryGetValue(data.sprite, out var data2);
                     if (data2 == null)
                         return;
                     targetSkeleton.InitSkeletonData(data, data2);
@@ -398,7 +397,7 @@ public class DialoguePortraitPopup : MonoBehaviour
             {
                 if (targetSkeleton.CurrentActor.actor != data.sprite)
                 {
-                    var data2 = characterDataAssets[data.sprite];
+                    characterDataAssets.TryGetValue(data.sprite, out var data2);
                     if (data2 == null)
                         return;
                     targetSkeleton.InitSkeletonData(data, data2);
