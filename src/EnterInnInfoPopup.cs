@@ -124,6 +124,7 @@ public class EnterInnInfoPopup : FunctionPopupBase
 
 							   _callbackClose?.Invoke();
 							   _callbackClose = null;
+							   callback?.Invoke();
 						   });
 	}
 }

@@ -246,7 +246,7 @@ public class FameInfoPopup : FunctionPopupBase
 			PhaseManager.Instance.OnPhaseChanged -= CloseAtPhaseChanged;
 		}
 
-		base.Close();
+		base.Close(callback);
 
 		_callbackClose?.Invoke();
 	}

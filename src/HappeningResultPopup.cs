@@ -372,7 +372,7 @@ public class HappeningResultPopup : FunctionPopupBase
 				_callbackClose = null;
 			}
 
-			base.Close();
+			base.Close(callback);
 		}
 	}
 

@@ -73,7 +73,7 @@ public class MGoalInfoPopup : FunctionPopupBase
 
             var eventClose = new EventDelegate(() =>
             {
-                base.Close(null);
+                base.Close(callback);
                 _callbackClose?.Invoke();
                 _isAnimatingToClose = false;
             });
@@ -91,7 +91,7 @@ public class MGoalInfoPopup : FunctionPopupBase
         }
         else
         {
-            base.Close(null);
+            base.Close(callback);
             _callbackClose?.Invoke();
             _isAnimatingToClose = false;
         }

@@ -79,6 +79,7 @@ public class UsingFacilPopup : FunctionPopupBase
             delegate() {
                 this.gameObject.SetActive(false);
                 _callbackClose?.Invoke();
+                callback?.Invoke();
             });
     }
 }
