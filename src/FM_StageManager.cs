@@ -548,7 +548,7 @@ public class FM_StageManager : MonoBehaviour
         // Both visitor ranges shift up by 3 * cube root of the week: 3 in week 1, 6 in week 8, 9
         // in week 27. A mountain range of 5-10 in week 8 becomes 11-16, and the cast truncates the
         // float roll.
-        float expCurveCubed = (float)(3 * System.Math.Cbrt(CurWeek));
+        float expCurveCubed = (float)(3 * System.Math.Cbrt(isBeginningFM == true ? 1 : CurWeek));
         _spawnNumsOnWeek[0] = (int)Random.Range(_curWeekInitData.spawnMinMou + expCurveCubed, _curWeekInitData.spawnMaxMou + expCurveCubed);
         _spawnNumsOnWeek[1] = (int)Random.Range(_curWeekInitData.spawnMinSea + expCurveCubed, _curWeekInitData.spawnMaxSea + expCurveCubed);
 
@@ -562,7 +562,7 @@ public class FM_StageManager : MonoBehaviour
         string[] goals = _curWeekInitData.goals?.Split(DIConstants.SeparatorChar);
 
         var avaiableGoals = new List<string>();
-        foreach (var x in goals)
+        foreach (var x in goals ?? new string[0])
         {
             if (x == recentUName)
                 continue;
