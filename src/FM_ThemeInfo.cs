@@ -390,7 +390,7 @@ public class FM_ThemeInfo: ThemeInfo
         {
             int[] refDatum = new int[_weekUNames.Length];
             for (int i = 0; i < refDatum.Length; i++)        
-                refDatum[i] = TableDataManager.Instance.FindWeekInitData(_weekUNames[i]).uid;
+                refDatum[i] = TableDataManager.Instance.FindWeekInitData(_weekUNames[i])?.uid ?? 0;
             return refDatum;
         }
     }
