@@ -47,10 +47,9 @@ public class FM_TileSpace : TileSpace
         // 현재 프리스테이지까지 열려있는 공간인지 확인
         int[] stageOpenData = baseData.GetOpenStageNums;
         _unlockStep = 0;
-        // Counts open stages from the last entry backwards and stops at the first one above
-        // _curPossibleStageNum. With {3, 10, 20} and 16 this breaks at once and gives 0, so the
-        // table order decides the result.
-        for (int i = stageOpenData.Length - 1; i >= 0; --i)
+        // Counts open stages from the first entry forwards and stops at the first one above
+        // _curPossibleStageNum. With {3, 10, 20} and 16 this gives 2.
+        for (int i = 0; i < stageOpenData.Length; ++i)
         {
             if (stageOpenData[i] > _curPossibleStageNum)
             {
@@ -96,13 +95,13 @@ public class FM_TileSpace : TileSpace
         {
             if (_isRoomSpace)
             {
-                // Each stored uid is the table uid plus 2, and that shifted value is what later
+                // Each stored uid is the table uid, and that value is what later
                 // goes back into FindRoomTileData/FindFacilTileData by uid.
-                innTileUidList[i] = TableDataManager.Instance.FindRoomTileData(tileNames[i]).uid + 2;
+                innTileUidList[i] = TableDataManager.Instance.FindRoomTileData(tileNames[i]).uid;
             }
             else
             {
-                innTileUidList[i] = TableDataManager.Instance.FindFacilTileData(tileNames[i]).uid + 2;
+                innTileUidList[i] = TableDataManager.Instance.FindFacilTileData(tileNames[i]).uid;
             }
         }
 
@@ -214,17 +213,17 @@ public class FM_TileSpace : TileSpace
     {
         // WeeklyReward로부터 전달받은 RefValue가 타일 단계에 따른 세팅 가능한 타일 리스트의 인덱스랑 일치하는지 확인...
         // WeeklyReward RefValue <= OwnedStep (= 남오 타일 단계) → 배치 실패
-        // WeeklyReward RefValue > SettableTiles.Count (= 객실/시설 단계 수 + 1)  → 배치 실패
+        // WeeklyReward RefValue >= SettableTiles.Count (= 객실/시설 단계 수 + 1)  → 배치 실패
         if (wrRefValue <= _ownedStep)
         {
             UnityEngine.Debug.Log($"Not Matched - WeeklyReward RefValue <= OwnedStep [{_uid}] R{wrRefValue} O{_ownedStep}");
             return false;
         }
 
-        // Count already includes the null slot, so wrRefValue equal to Count passes this check and
-        // would index one past the end below.
-        if ((_isRoomSpace && wrRefValue > _settableRooms.Count) ||
-            _isRoomSpace == false && wrRefValue > _settableFacils.Count)
+        // Count already includes the null slot, so wrRefValue must stay below Count to index
+        // within the list below.
+        if ((_isRoomSpace && wrRefValue >= _settableRooms.Count) ||
+            _isRoomSpace == false && wrRefValue >= _settableFacils.Count)
         {
             UnityEngine.Debug.Log($"Not Matched - WeeklyReward RefValue > Count of Settable InnTiles  " +
                                   $"[{_uid}] R{wrRefValue} SR{_settableRooms.Count}/SF{_settableFacils.Count}");
