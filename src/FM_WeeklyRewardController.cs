@@ -578,7 +578,7 @@ public class FM_WeeklyRewardController
         }
         Debug.Log(str);
 
-        int[] drawClassOrder = CommonMethods.MakeRandomNumberList(drawNum, 0);
+        int[] drawClassOrder = CommonMethods.MakeRandomNumberList(curDrawablePool.Count, 0);
         for (int i = 0; i < drawNum; i++)
         {
             resultDrawing.Add(curDrawablePool[drawClassOrder[i]].uid);
