@@ -596,21 +596,24 @@ public class FacilTile
     {
         get
         {
-            // In MORNING this yields a value below MORNING, which FindUsingInfos maps to null.
+            // In MORNING this yields a value below MORNING, for which the sum is 0.
             PeriodOfDay baseline = CurPeriod - 1;
             return FameVarSumInAllDayUntilTargetPeriod(baseline);
         }
     }
     /// <summary>
-    /// Despite the name, this sums only the single target period, not every period up to it.
+    /// Sums MORNING through the target period inclusive; a target below MORNING gives 0.
     /// </summary>
     sbyte FameVarSumInAllDayUntilTargetPeriod(PeriodOfDay targetPeriod)
     {
         sbyte retVal = 0;
-        foreach(var usingInfo in FindUsingInfos(targetPeriod))
+        for (PeriodOfDay period = PeriodOfDay.MORNING; period <= targetPeriod; period = period + 1)
         {
-            // sbyte sums wrap silently past 127 or -128.
-            retVal += usingInfo.Value.varFame;
+            foreach(var usingInfo in FindUsingInfos(period))
+            {
+                // sbyte sums wrap silently past 127 or -128.
+                retVal += usingInfo.Value.varFame;
+            }
         }
         return retVal;
     }
