@@ -159,8 +159,8 @@ public class FameInfoPopup : FunctionPopupBase
 					rewardIndex = i;
 				}
 				// Each bonus marker is placed at its threshold's share of the inner bar width,
-				// using the tier maximum and not the overflowed total.
-				_fameBonusInfos[i].transform.localPosition = new Vector3((float)bonusList[i].FameCritValue / (float)maxFame * (_imgGaugeBg.width - gaugePadding * 2), 0, 0);
+				// measured against the tier maximum plus any overflow the background was widened by.
+				_fameBonusInfos[i].transform.localPosition = new Vector3((float)bonusList[i].FameCritValue / ((float)maxFame + overValue) * (_imgGaugeBg.width - gaugePadding * 2), 0, 0);
 			}
 		}
 
