@@ -44,7 +44,7 @@ public class GameOverPopup : FunctionPopupBase
             if (_instance == null)
             {
                 // Create temporary instance for initial loading
-                _instance = CreateWindow<GameOverPopup>("Prefabs/UI/Popups/GameOverPopup");
+                _instance = CreateWindow<GameOverPopup>("Prefabs/UI/Popups/GameOverPopup", null);
                 _instance._uiQuickLoad.GetSPList();
             }
 
