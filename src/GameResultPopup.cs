@@ -330,6 +330,7 @@ public class GameResultPopup : FunctionPopupBase
         base.Close(callback);
 
         ResetUI();
+        SetKeyInputActive(false);
         HideQuickLoadList();
         SetKeyInputActive(false);
     }
@@ -408,6 +409,7 @@ public class GameResultPopup : FunctionPopupBase
     {
         ViewLoader.Instance.LoadView(ViewType.TitleView);
         base.Close();
+        SetKeyInputActive(false);
     }
 
     #region Key input methods
