@@ -227,7 +227,7 @@ public class HappeningCase
             for (int i = 0; i < count; i++)
             {
                 HappeningItem itemTemp = MakeHpnItem(copeItems[shufflingIndexes[i]]);
-                // An unknown item name leaves a null slot in the result array.
+                // An unknown item name leaves a null slot, dropped from the array on return.
                 if (itemTemp != null) result[i] = itemTemp;
             }
         }
@@ -248,7 +248,7 @@ public class HappeningCase
                 if (itemTemp != null) result[i] = itemTemp;
             }
         }
-        return result;
+        return Array.FindAll(result, x => x != null);
     }
     /// <summary>
     /// The override is ignored unless the name exists as an inn event.
@@ -657,14 +657,13 @@ public class HappeningCase
                     return true;
                 case HpnCaseState.COPED:
                     {
-                        // An EXPIRED case also checks the cope items, so it too needs a non-null
-                        // array.
+                        // An EXPIRED case also checks the cope items, when it has any.
                         if (!Array.Exists(_copeItems, x => x.State == HpnItemState.IN_PROGRESS)) return false;
                         return true;
                     }
                 case HpnCaseState.EXPIRED:
                     {
-                        if (!Array.Exists(_copeItems, x => x.State == HpnItemState.IN_PROGRESS)) return false;
+                        if (_copeItems == null || !Array.Exists(_copeItems, x => x.State == HpnItemState.IN_PROGRESS)) return false;
                         return true;
                     }
                 default:
