@@ -99,8 +99,12 @@ public class HappeningDecisionPopup : FunctionPopupBase
             ShowHighlightOption(0);
         }
 
-        // Handlers are added on every show; Close removes one subscription each, so each show
-        // needs a matching Close to avoid duplicate key handling.
+        // Handlers are removed before being added, so repeated shows keep one subscription each
+        // and Close removes it.
+        Managers.Instance.InputActions.FindActionMap("UI").FindAction("Num1").performed -= OnNum1;
+        Managers.Instance.InputActions.FindActionMap("UI").FindAction("Num2").performed -= OnNum2;
+        Managers.Instance.InputActions.FindActionMap("UI").FindAction("Num3").performed -= OnNum3;
+        Managers.Instance.InputActions.FindActionMap("UI").FindAction("Num4").performed -= OnNum4;
         Managers.Instance.InputActions.FindActionMap("UI").FindAction("Num1").performed += OnNum1;
         Managers.Instance.InputActions.FindActionMap("UI").FindAction("Num2").performed += OnNum2;
         Managers.Instance.InputActions.FindActionMap("UI").FindAction("Num3").performed += OnNum3;
