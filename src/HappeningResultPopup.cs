@@ -83,8 +83,8 @@ public class HappeningResultPopup : FunctionPopupBase
 		// The caller's list is kept by reference, not copied. Close clears it, so the list passed
 		// in is emptied when the popup closes.
 		_refItemsList = objectItems;
-		// One flag per item, sized here. Items appended later through AddDataForPopupWindow get no
-		// flag.
+		// One flag per item, sized here. Items appended later through AddDataForPopupWindow grow the
+		// array.
 		_flagArrayForEnableCloseButton = new bool[objectItems.Count];
 	}
 
@@ -147,6 +147,8 @@ public class HappeningResultPopup : FunctionPopupBase
 		{
 			_refItemsList.Add(items[i]);
 		}
+
+		Array.Resize(ref _flagArrayForEnableCloseButton, _refItemsList.Count);
 	}
 
 	public void TempDebugLog()
