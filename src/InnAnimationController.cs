@@ -54,6 +54,7 @@ public class InnAnimationController : MonoBehaviour
 			{
 			case 0:
 				innAnimation.state.SetAnimation(0, "close", loop: true);
+				isInnAnimationOpen = false;
 				break;
 			case 1:
 				// Closing plays only when the gate is open; otherwise just the new state is
@@ -86,6 +87,7 @@ public class InnAnimationController : MonoBehaviour
 			case 4:
 				innAnimation.state.SetAnimation(0, "close", loop: true);
 				innEffectAnimation.state.SetAnimation(0, "broken_smoke", loop: true);
+				isInnAnimationOpen = false;
 				break;
 			case 5:
 				innAnimation.state.SetAnimation(0, "beingRepaired", loop: false);
@@ -93,6 +95,7 @@ public class InnAnimationController : MonoBehaviour
 				break;
 			case 6:
 				TrackEntry trackEntry2 = innAnimation.state.SetAnimation(0, "repairComplete", loop: false);
+				isInnAnimationOpen = false;
 				SoundManager.Instance.PlaySoundByName("sfx_entrance_repairComplete");
 				trackEntry2.Complete += delegate
 				{
