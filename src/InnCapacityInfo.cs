@@ -59,7 +59,8 @@ public class InnCapacityInfo : MonoBehaviour
 		switch (state)
 		{
 			case 0:	
-				break;
+				StopSignAnimation();
+				return;
 			case 1:	
 				animationName = "novacancy";
                 SoundManager.Instance.PlaySoundByName("sfx_novacancy");
