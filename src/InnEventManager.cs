@@ -578,7 +578,7 @@ public class InnEventManager
             mseUNames[3] = "mse_fm_EnterHpn_sprEX1_ib1s";
         }
 
-        string[] spawnIDs = SpawnManager.Instance.AddCharactersToSpawnTimeTableByQuest(turn, unitUName, CampType.MOUNTAIN);
+        string[] spawnIDs = SpawnManager.Instance.AddCharactersToSpawnTimeTableByQuest(turn, unitUName, CampType.SEASIDE);
         var spawnData = SpawnManager.Instance.AllCharSpawnData.Find(x => x.SpawnID == spawnIDs[0]);
         foreach (var mseUName in mseUNames)
         {
@@ -616,7 +616,7 @@ public class InnEventManager
             mseUNames[3] = "mse_fm_EnterHpn_sprEX1_ib2s";
         }
 
-        string[] spawnIDs = SpawnManager.Instance.AddCharactersToSpawnTimeTableByQuest(turn, unitUName, CampType.MOUNTAIN);
+        string[] spawnIDs = SpawnManager.Instance.AddCharactersToSpawnTimeTableByQuest(turn, unitUName, CampType.SEASIDE);
         var spawnData = SpawnManager.Instance.AllCharSpawnData.Find(x => x.SpawnID == spawnIDs[0]);
         foreach (var mseUName in mseUNames)
         {
