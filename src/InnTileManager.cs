@@ -976,6 +976,9 @@ public class InnTileManager : MonoBehaviour
 
         foreach (var space in _tileSpaces)
         {
+            if (space.CampType != camp)
+                continue;
+
             if (space.IsRoomSpace)
             {
                 // The selected tile stands in for what is on the space, so the figures show the
