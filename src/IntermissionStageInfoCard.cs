@@ -121,11 +121,11 @@ public class IntermissionStageInfoCard : MonoBehaviour
                     }
                     else
                     {
-                        // A goal name with no quest entry would make quest null and throw on the
-                        // title.
+                        // A goal name with no quest entry leaves quest null, and its label is
+                        // hidden.
                         QuestData quest = TableDataManager.Instance.FindQuestData(goals[i]);
-                        _weekMainQuests[i].text = quest.L10N_Title;
-                        _weekMainQuests[i].gameObject.SetActive(true);
+                        _weekMainQuests[i].text = quest != null ? quest.L10N_Title : "";
+                        _weekMainQuests[i].gameObject.SetActive(quest != null);
                     }
                 }
 
