@@ -45,7 +45,7 @@ public class LogoScene : MonoBehaviour
     /// </summary>
     public void OnFinish()
     {
-        _whiteTransition.color = Color.clear;
+        _whiteTransition.color = new Color(1f, 1f, 1f, 0f);
 
         LeanTween.alpha(_whiteTransition.gameObject, 0.8f, 0.40f).setOnComplete(() =>
         {
