@@ -92,10 +92,10 @@ public class Managers : MonoBehaviour
 
     private void SetFont()
     {
-        // An unknown language gives -1 from IndexOf, which would fail the list index; only indexes
+        // An unknown language gives -1 from IndexOf, which would fail the list index; it and indexes
         // past the font list fall back to 0.
         int languageIndex = Array.IndexOf(Localization.knownLanguages, Localization.language);
-        if (languageIndex >= _ttfFonts.Count) languageIndex = 0;
+        if (languageIndex < 0 || languageIndex >= _ttfFonts.Count) languageIndex = 0;
 
         _fontTitle.dynamicFont = _ttfTitleFonts[languageIndex];
         _fontContents.dynamicFont = _ttfFonts[languageIndex];
