@@ -82,11 +82,11 @@ public class MgCondition_QuestDone : MgCondition
 	}
 
 	/// <summary>
-	/// With no quest event seen this month, the stored state is returned as the verdict.
+	/// With no quest event seen this month, the stored state is returned as the verdict; a goal still undecided fails.
 	/// </summary>
 	public override MgCondState FinalJudge(MgCondState curCondState)
 	{
-		if (curCondState == MgCondState.NOT_YET) return ReloadMonthlyGoalProgressState();
+		if (curCondState == MgCondState.NOT_YET) return ReloadMonthlyGoalProgressState() == MgCondState.NOT_YET ? MgCondState.FAILED : ReloadMonthlyGoalProgressState();
 		else return curCondState;
 	}
 }
