@@ -97,9 +97,8 @@ public class MonthlyGoal
 		get
 		{
 			if(_checkAction ==null) Debug.Log($"{ConditionType}");
-			// A null _checkAction is logged and then dereferenced anyway, so this is never called
-			// for a condition type that has no check action.
-			return _checkAction.CurValue_Stage;
+			// A null _checkAction is logged and gives an empty value.
+			return _checkAction?.CurValue_Stage ?? "";
 		}
 	}
 
@@ -142,6 +141,7 @@ public class MonthlyGoal
 	{
 		_state = (MgState)saveInfoMG.mgState;
 		_mgCondState = (MgCondState)saveInfoMG.mgCondState;
+		if (_checkAction == null) return;
 		_checkAction.ReInitByQuickLoad(saveInfoMG.mgCond_curValue);
 
 		MgCondState checkState = _checkAction.ReloadMonthlyGoalProgressState();
@@ -175,7 +175,7 @@ public class MonthlyGoal
 	{
 		// Stores the stage value so that a later full load can restore it through
 		// CurValueForCheck_Sum.
-		_curValueForCheck_Sum = _checkAction.CurValue_Stage;
+		if (_checkAction != null) _curValueForCheck_Sum = _checkAction.CurValue_Stage;
 
 		// 클리어 한 동시에 되는 것들.
 		if (_state == MgState.RESULT)
@@ -196,7 +196,7 @@ public class MonthlyGoal
 		{
 			case MgState.IN_PROGRESS:
 				// 체크 조건 중 IN_PROGRESS 함수 기능이 리턴한 모드 확정, 해당 월간 목표 상태변환.
-				MgCondState result = _checkAction.FinalJudge(_mgCondState);
+				MgCondState result = _checkAction != null ? _checkAction.FinalJudge(_mgCondState) : _mgCondState;
 				_mgCondState = result;
 				_state = MgState.DONE;
 				break;
@@ -397,7 +397,7 @@ public class MonthlyGoal
 			#region MgCondition_Deprecated
 			
 			// These types get no check action, so the goal never changes during play, and at
-			// month's end JudgeStateAtLastWeek hits a null reference.
+			// month's end JudgeStateAtLastWeek keeps its current condition state.
 			case MgCondType.QUEST_SUCCESS_OR:
 				return null;
 

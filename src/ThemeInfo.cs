@@ -495,7 +495,7 @@ public class ThemeInfo
         //goals
         foreach (MonthlyGoal monGoal in CurMonGoals)
         {
-            monGoal.CheckAction.ReloadByChangeDifficulty(toBe);
+            monGoal.CheckAction?.ReloadByChangeDifficulty(toBe);
         }
 
         //income

@@ -30,7 +30,7 @@ public class UIMGoalItemDetailed : UIMGoalItem
         else
             _label_MGoalDesc.alpha = 1;
 
-        string mConEquation = ReplaceKeywordInMgCondition(refMonGoal.CheckAction.RefStrForProgressInfo);
+        string mConEquation = ReplaceKeywordInMgCondition(refMonGoal.CheckAction?.RefStrForProgressInfo ?? "");
         _label_MGoalCurState.text = mConEquation;
 
         // Stickers at or past RewardNum are hidden, so with RewardNum 2 and four stickers,
