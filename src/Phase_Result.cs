@@ -183,7 +183,7 @@ public class Phase_Result : Phase
         objs.AddRange(refHpnItems);
 
         // 보상은 여기서 한꺼번에 부여- Callback을 쓰는 이유는 보상을 받은 후에 다음 Phase로 넘어 가야 하므로. 
-        callbackClose += delegate
+        Action supplyRewards = delegate
         {
             // The lists are held by reference; rewards come from their contents at the moment the
             // popup closes.
@@ -198,7 +198,7 @@ public class Phase_Result : Phase
             }
         };
 
-        win.ShowTurnResultPopup(objs, callbackClose);
+        win.ShowTurnResultPopup(objs, supplyRewards + callbackClose);
 
         // 커서를 다시 원래대로 복구
         MouseControl.SetCursor(MouseCursorType.FinishLoading);
