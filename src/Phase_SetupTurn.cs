@@ -348,6 +348,10 @@ public class Phase_SetupTurn : Phase
 
                     _isOccurUnitDeath = true;
                     hasStAction = true;
+                    if (sktWillDel[i].RefSkillOnTile.UName == "mSkill_Wea_LightningRow")
+                    {
+                        SkillManager.Instance.RemoveSpecificWeatherSkill(sktWillDel[i].RefSkillOnTile);
+                    }
                     continue;
                 }
 
