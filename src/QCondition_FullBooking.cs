@@ -68,11 +68,12 @@ public class QCondition_FullBooking : QuestCondition
                 _incOnThisDay = false;
             }
 
-            // Because _incOnThisDay is only ever set false here, every arrival while there is no
-            // vacancy adds one, not one per day.
+            // _incOnThisDay is set once a full booking is counted, so arrivals while there is no
+            // vacancy add one per day, not one each.
             if (InnManagerOnStage.Instance.IsNoVacancy(charInfo.Camp) && !_incOnThisDay)
             {
                 subCount = 1;
+                _incOnThisDay = true;
             }
         }
 
