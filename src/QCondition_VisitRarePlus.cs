@@ -105,7 +105,7 @@ public class QCondition_VisitRarePlus : QuestCondition
         }
         else
         {
-            if (_refQuest.Camp == CampType.INN)
+            if (_refQuest.Camp == CampType.INN && extraStrParam == null)
             {
                 _curCount++;
             }
