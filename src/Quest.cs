@@ -490,6 +490,9 @@ public class Quest
         }
 
         this._state = QuestState.RESULT;
+
+        ThemeInfo curBasedSManager = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
+        curBasedSManager.CheckGoal_QuestClearOrFail(this);
     }
 
     private void BeSucceeded() // 퀘스트 완료시 처리
@@ -499,8 +502,8 @@ public class Quest
             return;
         }
 
-        // Only plain success shows the message and reports the goal check. Great success just
-        // moves to RESULT.
+        // Only plain success shows the message. Great success moves to RESULT and reports the
+        // goal check without it.
         StageQuestSuccessMsg.Show(this);
 
         this._state = QuestState.RESULT;
