@@ -125,7 +125,7 @@ public class RecordData
             if (toRemove != null)
             {
                 characters[i] = null;
-                characters.Remove(toRemove);
+                characters.RemoveAt(i);
             }
         }
     }
