@@ -91,11 +91,11 @@ public class ResolutionLetterbox : MonoBehaviour
 
         if (devAspect < lcdAspect)
         {
-            Camera.main.rect = new Rect(0, 0, devAspect, 1);
+            Camera.main.rect = new Rect((1 - ratioAspect) / 2, 0, ratioAspect, 1);
         }
         else
         {
-            Camera.main.rect = new Rect(0, 0, 1, lcdAspect);
+            Camera.main.rect = new Rect(0, (1 - lcdAspect / devAspect) / 2, 1, lcdAspect / devAspect);
         }
         
         Debug.LogFormat($"devSize({devWidth}, {devHeight}) lcdSize({width}, {height})");
