@@ -18,6 +18,7 @@ public static class ScreenShotter
         var cam = Camera.main;
         if (cam == null)
         {
+            Object.Destroy(rt);
             return null;
         }
 
@@ -34,6 +35,8 @@ public static class ScreenShotter
         // Restores both so the camera draws to the screen again.
         cam.targetTexture = null;
         RenderTexture.active = null;
+        Object.Destroy(rt);
+        if (scaledTexture != t2d) Object.Destroy(t2d);
         return scaledTexture;
     }
 
