@@ -8,8 +8,7 @@ using UnityEngine.Events;
 public class SimpleEventController : CountEventController
 {
     /// <summary>
-    /// Items are appended on every init call and never removed here, so repeated inits can add the
-    /// same data more than once.
+    /// Rebuilt on every init call from the items drawable in the current stage.
     /// </summary>
     List<SimpleEventItemData> _sePools;
     public override int MAX_NUMBER => 10;
@@ -109,6 +108,7 @@ public class SimpleEventController : CountEventController
     void InitSimpleEventPoolsForThisStage(sbyte curWeekCount)
     {
         if (_sePools == null) _sePools = new List<SimpleEventItemData>();
+        _sePools.Clear();
 
         // Add Satisfied Cases
         foreach (var seItem in TableDataManager.Instance.GetAllSimpleEventCaseDatas())
