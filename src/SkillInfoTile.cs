@@ -39,8 +39,8 @@ public class SkillInfoTile : MonoBehaviour
 
     public void SlotHoverInOrOut(bool isHoverIn)
     {
-        // Hover can arrive before any phase exists, so a null phase is ignored here. SlotClick has
-        // no such guard.
+        // Hover can arrive before any phase exists, so a null phase is ignored here. SlotClick does
+        // the same.
         if (PhaseManager.Instance.CurrentPhase == null)
             return;
 
@@ -60,6 +60,9 @@ public class SkillInfoTile : MonoBehaviour
 
     public void SlotClick()
     {
+        if (PhaseManager.Instance.CurrentPhase == null)
+            return;
+
         if (PhaseManager.Instance.CurrentPhase.Type == PhaseType.Move)
         {
             if (StageView.Instance.IsOnSkillMode)
