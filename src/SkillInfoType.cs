@@ -27,6 +27,7 @@ public class SkillInfoType : MonoBehaviour
     private int _indexBeforeBlink;
     private SkeletonAnimation _skillSkeleton;
     private SkeletonAnimation _skillEffectSkeleton;
+    private GameObject _reservedEffect;
     private bool _flagForDespawn;
     private UISkillTile _refSkillTileButton;
     private bool _isActiveSlot = false;
@@ -355,7 +356,10 @@ public class SkillInfoType : MonoBehaviour
 
                     // The reserved effect is parented under the icon with zeroed local position
                     // and unit scale, so it lines up with the icon.
+                    if (_reservedEffect != null)
+                        Destroy(_reservedEffect);
                     GameObject effect = Instantiate(Resources.Load("Prefabs/Effects/VfxSkillReserved"), _objSkillIcon.transform, true) as GameObject;
+                    _reservedEffect = effect;
                     effect.transform.localPosition = UnityEngine.Vector3.zero;
                     effect.transform.localScale = UnityEngine.Vector3.one;
                 }
