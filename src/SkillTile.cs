@@ -301,13 +301,13 @@ public class SkillTile : MonoBehaviour
         }
 
         SupportEffect pullFX = _supFXsOnTile.Find(x => x.SupType == SupportType.R_PULL);
-        if (pullFX == null)
+        if (pullFX == null || _refSkillOnTile == null)
         {
             return false;
         }
 
-        // This reads _refSkillOnTile.MoveSkillEffects directly, so a pull effect on the tile with
-        // no skill recorded throws here rather than returning false.
+        // This reads _refSkillOnTile.MoveSkillEffects, so a pull effect on the tile with no skill
+        // recorded returns false above.
         MoveSkillEffect mcaFX = Array.Find(_refSkillOnTile.MoveSkillEffects, x => x.SupFxName == pullFX.UName);
         if (mcaFX == null)
         {
@@ -342,7 +342,7 @@ public class SkillTile : MonoBehaviour
         }
 
         SupportEffect dropinFX = _supFXsOnTile.Find(x => x.SupType == SupportType.R_DROPIN_ST);
-        if (dropinFX == null)
+        if (dropinFX == null || _refSkillOnTile == null)
         {
             return false;
         }
@@ -373,7 +373,7 @@ public class SkillTile : MonoBehaviour
         }
 
         SupportEffect warpFX = _supFXsOnTile.Find(x => x.SupType == SupportType.R_WARP_ST);
-        if (warpFX == null)
+        if (warpFX == null || _refSkillOnTile == null)
         {
             return false;
         }
