@@ -479,10 +479,10 @@ public class SpawnManager : MonoBehaviour
         gradeOrderToBeDrawn = SetGradeOrderToBeDrawn(camp, ratio, spawnNumPerWeek);
 
 
-        // The pools are copied, so drawing for one camp's table does not shrink the shared pools.
-        // Only the RARE and UNIQUE pools are drawn from without putting names back.
-        List<string> strPoolR = camp == CampType.MOUNTAIN ? new List<string>(_strPoolR_Mou) : new List<string>(_strPoolR_Sea);
-        List<string> strPoolU = camp == CampType.MOUNTAIN ? new List<string>(_strPoolU_Mou) : new List<string>(_strPoolU_Sea);
+        // The normal pool is copied. The RARE and UNIQUE pools are the shared pools, so names
+        // drawn for this table are taken out of them and are not drawn again later.
+        List<string> strPoolR = camp == CampType.MOUNTAIN ? _strPoolR_Mou : _strPoolR_Sea;
+        List<string> strPoolU = camp == CampType.MOUNTAIN ? _strPoolU_Mou : _strPoolU_Sea;
         List<string> strPoolN = camp == CampType.MOUNTAIN ? new List<string>(_strPoolN_Mou) : new List<string>(_strPoolN_Sea);
 
         List<CharacterSpawnData>[] spawnTimeTable = new List<CharacterSpawnData>[numOfUnitsPerTurn.Length];
@@ -1261,7 +1261,7 @@ public class SpawnManager : MonoBehaviour
             default:
                 // A named rare or unique is removed from the camp's pool, so later grade draws do
                 // not pick it again.
-                switch(TableDataManager.Instance.FindCharacterData(lowData).grade)
+                switch(TableDataManager.Instance.FindCharacterData(lowData)?.grade)
                 {
                     case CharacterGrade.RARE:
                         if (campInfoToSpawn == CampType.MOUNTAIN)
