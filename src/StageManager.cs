@@ -327,6 +327,10 @@ public class StageManager : MonoBehaviour
         if (_obstaclesToEntry.Find(x => x==name) != null) {
             _obstaclesToEntry.Remove(name);
         }
+        if (_obstaclesToEntry.Count == 0) {
+            UpdateSignObjStateAtEntrance();
+            return;
+        }
 
         signCapacityInfo[0].SetStateAvailable(false);
         signCapacityInfo[1].SetStateAvailable(false);
