@@ -40,5 +40,7 @@ public class StageStartEffect : MonoBehaviour
 			_tween.gameObject.SetActive(value: false);
 			callback?.Invoke();
 		});
+		_tween.ResetToBeginning();
+		_tween.PlayForward();
 	}
 }
