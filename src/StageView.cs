@@ -60,10 +60,11 @@ public class StageView : StageViewBase
                 _isFreeMode = true;
                 questNum = FM_StageManager.Instance.InitForContinueStageFM();
                 // A -1 here means no free-mode save could be resumed, so the title view is loaded;
-                // the rest of OnLoad still runs afterwards.
+                // the rest of OnLoad is skipped.
                 if (questNum == -1)
                 {
                     ViewLoader.Instance.LoadView(ViewType.TitleView);
+                    return;
                 }
                 break;
             case KeyForViewLoader.STAGE_NEW_FM_EASY:
