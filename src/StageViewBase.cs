@@ -227,8 +227,7 @@ public class StageViewBase : ViewBase
         if (onStage && !Camera.main.GetComponent<CameraControl>().OnLStickMode(false)) { return; }   // 카메라 LStick 모드 사용
 
         MouseControl.ShowAndHideCursor(false);
-        if (onStage)
-            SetBottomUIButtonsActive(true);
+        SetBottomUIButtonsActive(true);
         _isOnBrowsingMode = false;
         _gamepadDesc.SetDescListGroup(0);
 
