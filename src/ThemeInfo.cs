@@ -478,8 +478,8 @@ public class ThemeInfo
 
     public void ChangeThemeInfoByChangedDifficulty(DifficultyType toBe)
     {
-        // Table is looked up by theme number here, whereas Init looks it up by month number.
-        ThemeInfoData baseData = CommonMethods.GetThemeInfoData(_themeNo);
+        // Table is looked up by month number here, as in Init.
+        ThemeInfoData baseData = CommonMethods.GetThemeInfoData(_monthNo);
 
         //Week, Difficulty
         //다난이도 설정 등에 대비해 배열로 보관함
