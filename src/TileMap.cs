@@ -344,10 +344,13 @@ public class TileMap : MonoBehaviour
                 if (lastTile.RelatedSkillTile.HasWarp_Able(character))
                 {
                     // A warp skill-lane tile stays in place when the character can use the portal.
-                    // When it can't, continue is hit without removing the tile, so the same tile
-                    // is checked again on the next pass.
+                    // When it can't, the tile is removed and the one below it is checked on the
+                    // next pass.
                     if (!character.ActionController.SupFXsOnUnit.Exists(x => x.SupType == SupportType.U_USEPORTAL))
+                    {
+                        searchedPath_FromBottomToTop.Remove(lastTile);
                         continue;
+                    }
                     else
                         break;
                 }
