@@ -199,7 +199,7 @@ public class TimelineData
             eventInfo.eventName = hpnCase.L10N_Title;
             eventInfo.iconName = "";
         }
-        else if (refEvent.GetType().BaseType == typeof(HappeningItem))  // 하위 타입으로 처리
+        else if (refEvent.GetType() == typeof(HappeningItem) || refEvent.GetType().BaseType == typeof(HappeningItem))  // 하위 타입으로 처리
         {
             HappeningItem hpnItem = (HappeningItem)refEvent;
             eventInfo.eventType = TlcEventType.HpnItem;
