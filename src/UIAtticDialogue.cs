@@ -144,10 +144,11 @@ public class UIAtticDialogue : MonoBehaviour
         dialogueContainer.SetActive(false);
         MouseControl.SetToDefault();
         _interactingObject = null;
-        // The callback is cleared after it runs so a later EndDialogue, such as from OnDisable,
+        // The callback is cleared before it runs so a later EndDialogue, such as from OnDisable,
         // does not call it again.
-        _callbackFinish?.Invoke();
+        var callback = _callbackFinish;
         _callbackFinish = null;
+        callback?.Invoke();
         Debug.Log("애틱 대화 끝");
     }
 
