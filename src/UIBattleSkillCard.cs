@@ -129,6 +129,7 @@ public class UIBattleSkillCard : MonoBehaviour
 		switch (_refBattleSkill.State)
         {
 			case SkillState.NORMAL:
+			case SkillState.SELECTED:
 				_skillImg.alpha = 1;
 				uiState = "Normal";
 				SetActiveKeyInfo(true);

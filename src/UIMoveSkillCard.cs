@@ -132,6 +132,7 @@ public class UIMoveSkillCard : MonoBehaviour
         switch (_refMoveSkill.State)
         {
             case SkillState.NORMAL:
+            case SkillState.SELECTED:
                 _skillImg.alpha = 1;
                 uiState = "Normal";
                 SetActiveKeyInfo(true);
