@@ -12,6 +12,7 @@ public class UICharacterThumb : MonoBehaviour
 
     public void SetCharacterThumbnail(CharacterInStage character)
     {
+        _refCharacter = character;
         if (character == null)
         {
             Debug.Log("Error: character error");
@@ -105,6 +106,7 @@ public class UICharacterThumb : MonoBehaviour
 
     public void SetEmpty()
     {
+        _refCharacter = null;
         _characterThumb.gameObject.SetActive(false);
         _characterThumbBg.spriteName = "ui_unitThumb_bg_empty_white";
         // A faint white frame marks an empty slot; the setters above restore alpha to 1.
