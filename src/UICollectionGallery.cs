@@ -41,7 +41,7 @@ public class UICollectionGallery : TabMenuBase
 
     }
 
-    public void ShowTab()
+    public override void ShowTab()
     {
         // InitializeData
         InitListItems();
