@@ -117,6 +117,7 @@ public class UICollectionPopup : FunctionPopupBase
         {
             case 0:
                 tabAdventurers.ShowTab(CampType.SEASIDE);
+                tabMementos.HideTab();
                 tabDialogues.HideTab();
                 tabGallery.HideTab();
                 tabVideo.HideTab();
@@ -124,6 +125,7 @@ public class UICollectionPopup : FunctionPopupBase
 
             case 1:
                 tabAdventurers.ShowTab(CampType.MOUNTAIN);
+                tabMementos.HideTab();
                 tabDialogues.HideTab();
                 tabGallery.HideTab();
                 tabVideo.HideTab();
@@ -131,6 +133,7 @@ public class UICollectionPopup : FunctionPopupBase
 
             case 2:
                 tabDialogues.ShowTab();
+                tabMementos.HideTab();
                 tabAdventurers.HideTab();
                 tabGallery.HideTab();
                 tabVideo.HideTab();
@@ -140,6 +143,7 @@ public class UICollectionPopup : FunctionPopupBase
                 tabDialogues.HideTab();
                 tabAdventurers.HideTab();
                 tabGallery.ShowTab();
+                tabMementos.HideTab();
                 tabVideo.HideTab();
                 break;
 
@@ -148,6 +152,7 @@ public class UICollectionPopup : FunctionPopupBase
                 tabAdventurers.HideTab();
                 tabGallery.HideTab();
                 tabVideo.ShowTab();
+                tabMementos.HideTab();
                 break;
 
             case 5:
@@ -155,7 +160,7 @@ public class UICollectionPopup : FunctionPopupBase
                 tabAdventurers.HideTab();
                 tabGallery.HideTab();
                 tabVideo.HideTab();
-                // tabMementos is hidden by no other case, so leaving tab 5 keeps it active.
+                // tabMementos is hidden by every other case, so leaving tab 5 deactivates it.
                 tabMementos.ShowTab();
                 break;
         }
