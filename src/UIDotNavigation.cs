@@ -67,7 +67,8 @@ public class UIDotNavigation : MonoBehaviour
 
       foreach (var dot in listDot)
       {
-         // Destroy is deferred to frame end, so the grid may still count old dots until then.
+         // Destroy is deferred to frame end, so the dot is detached first to keep the grid from counting it.
+         dot.transform.SetParent(null);
          Destroy(dot);
       }
       
