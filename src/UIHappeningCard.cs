@@ -366,11 +366,11 @@ public class UIHappeningCard : MonoBehaviour
                 });
             }
             
-            // If a finished item already started the shrink to zero, this 0.85 tween starts on the
-            // same object.
+            // The 0.85 tween runs only when no finished item has started the shrink to zero.
             if (_curState != curState)
             {
-                TweenScale.Begin(gameObject, 0.2f, Vector3.one * 0.85f);
+                if (hpnCase.HasDoneHpnItem == null)
+                    TweenScale.Begin(gameObject, 0.2f, Vector3.one * 0.85f);
                 SoundManager.Instance.PlaySoundByName("sfx_card_executed", 0f);
 
             }
