@@ -411,8 +411,8 @@ public class UIHappeningEffectGroup : MonoBehaviour
                 }
             }
         }
-        // The receptible effect is added only when null, so it never contributes an icon.
-        if (tmpReceptibleEffect == null)
+        // The receptible effect is added only when present, after the other effects.
+        if (tmpReceptibleEffect != null)
         {
             totalEffect.Add(tmpReceptibleEffect);
         }
