@@ -29,11 +29,11 @@ public class UIHappeningEffectIcon : MonoBehaviour
         _effectText.text = effectIconInfo[1];
 
         // 색상을 현재 불안 감소/증가 여부에 따라 맞추도록 세팅
-        if (effectIconInfo[0].Contains("h_doubt_increase_"))
+        if (effectIconInfo[0] != null && effectIconInfo[0].Contains("h_doubt_increase_"))
         {
             _effectText.color = UIColor.Red;
         }
-        else if (effectIconInfo[0].Contains("h_doubt_decrease_"))
+        else if (effectIconInfo[0] != null && effectIconInfo[0].Contains("h_doubt_decrease_"))
         {
             _effectText.color = UIColor.DarkBlue;
         }
