@@ -249,6 +249,9 @@ public class UIHpnDescisionOption : MonoBehaviour
         }
 
         SetVisibleEffectGroup(false);
+        _disabledText.gameObject.SetActive(false);
+        _activatedExp.gameObject.SetActive(false);
+        _uiAbilLvBonusEffect.gameObject.SetActive(false);
 
         gameObject.SetActive(true);
     }
