@@ -118,7 +118,7 @@ public class UILanguageControl : UIButtonCallbackController
 		// In C#, % keeps the sign, so stepping left from 0 gives -1. For example, with 3
 		// languages, index 0 plus -1 gives -1, which is then mapped to 2.
 		_currentLangIndex = (_currentLangIndex + diff) % _strLangList.Count;
-		if (_currentLangIndex == -1)
+		if (_currentLangIndex < 0)
 		{
 			_currentLangIndex = _strLangList.Count - 1;
 		}
