@@ -5,10 +5,10 @@ public class UIManageInnCampTab : UIButtonCallbackController
     [SerializeField] GameObject _imgSelected;
 
     /// <summary>
-    /// The tab object itself is hidden when selected and shown otherwise; _imgSelected is not used.
+    /// _imgSelected is shown when selected and hidden otherwise.
     /// </summary>
     public void SetSelected(bool isSelect)
     {
-        gameObject.SetActive(!isSelect);
+        _imgSelected.SetActive(isSelect);
     }
 }
