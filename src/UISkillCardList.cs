@@ -388,6 +388,19 @@ public class UISkillCardList : MonoBehaviour
         battleSkillGrid.Reposition();
     }
 
+    private int CountActiveChildren(Transform parent)
+    {
+        int count = 0;
+        for (int i = 0; i < parent.childCount; i++)
+        {
+            if (parent.GetChild(i).gameObject.activeSelf)
+            {
+                count++;
+            }
+        }
+        return count;
+    }
+
     /// <summary>
     /// The active phase grid grows to 1.02 and the other grid shrinks to 0.85; in any other phase
     /// both shrink and all buttons are disabled.
@@ -430,10 +443,10 @@ public class UISkillCardList : MonoBehaviour
                 break;
         }
 
-        // Widths count the spans between cells, so N children span N-1 cell widths; for 5 cells of
+        // Widths count the spans between cells, so N active children span N-1 cell widths; for 5 cells of
         // 100 at scale 0.85 this gives 340.
-        float battlePartWidth = battleGridScale * (battleSkillGrid.transform.childCount - 1) * battleSkillGrid.cellWidth;
-        float movePartWidth = moveGridScale * (moveSkillGrid.transform.childCount - 1) * moveSkillGrid.cellWidth;
+        float battlePartWidth = battleGridScale * (CountActiveChildren(battleSkillGrid.transform) - 1) * battleSkillGrid.cellWidth;
+        float movePartWidth = moveGridScale * (CountActiveChildren(moveSkillGrid.transform) - 1) * moveSkillGrid.cellWidth;
 
         float hpnStartPosX = StageView.Instance.UIHpnCardList.GetListWidthByPhase(moveGridScale);
         float wholeWidthForSkill = battlePartWidth + movePartWidth + hpnStartPosX;
