@@ -43,7 +43,7 @@ public class UITimelineCellReturnWorkerItem : MonoBehaviour
         // component must be present.
         TlcWorkerState TlcWispState = transform.GetComponent<TimelineCellReturnWorkerItem>().TlcWispState;
         // 이 코드 없으면 특정 프레임에서 취소시 대기중 -> 취소 -> 대기중으로 바뀌는 현상 있음(원인 파악 안됨)
-        _wispImg.gameObject.SetActive(true);
+        _wispImg.gameObject.SetActive(TlcWispState != TlcWorkerState.NONE);
         // Returns early when the state is unchanged, so the tween is not restarted every call.
         if (_uiTlcWispState == TlcWispState)
         {
