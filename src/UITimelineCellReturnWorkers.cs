@@ -138,7 +138,7 @@ public class UITimelineCellReturnWorkers : MonoBehaviour
     private void AddTlcReturnWispItem(WorkerType wType, int wCost, string eName, TlcWorkerState tlcWkState)
     {
         // Worker 타입이 브레이킹 우발 사건일 경우에는 Cost 자리에 리턴할 Worker 수만큼 int형으로 전달해준다는 것으로 약속하고 반영.
-        int loopSum = (wType == WorkerType.NONE)? wCost : 1;
+        int loopSum = wCost;
         for (int i = 0; i < loopSum; i++)
         {
             // Icons come from a pool, so each is reset before despawn and reinitialised after
