@@ -353,9 +353,10 @@ public class UITimelineTable : MonoBehaviour
     /// </summary>
     public void SelectEvents(object refObject, int diff = 0)
     {
-        // diff shifts the result. A -1 returned by CalculateTargetTurnCount plus a nonzero diff is
-        // no longer -1, so it is not skipped.
-        var targetTurnCount = CalculateTargetTurnCount(refObject) + diff;
+        // diff shifts the result. A -1 returned by CalculateTargetTurnCount stays -1, so it is
+        // skipped.
+        var baseTurnCount = CalculateTargetTurnCount(refObject);
+        var targetTurnCount = baseTurnCount == -1 ? -1 : baseTurnCount + diff;
         // An index past the end is clamped to the last turn, so late events pile into the overflow
         // cell.
         if (targetTurnCount >= _timeLineDataList.Length)
@@ -418,7 +419,8 @@ public class UITimelineTable : MonoBehaviour
 
     public void FirmUpEvents(object refObject, int diff = 0)
     {
-        var targetTurnCount = CalculateTargetTurnCount(refObject) + diff;
+        var baseTurnCount = CalculateTargetTurnCount(refObject);
+        var targetTurnCount = baseTurnCount == -1 ? -1 : baseTurnCount + diff;
         if (targetTurnCount >= _timeLineDataList.Length)
         {
             Debug.Log("Warn: targetTurnCount > _timeLindDataList.Length");
