@@ -280,7 +280,7 @@ public class ViewLoader : MonoBehaviour
             view.transform.localPosition = Vector3.zero;
             view.transform.localScale = Vector3.one;
 
-            _viewTable.Add((int)type, view);
+            _viewTable[(int)type] = view;
             yield return new WaitForSeconds(0.1f);
 
             // Extra realtime holds for these two views only, on first instantiation, and skipped
