@@ -47,6 +47,7 @@ public class Weather
         _uName = baseData.uName;
         _strName = baseData.strName;
         _strDesc = baseData.strDesc;
+        _type = baseData.weatherType;
         _level = baseData.level;
         _strNoticeDesc = baseData.strNoticeDesc;
 
@@ -57,7 +58,7 @@ public class Weather
 
     /// <summary>
     /// This hook runs inside Init after all table fields are copied, so overrides can read _level
-    /// and the names. _type is never set by Init.
+    /// and the names.
     /// </summary>
     protected virtual void SetupWeather()
     {
