@@ -78,7 +78,7 @@ public class WispiesHelpPopup : FunctionPopupBase
         SoundManager.Instance.ResumeBGM();
         // The window is only closed by base.Close once the close animation's behaviour fires this
         // callback, so it stays visible until ClosePopup finishes.
-        _popupAnimator.GetBehaviour<AnimationCallbackBehaviour>().SetCallback(() => { base.Close(); });
+        _popupAnimator.GetBehaviour<AnimationCallbackBehaviour>().SetCallback(() => { base.Close(callback); });
         _popupAnimator.Play("ClosePopup");
         SetKeyInputActive(false);
     }
