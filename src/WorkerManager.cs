@@ -107,7 +107,7 @@ public class WorkerManager : MonoBehaviour
     public bool RecoverStaffsActionPoint(int intWorkerType, int value)
     {
         var worker = _workers.Find( x => (int)x.WorkerType == intWorkerType);
-        if (!worker.IsStaff)
+        if (worker == null || !worker.IsStaff)
             return false;
 
         worker.RecoverActionPoint(value);
