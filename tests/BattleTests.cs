@@ -67,6 +67,21 @@ public class BattleTests : GameTest
         Assert.Equal(before, Rewards);
     }
 
+    /// <summary>A battle skill's card picked in the battle window still shows as a card in play: its key hint, by which
+    /// the card is picked again and so dropped, stays on.</summary>
+    [Fact]
+    public void APickedSkillsCardKeepsItsKeyHint()
+    {
+        PlayToBattle();
+        BattleSkill cheer = Skill("bSkill_cheer_lv1");
+        GameObject keyHint = GetField<UIKeyInfo>(cheer.SkillCard, "_keyBindingInfo").gameObject;
+        Assert.True(keyHint.activeSelf);
+
+        ClickCard(cheer);
+        Assert.Equal(SkillState.SELECTED, cheer.State);
+        Assert.True(keyHint.activeSelf);
+    }
+
     /// <summary>The guard skill brings its guard (3 health, 2 power) into the camp it is reserved for, so that camp's
     /// tokens and power grow by the guard's; cancelling the reservation sends the guard away again. The odds the
     /// window shows, run before the battle: the even guests alone always draw (no camp ever wins), while either camp
