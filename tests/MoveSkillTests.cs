@@ -43,6 +43,30 @@ public class MoveSkillTests : GameTest
         Assert.Equal(power, slowed.CurMovPower);
     }
 
+    /// <summary>A move skill set on a row, taken back and set there again shows its reserved effect on the row's icon
+    /// once, not once for each time it was set.</summary>
+    [Fact]
+    public void ASkillSetAgainOnARowShowsOneReservedEffect()
+    {
+        EnterMovePhase();
+        MoveSkill slow = SkillManager.Instance.MoveSkills.Single();
+        SkillManager.Instance.UnlockSkillAndSetReady(slow.UName);
+        SkillTile slot = RowSlot(CampType.MOUNTAIN, 6);
+        GameObject icon = GetField<GameObject>(GetField<SkillInfoType>(slot.RefInfoTile, "_skillTypeInfo"), "_objSkillIcon");
+        for (int i = 0; i < 2; i++)
+        {
+            slow.SkillCard.ClickSkillCard();
+            RunUntil(() => slow.State == SkillState.SELECTED && !SkillManager.Instance.IsCardInProgress, "the card was not selected", 120);
+            slot.TryToReserveInnMoveSkillOnRow();
+            RunUntil(() => !StageView.Instance.IsOnSkillMode, "skill mode did not end", 120);
+            EngineLoop.Run(30);     // the skill mode's closing clip, whose end shows the row's icon
+            if (i == 0) slot.RefInfoTile.TryToCancelReserving();
+        }
+        Assert.Same(slow, slot.RefSkillOnTile);
+        Assert.True(icon.activeSelf);
+        Assert.Equal(1, Enumerable.Range(0, icon.transform.childCount).Count(i => icon.transform.GetChild(i).name.StartsWith("VfxSkillReserved")));
+    }
+
     /// <summary>Rain (week 3's second day) lays a muddy road: on its first rainy turn a weather skill stands on one normal
     /// row's skill tile, and its move-cost effect makes that row cost a step more, for immune visitors too.</summary>
     [Fact]
