@@ -52,4 +52,21 @@ public class InnStayTests : GameTest
         Assert.Empty(room.Visitors);
         Assert.Empty(Mountain.VisitorsOnDay);
     }
+
+    /// <summary>Week 4's stage (its entrance sign's clip, prefab content, knows only its two signs: no vacancy, do not
+    /// enter): at the first turn the mountain inn, with a free bed, opens its entrance sign with the count of its guests
+    /// and of its beds.</summary>
+    [Fact]
+    public void TheEntranceSignShowsTheGuestsAndBedsOfAnInnWithAFreeBed()
+    {
+        var clip = GetField<Spine.Unity.SkeletonAnimation>(Resources.Load<InnCapacityInfo>("InnCapacityInfo"), "_mapSign");
+        foreach (string name in new[] { "novacancy", "donotenter" })
+            clip.skeletonDataAsset.GetSkeletonData(false).Animations.Add(new Spine.Animation(name, 1f));
+        EnterStage(4);
+        InnCapacityInfo sign = StageManager.Instance.signCapacityInfo[0];
+        Assert.True(Mountain.MaxCapacity > Mountain.CurCapacity);
+        Assert.True(GetField<GameObject>(sign, "_availableSign").activeSelf);
+        Assert.Equal((Mountain.CurCapacity.ToString(), Mountain.MaxCapacity.ToString()),
+            (GetField<TMPro.TMP_Text>(sign, "_txtCapacity").text, GetField<TMPro.TMP_Text>(sign, "_txtMaxCapacity").text));
+    }
 }
