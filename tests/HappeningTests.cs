@@ -9,10 +9,10 @@ public class HappeningTests : GameTest
 {
     /// <summary>Week 1's stage (its early pool holds one case, hpn_case_01, drawn for a turn from 3 to 6) played to the
     /// move phase of that turn.</summary>
-    static HappeningCase PlayToDrawnCase()
+    static HappeningCase PlayToDrawnCase(Action<RecordData> setup = null)
     {
         DressTurnResult();
-        EnterStage();
+        EnterStage(1, setup);
         int turn = Array.FindIndex(HappeningCaseManager.Instance.HpnCaseDrawnTable, x => x != null) + 1;
         Assert.InRange(turn, 3, 6);
         PlayUntil(() => StageManager.Instance.TurnCount == turn && PhaseManager.Instance.CurrentType == PhaseType.Move, "the case's turn did not come");
@@ -46,6 +46,17 @@ public class HappeningTests : GameTest
         HappeningResultPopup.Instance.Close();
         Assert.Equal((HpnItemState.DONE, fame + 5, doubt), (paid.State, mou.CurFameSum, mou.CurDoubt));
         Assert.False(HappeningResultPopup.Instance.IsOpened);
+    }
+
+    /// <summary>A case whose table names a choice the item table lacks is drawn with its card on its turn, offering
+    /// the known choice alone.</summary>
+    [Fact]
+    public void ACaseNamingAnUnknownChoiceIsDrawnWithTheKnownOne()
+    {
+        HappeningCase hpn = PlayToDrawnCase(_ => TableDataManager.Instance.FindHappeningCaseData("hpn_case_01").copeItems = "hpn_item_01a,no_such_item");
+        Assert.Equal(("hpn_case_01", HpnCaseState.NORMAL), (hpn.UName, hpn.State));
+        Assert.Equal("hpn_item_01a", hpn.HpnWhenCoped.Single().UName);
+        Assert.Contains(StageView.Instance.UIHpnCardList.Items, c => c.RefHpnCase == hpn);
     }
 
     /// <summary>A case not coped by its last turn holds the turn: executing it only tells the player. Switching the
