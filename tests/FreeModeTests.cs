@@ -124,4 +124,15 @@ public class FreeModeTests : GameTest
         Assert.Equal((2, 1, DifficultyType.HARD, tokens), (Fm.CurWeek, Fm.TurnCountOnWeek, Fm.Difficulty, Tokens));
         Assert.Equal(1, InnTileManager.Instance.FindFmTileSpace(11, roomCamp).OwnedStep);
     }
+
+    /// <summary>A new run's inn: each plot's tile of level 1 is the one its table row names (the cafe on the
+    /// mountain's plot 0, the rooms on plot 11), not another level.</summary>
+    [Fact]
+    public void ANewRunsInnTilesAreTheLevelsTheTableNames()
+    {
+        EnterFreeMode();
+        var cafe = InnTileManager.Instance.FindFmTileSpace(0, CampType.MOUNTAIN);
+        Assert.Equal((1, "cafeM_Normal_lv1"), ((int)cafe.OwnedStep, cafe.CurSetFacilTile.UName));
+        Assert.Equal("roomM_lv1", InnTileManager.Instance.FindFmTileSpace(11, CampType.MOUNTAIN).NextRoomTile.UName);
+    }
 }
