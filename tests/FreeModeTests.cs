@@ -135,4 +135,15 @@ public class FreeModeTests : GameTest
         Assert.Equal((1, "cafeM_Normal_lv1"), ((int)cafe.OwnedStep, cafe.CurSetFacilTile.UName));
         Assert.Equal("roomM_lv1", InnTileManager.Instance.FindFmTileSpace(11, CampType.MOUNTAIN).NextRoomTile.UName);
     }
+
+    /// <summary>A new run's first week: each camp's guest count is the week's table range (4 to 6) raised by the
+    /// week-1 curve of 3, so 7 or 8.</summary>
+    [Fact]
+    public void ANewRunsFirstWeekRaisesItsGuestsByTheWeekOneCurve()
+    {
+        EnterFreeMode();
+        Assert.Equal(1, Fm.CurWeek);
+        Assert.InRange(Fm.GetSpawnNumOnWeek(CampType.MOUNTAIN), 7, 8);
+        Assert.InRange(Fm.GetSpawnNumOnWeek(CampType.SEASIDE), 7, 8);
+    }
 }
