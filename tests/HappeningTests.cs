@@ -59,6 +59,22 @@ public class HappeningTests : GameTest
         Assert.Contains(StageView.Instance.UIHpnCardList.Items, c => c.RefHpnCase == hpn);
     }
 
+    /// <summary>A choice firmed up when its turn is executed shows on the timeline, as an event of the turn its result
+    /// comes on.</summary>
+    [Fact]
+    public void AChoiceMadeForACaseShowsOnTheTimeline()
+    {
+        HappeningCase hpn = PlayToDrawnCase();
+        HappeningItem paid = hpn.HpnWhenCoped.Single(x => x.UName == "hpn_item_01a");
+        hpn.Reserve(paid);
+        StageView.Instance.ExecutePhaseAction();
+        RunUntil(() => paid.State == HpnItemState.IN_PROGRESS, "the choice was not firmed up");
+
+        int turn = Array.FindIndex(StageView.Instance.uiTimelineTable.TimeLineDataList, x => x != null && x.RefEvents.Contains(paid));
+        var cell = GetField<UITimelineCellEvents>(StageView.Instance.uiTimelineTable.WholeUITimeLineTurns[turn - 1], "_uiTlcEvents");
+        Assert.Contains(GetField<System.Collections.Generic.List<UITimelineCellEventItem>>(cell, "_tlcEventItems"), x => x.EventName == paid.L10N_ButtonTitle);
+    }
+
     /// <summary>A case not coped by its last turn holds the turn: executing it only tells the player. Switching the
     /// choice gives the first one's gold back; the free choice made then lets the turn go on, and its doubt (+3) comes
     /// at the next result.</summary>
