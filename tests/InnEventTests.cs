@@ -25,6 +25,18 @@ public class InnEventTests : GameTest
         Assert.True(DialoguePortraitPopup.Instance.isEnd);
     }
 
+    /// <summary>A story dialogue begun while another is open waits for it: the open one still reads line by line to
+    /// its end, then the second plays.</summary>
+    [Fact]
+    public void ADialogueBegunWhileAnotherIsOpenPlaysAfterIt()
+    {
+        NewGameToLobby();
+        Assert.Equal(new[] { "TBL_DIAG_INTRO_01" }, ReadDialogue(1));
+        Assert.True(InnEventManager.Instance.ApplyInnEventsOnIntermission("ie_stage_talk"));
+        Assert.Equal(new[] { "TBL_DIAG_INTRO_02", "TBL_DIAG_INTRO_03" }, ReadDialogue(2));
+        Assert.Equal(new[] { "TBL_DIAG_STAGE_01" }, ReadDialogue());
+    }
+
     /// <summary>The dialogue test scene's tester plays a table dialogue: a line, then the player's answers, the one
     /// clicked leading to its own reply, then the end callback; pressed again while playing, it stops the dialogue.</summary>
     [Fact]
