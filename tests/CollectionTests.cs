@@ -51,6 +51,18 @@ public class CollectionTests : GameTest
         Assert.Equal(Localization.Get(TableDataManager.Instance.FindMementoData(700101).strName), GetField<UILabel>(popup.tabMementos, "_labelItemName").text);
     }
 
+    /// <summary>Tabbing on from the keepsakes to the first tab hides the keepsakes, as any tab left is hidden.</summary>
+    [Fact]
+    public void TheKeepsakesTabHidesWhenAnotherTabShows()
+    {
+        UICollectionPopup popup = OpenCollection(r => { });
+        popup.SetMenuTab(5);
+        Assert.True(popup.tabMementos.gameObject.activeSelf);
+        Press("Tab");
+        Assert.True(popup.tabAdventurers.gameObject.activeSelf);
+        Assert.False(popup.tabMementos.gameObject.activeSelf);
+    }
+
     [Fact]
     public void APictureOpensFromItsThumbAndCancelClosesItBeforeTheCollection()
     {
