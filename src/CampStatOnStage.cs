@@ -99,7 +99,7 @@ public class CampStatOnStage
 		if (InitCommon(camp))
 		{
 			RecordData recordData = RecordDataManager.Instance.RecordData;
-			if ((int)camp == 0)
+			if (camp == CampType.MOUNTAIN)
 			{
 				_fameInfos.Init(recordData.fame_MOU, recordData.intFameTier_MOU, false);
 				_curDoubt = recordData.doubt_MOU;
@@ -110,7 +110,7 @@ public class CampStatOnStage
 				_curDoubt = recordData.doubt_SEA;
 			}
 			// This line repeats the per-camp assignment made in the branch above.
-			_curDoubt = ((int)camp == 0) ? recordData.doubt_MOU : recordData.doubt_SEA;
+			_curDoubt = (camp == CampType.MOUNTAIN) ? recordData.doubt_MOU : recordData.doubt_SEA;
 			// The doubt cap grows with the bonus that the loaded fame gives, so fame has to be
 			// initialised first.
 			_maxDoubt = DIConstants.DefaultDoubtMAX + _fameInfos.GetBonusDoubtMaxValue;
@@ -122,9 +122,9 @@ public class CampStatOnStage
 
 	private bool InitCommon(CampType camp)
 	{
-		// Only camp 0 and SEASIDE are accepted. On any other value the fields stay unset and the
+		// Only MOUNTAIN and SEASIDE are accepted. On any other value the fields stay unset and the
 		// caller's init steps are skipped.
-		if ((int)camp != 0 && camp != CampType.SEASIDE)
+		if (camp != CampType.MOUNTAIN && camp != CampType.SEASIDE)
 		{
 			Debug.LogError("Error - No Valid CampType");
 			return false;
@@ -153,7 +153,7 @@ public class CampStatOnStage
 		if (InitCommon(camp))
 		{
 			_fameInfos.Init(0, 0, false);
-			_curDoubt = (((int)_camp == 0) ? DIConstants.InitialDoubt_M : DIConstants.InitialDoubt_S);
+			_curDoubt = ((_camp == CampType.MOUNTAIN) ? DIConstants.InitialDoubt_M : DIConstants.InitialDoubt_S);
 			_maxDoubt = DIConstants.DefaultDoubtMAX + _fameInfos.GetBonusDoubtMaxValue;
 			_doubtRateAlertMax = DIConstants.DoubtRateAlertMax;
 			_doubtRateSafeMax = DIConstants.DoubtRateSafeMax;
@@ -211,7 +211,7 @@ public class CampStatOnStage
 
 	private void UpdateDoubtUI()
 	{
-		if ((int)_camp == 0)
+		if (_camp == CampType.MOUNTAIN)
 		{
 			StageView.Instance.CampStatInfo_Forest.UpdateDoubtUI(CurDoubt, MaxDoubt);
 		}
@@ -234,7 +234,7 @@ public class CampStatOnStage
 
 	private void UpdateFameUI(bool animateUI)
 	{
-		if ((int)_camp == 0)
+		if (_camp == CampType.MOUNTAIN)
 		{
 			StageView.Instance.CampStatInfo_Forest.UpdateFameUI(animateUI);
 		}
@@ -253,7 +253,7 @@ public class CampStatOnStage
 	public void UpdateUI_CampStatOnDay()
 	{
 		(short, short, short, short[]) tuple = CalculateCampStatsVarInAllDay();
-		UICampStatusInfo statusInfo = (int)_camp == 0 ? StageView.Instance.CampStatInfo_Forest : StageView.Instance.CampStatInfo_Seaside;
+		UICampStatusInfo statusInfo = _camp == CampType.MOUNTAIN ? StageView.Instance.CampStatInfo_Forest : StageView.Instance.CampStatInfo_Seaside;
 		statusInfo.UpdateCapacityUI(CurCapacity);
 		statusInfo.ShowChangeAllUncollectedUI(tuple.Item3, tuple.Item2, tuple.Item1);
 		UpdateFameUI(animateUI: true);
@@ -266,7 +266,7 @@ public class CampStatOnStage
 		_incomeOnDay += charge;
 		_fameVarOnDay += varFame;
 		_doubtVarOnDay += varDoubt;
-		UICampStatusInfo statusInfo = (int)_camp == 0 ? StageView.Instance.CampStatInfo_Forest : StageView.Instance.CampStatInfo_Seaside;
+		UICampStatusInfo statusInfo = _camp == CampType.MOUNTAIN ? StageView.Instance.CampStatInfo_Forest : StageView.Instance.CampStatInfo_Seaside;
 		if (isCheckInn)
 		{
 			statusInfo.UpdateCapacityUI(CurCapacity);
