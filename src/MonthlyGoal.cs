@@ -124,7 +124,7 @@ public class MonthlyGoal
 	{
 		CommonInit(baseData);
 		_state = MgState.IN_PROGRESS;
-		_mgCondState = global::MgCondState.NOT_YET;
+		_mgCondState = MgCondState.NOT_YET;
 
 		_checkAction = MakeMgActCondition(false);
 

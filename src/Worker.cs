@@ -26,7 +26,7 @@ public class Worker
     {
         _workerType = workerType;
         InitActionPoint(defaultAP);
-        _workerState = global::WorkerState.NORMAL;
+        _workerState = WorkerState.NORMAL;
         _remainedTurnToReturn = 0;
         _refObject = null;
         _refObjUName = null;
@@ -166,13 +166,13 @@ public class Worker
     public void Select(System.Object refObject)
     {
         SetRefObjAndRemainedTurn(refObject);
-        ChangeState(global::WorkerState.SELECTED);
+        ChangeState(WorkerState.SELECTED);
     }
 
     public void Reserve(System.Object refObject)
     {
         SetRefObjAndRemainedTurn(refObject);
-        ChangeState(global::WorkerState.RESERVED);
+        ChangeState(WorkerState.RESERVED);
     }
 
     public void Cancel()
@@ -180,7 +180,7 @@ public class Worker
         _refObject = null;
         _remainedTurnToReturn = 0;
         _refObjUName = null;
-        ChangeState(global::WorkerState.NORMAL);
+        ChangeState(WorkerState.NORMAL);
     }
 
     public void RefreshForNormal()
@@ -188,7 +188,7 @@ public class Worker
         _refObject = null;
         _remainedTurnToReturn = 0;
         _refObjUName = null;
-        ChangeState(global::WorkerState.NORMAL);
+        ChangeState(WorkerState.NORMAL);
     }
 
     public void FirmUpUsing()
@@ -207,7 +207,7 @@ public class Worker
         info.CheckGoal_UseCharToken(_workerType, 1); // 적용할건 일단 적용
         QuestManager.Instance.Check_UseCharToken(_workerType, 1); // 퀘스트 달성 조건도 체크
 
-        ChangeState(global::WorkerState.USING);
+        ChangeState(WorkerState.USING);
     }
 
     public void InforceSetUsingAtStaff(int duration)
@@ -215,7 +215,7 @@ public class Worker
         _refObject = null;
         _refObjUName = null;
         _remainedTurnToReturn = duration;
-        ChangeState(global::WorkerState.USING);
+        ChangeState(WorkerState.USING);
     }
 
     private void ChangeState(WorkerState targetState)
@@ -226,7 +226,7 @@ public class Worker
     public bool BeReturnInNextTurn()
     {
         // Only workers in use count down; selected or reserved workers never return on their own.
-        if (_workerState != global::WorkerState.USING)
+        if (_workerState != WorkerState.USING)
             return false;
 
         _remainedTurnToReturn -= 1;
