@@ -79,7 +79,7 @@ public class AtticRoomLoader : MonoBehaviour
                 yield return null;
             }
 
-            GameObject prefabInstance = Instantiate(prefab) as GameObject;
+            GameObject prefabInstance = Instantiate(prefab);
             if (prefabInstance == null)
             {
                 Debug.LogErrorFormat("Can't Instantiate View - {0}", roomName);

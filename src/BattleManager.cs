@@ -150,7 +150,7 @@ public class BattleManager : MonoBehaviour
         {
             // Dictionary.Add throws if two ready characters share a SpawnID, so SpawnIDs must be
             // unique within a camp.
-            remainingHpBySpawnID_Forest.Add(forestTokens[i].SpawnID, (int)forestTokens[i].MaxHp);
+            remainingHpBySpawnID_Forest.Add(forestTokens[i].SpawnID, forestTokens[i].MaxHp);
 
             for (int j = 0; j < forestTokens[i].MaxHp; j++)
             {
@@ -161,7 +161,7 @@ public class BattleManager : MonoBehaviour
         tokenIndex = 0;
         for (int i = 0; i < seasideTokens.Count; i++)
         {
-            remainingHpBySpawnID_Seaside.Add(seasideTokens[i].SpawnID, (int)seasideTokens[i].MaxHp);
+            remainingHpBySpawnID_Seaside.Add(seasideTokens[i].SpawnID, seasideTokens[i].MaxHp);
 
             for (int j = 0; j < seasideTokens[i].MaxHp; j++)
             {
@@ -182,11 +182,11 @@ public class BattleManager : MonoBehaviour
             // from the previous simulation and the dictionary entries would go negative.
             for (int j = 0; j < forestTokens.Count; j++)
             {
-                remainingHpBySpawnID_Forest[forestTokens[j].SpawnID] = (int)forestTokens[j].MaxHp;
+                remainingHpBySpawnID_Forest[forestTokens[j].SpawnID] = forestTokens[j].MaxHp;
             }
             for (int j = 0; j < seasideTokens.Count; j++)
             {
-                remainingHpBySpawnID_Seaside[seasideTokens[j].SpawnID] = (int)seasideTokens[j].MaxHp;
+                remainingHpBySpawnID_Seaside[seasideTokens[j].SpawnID] = seasideTokens[j].MaxHp;
             }
 
             int forest_totalPower = forestTokens.Sum(x => x.AtkPower);
@@ -311,7 +311,7 @@ public class BattleManager : MonoBehaviour
         Dictionary<string, int> remainingHpBySpawnID_EnemyCamp = new Dictionary<string, int>();
         for (int i = 0; i < enemyCharacters.Count; i++)
         {
-            remainingHpBySpawnID_EnemyCamp.Add(enemyCharacters[i].SpawnID, (int)enemyCharacters[i].MaxHp);
+            remainingHpBySpawnID_EnemyCamp.Add(enemyCharacters[i].SpawnID, enemyCharacters[i].MaxHp);
             for (int j = 0; j < enemyCharacters[i].MaxHp; j++)
             {
                 enemy_totalTokenData[tokenIndex] = enemyCharacters[i].SpawnID;
@@ -351,7 +351,7 @@ public class BattleManager : MonoBehaviour
             }
             for (int j = 0; j < enemyCharacters.Count; j++)
             {
-                remainingHpBySpawnID_EnemyCamp[enemyCharacters[j].SpawnID] = (int)enemyCharacters[j].MaxHp;
+                remainingHpBySpawnID_EnemyCamp[enemyCharacters[j].SpawnID] = enemyCharacters[j].MaxHp;
             }
 
             player_totalPower = playerCharacters.Sum(x => x.AtkPower) + (npcData.atk * npcSpawnInfo.Item2);
@@ -436,7 +436,7 @@ public class BattleManager : MonoBehaviour
         tokenIndex = 0;
         for (int i = 0; i < playerCharacters.Count; i++)
         {
-            remainingHpBySpawnID_PlayerCamp.Add(playerCharacters[i].SpawnID, (int)playerCharacters[i].MaxHp);
+            remainingHpBySpawnID_PlayerCamp.Add(playerCharacters[i].SpawnID, playerCharacters[i].MaxHp);
             for (int j = 0; j < playerCharacters[i].MaxHp; j++)
             {
                 player_totalTokenData[tokenIndex] = playerCharacters[i].SpawnID;
@@ -464,7 +464,7 @@ public class BattleManager : MonoBehaviour
 
             for (int j = 0; j < playerCharacters.Count; j++)
             {
-                remainingHpBySpawnID_PlayerCamp[playerCharacters[j].SpawnID] = (int)playerCharacters[j].MaxHp;
+                remainingHpBySpawnID_PlayerCamp[playerCharacters[j].SpawnID] = playerCharacters[j].MaxHp;
             }
             for (int j = 0; j < enemyCharacters.Count + npcSpawnInfo.Item2; j++)
             {

@@ -80,21 +80,21 @@ public class BattleWindowExpectedResult : MonoBehaviour
 		{
 			// The true flag here matches the direct-text branch, which adds a plus sign to doubt,
 			// gold and tokens but not to the win rate.
-			base.StartCoroutine(global::TextEffect.StartChangeValue(this._labelDoubt, 0.15f, (float)doubtVar, true, null, 1.5f));
-			base.StartCoroutine(global::TextEffect.StartChangeValue(this._winRate, 0.15f, (float)winProb, false, null, 1.5f));
+			base.StartCoroutine(TextEffect.StartChangeValue(this._labelDoubt, 0.15f, doubtVar, true, null, 1.5f));
+			base.StartCoroutine(TextEffect.StartChangeValue(this._winRate, 0.15f, winProb, false, null, 1.5f));
 			// Gold and token labels animate only when their table is shown; otherwise they keep
 			// their previous text.
 			if (this._tableGoldToken.gameObject.activeSelf)
 			{
-				base.StartCoroutine(global::TextEffect.StartChangeValue(this._labelGoldTip, 0.15f, (float)goldTipForSup, true, null, 1.5f));
-				base.StartCoroutine(global::TextEffect.StartChangeValue(this._labelToken, 0.15f, (float)tokenCount, true, null, 1.5f));
+				base.StartCoroutine(TextEffect.StartChangeValue(this._labelGoldTip, 0.15f, goldTipForSup, true, null, 1.5f));
+				base.StartCoroutine(TextEffect.StartChangeValue(this._labelToken, 0.15f, tokenCount, true, null, 1.5f));
 			}
 		}
 		else
 		{
-			this._labelDoubt.text = global::TextEffect.AddPlusSign(doubtVar);
-			this._labelGoldTip.text = global::TextEffect.AddPlusSign(goldTipForSup);
-			this._labelToken.text = global::TextEffect.AddPlusSign(tokenCount);
+			this._labelDoubt.text = TextEffect.AddPlusSign(doubtVar);
+			this._labelGoldTip.text = TextEffect.AddPlusSign(goldTipForSup);
+			this._labelToken.text = TextEffect.AddPlusSign(tokenCount);
 			this._winRate.text = winProb.ToString();
 		}
 		// Doubt colour by sign: positive is light red, zero light brown, negative light blue.

@@ -507,20 +507,20 @@ public class CharacterForBattle : MonoBehaviour
         EventTrigger.Entry entry_PointerEnter = new EventTrigger.Entry();
         entry_PointerEnter.eventID = EventTriggerType.PointerEnter;
         entry_PointerEnter.callback.AddListener((data) => { OnPointerEnterDelegate((PointerEventData)data); });
-        eventTrigger.triggers.Add(entry_PointerEnter as EventTrigger.Entry);
+        eventTrigger.triggers.Add(entry_PointerEnter);
 
         //Pointer Exit Event
         EventTrigger.Entry entry_PointerExit = new EventTrigger.Entry();
         entry_PointerExit.eventID = EventTriggerType.PointerExit;
         entry_PointerExit.callback.AddListener((data) => { OnPointerExitDelegate((PointerEventData)data); });
-        eventTrigger.triggers.Add(entry_PointerExit as EventTrigger.Entry);
+        eventTrigger.triggers.Add(entry_PointerExit);
 
         //Pointer click Event
         EventTrigger.Entry entry_Pointerclick = new EventTrigger.Entry();
         entry_Pointerclick.eventID = EventTriggerType.PointerClick;
         entry_Pointerclick.callback.AddListener((data) => { OnPointerClickDelegate((PointerEventData)data); });
 
-        eventTrigger.triggers.Add(entry_Pointerclick as EventTrigger.Entry);
+        eventTrigger.triggers.Add(entry_Pointerclick);
 
         _triggerEntries = new EventTrigger.Entry[] { entry_PointerEnter, entry_PointerExit, entry_Pointerclick };
     }

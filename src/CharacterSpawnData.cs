@@ -143,7 +143,7 @@ public class CharacterSpawnData
             _clearedUnitHpnStep = exRecordData.ClearedUnitHpnStep;
             for (int i = 0; i < _varUnitHpnType.Length; i++)
             {
-                _varUnitHpnType[i] = (sbyte)exRecordData.VarUnitHpnType[i];
+                _varUnitHpnType[i] = exRecordData.VarUnitHpnType[i];
             }
         }
         else

@@ -166,7 +166,7 @@ public class Fame
         _allFameBonuses = new List<FameBonus>();
         _fameBonusUnlockInfos = new Dictionary<int, bool>();
 
-        List<FameBonusData> fBonusDatas = TableDataManager.Instance.GetFameBonusDatas((CampType)camp);
+        List<FameBonusData> fBonusDatas = TableDataManager.Instance.GetFameBonusDatas(camp);
 
         foreach (FameBonusData data in fBonusDatas)
         {

@@ -79,18 +79,18 @@ public class FameBonus
             switch (_fBonusType)
             {
                 case FameBonusType.VISITOR:
-                    return string.Format(Localization.Get(_strDesc), GetArgsForL10nDescByBonusType((sbyte)(1)));
+                    return string.Format(Localization.Get(_strDesc), GetArgsForL10nDescByBonusType(1));
                 case FameBonusType.DOUBT_MAX:
-                    return string.Format(Localization.Get(_strDesc), GetArgsForL10nDescByBonusType((sbyte)(1)));
+                    return string.Format(Localization.Get(_strDesc), GetArgsForL10nDescByBonusType(1));
                 case FameBonusType.BT_SUP_FX:
                     return Localization.Get(_strDesc);
                 case FameBonusType.FACIL_BONUS:
                     // paramC is shown as a multiplier: paramC 20 becomes 120, then 1.2.
-                    float param3f = GetArgsForL10nDescByBonusType((sbyte)(3)) * 0.01f;
-                    Debug.Log(string.Format("{0} / {1}", param3f, GetArgsForL10nDescByBonusType((sbyte)(3))));
-                    return string.Format(Localization.Get(_strDesc), GetArgsForL10nDescByBonusType((sbyte)(2)), param3f);
+                    float param3f = GetArgsForL10nDescByBonusType(3) * 0.01f;
+                    Debug.Log(string.Format("{0} / {1}", param3f, GetArgsForL10nDescByBonusType(3)));
+                    return string.Format(Localization.Get(_strDesc), GetArgsForL10nDescByBonusType(2), param3f);
                 case FameBonusType.DOUBLE_TIP:
-                    return string.Format(Localization.Get(_strDesc), GetArgsForL10nDescByBonusType((sbyte)(1)));
+                    return string.Format(Localization.Get(_strDesc), GetArgsForL10nDescByBonusType(1));
                 case FameBonusType.INC_TIP_RATIO:
                     return Localization.Get(_strDesc);
                 case FameBonusType.R_DOUBT_BONUS:

@@ -468,7 +468,7 @@ public class NarrativeController
 			return;
 
 		//일단 현재 그려질 개연성이 현재 클리어한 정보의 다음단계 호감도 조건을 충족하는지 체크
-		if(IsMainHpnOnThisStep(_curDrawbleHpnName, (int)_character.ClearedUnitHpnStep) == true)
+		if(IsMainHpnOnThisStep(_curDrawbleHpnName, _character.ClearedUnitHpnStep) == true)
 			return;
 
 		// Maps the rank to the next step, e.g. NORMAL (0) gives step 2 and LIKE (1) gives step 3;

@@ -756,12 +756,12 @@ public class RecordData
                 {
                     // A base skill whose unlock week equals the current stage is added to both the
                     // equipped list and the locked list.
-                    if (CurStageNum >= (int)mSkillDatas[i].unlockWeek) // SO기본 해금시점
+                    if (CurStageNum >= mSkillDatas[i].unlockWeek) // SO기본 해금시점
                     {
                         equippedMoveSkillUNames.Add(mSkillDatas[i].uName);
                     }
 
-                    if (CurStageNum <= (int)mSkillDatas[i].unlockWeek) // SO기본 해금시점 - 이전까지는 다 Locked
+                    if (CurStageNum <= mSkillDatas[i].unlockWeek) // SO기본 해금시점 - 이전까지는 다 Locked
                     {
                         lockedMoveSkillUNames.Add(mSkillDatas[i].uName);
                     }
@@ -796,11 +796,11 @@ public class RecordData
                 }
                 else
                 {
-                    if (CurStageNum >= (int)bSkillDatas[i].unlockWeek) // SO기본 해금시점
+                    if (CurStageNum >= bSkillDatas[i].unlockWeek) // SO기본 해금시점
                     {
                         equippedBattleSkillUNames.Add(bSkillDatas[i].uName);
                     }
-                    if (CurStageNum <= (int)bSkillDatas[i].unlockWeek) // SO기본 해금시점 - 이전까지는 다 Locked
+                    if (CurStageNum <= bSkillDatas[i].unlockWeek) // SO기본 해금시점 - 이전까지는 다 Locked
                     {
                         lockedBattleSkillUNames.Add(bSkillDatas[i].uName);
                     }

@@ -340,7 +340,7 @@ public class StageManager : MonoBehaviour
         _curTurn += 1;
         // The period advances by one and wraps from NIGHT to MORNING. This relies on the enum
         // values running consecutively from MORNING to NIGHT.
-        _curPeriodOfDay = (_curPeriodOfDay == PeriodOfDay.NIGHT) ? PeriodOfDay.MORNING : (PeriodOfDay)(_curPeriodOfDay + 1);
+        _curPeriodOfDay = (_curPeriodOfDay == PeriodOfDay.NIGHT) ? PeriodOfDay.MORNING : _curPeriodOfDay + 1;
     }
     // + 이전 데이터 핸들링 방식 개선: 5주차에서 이 방식으로 문자열 리스트 전달, 이벤트 종류 구분해서 할당하도록 개선
     private void InitSpecDiagEventTimeTable()

@@ -60,13 +60,13 @@ public class TimelineToolTip : UnityEngine.MonoBehaviour
             _eventLists[i].Init(title, icon, func);
         }
         // Rows past the list are hidden. With an empty list all five are hidden.
-        for (var i = (int)list.Count; i < _maxItemNum; i++)
+        for (var i = list.Count; i < _maxItemNum; i++)
         {
             _eventLists[i].gameObject.SetActive(false);
         }
 
         // Background grows with the row count, e.g. 3 rows of cell height 60 give 200.
-        _tooltipBg.height = (int)list.Count * (int)_grid.cellHeight + 20;
+        _tooltipBg.height = list.Count * (int)_grid.cellHeight + 20;
         gameObject.SetActive(true);
         gameObject.transform.localPosition = CalculateTooltipPosition(refPos);
     }

@@ -46,8 +46,8 @@ public class UIHappeningEffectGroup : MonoBehaviour
         if (hasCost)
         {
             _workDuration.text = workDuration.ToString();
-            ((Component)_imgRightaway).gameObject.SetActive(((workDuration == 0) ? 1 : 0) != 0);
-            ((Component)_workDuration).gameObject.SetActive(((workDuration == 0) ? 0 : 1) != 0);
+            _imgRightaway.gameObject.SetActive(workDuration == 0);
+            _workDuration.gameObject.SetActive(workDuration != 0);
 
             // This choice always shows a single cost in slot 0 with the kipfel sprite and value
             // from SelectCostTypeAndValue(1); slots 1 and 2 stay hidden.
@@ -56,11 +56,11 @@ public class UIHappeningEffectGroup : MonoBehaviour
                 // 설문의뢰 시급하지 않음은 1코스트 이므로 강제세팅하여 0번째 코스트에 강제로 삽입
                 for (var i = 1; i < 3; i++)
                 {
-                    ((Component)CostImgs[i]).gameObject.SetActive(false);
+                    CostImgs[i].gameObject.SetActive(false);
                 }
-                ((Component)CostImgs[0]).gameObject.SetActive(true);
+                CostImgs[0].gameObject.SetActive(true);
                 CostImgs[0].spriteName = DICommonResourceNames.GetSpriteHpnCostIconName_CostType((int)CostType.KIPFEL);
-                ((Component)CostLabels[0]).gameObject.SetActive(false);
+                CostLabels[0].gameObject.SetActive(false);
                 // Only the value is kept; the cost type from the item is ignored here because the
                 // sprite is set to kipfel above.
                 var (_, num) = refHpnItem.SelectCostTypeAndValue(1);
@@ -76,22 +76,22 @@ public class UIHappeningEffectGroup : MonoBehaviour
                     (CostType costType, int num) = refHpnItem.SelectCostTypeAndValue(i + 1);
                     if (costType == CostType.NONE || num == 0)
                     {
-                        ((Component)CostImgs[i]).gameObject.SetActive(false);
+                        CostImgs[i].gameObject.SetActive(false);
                     }
                     else
                     {
-                        ((Component)CostImgs[i]).gameObject.SetActive(true);
+                        CostImgs[i].gameObject.SetActive(true);
                         CostImgs[i].spriteName = DICommonResourceNames.GetSpriteHpnCostIconName_CostType((int)costType);
                         // Staff worker costs show only the icon; the count label is hidden but its
                         // text is still set.
                         if (CommonMethods.IsStaffWorker(costType))
                         {
-                            ((Component)CostLabels[i]).gameObject.SetActive(false);
+                            CostLabels[i].gameObject.SetActive(false);
                             
                         }
                         else
                         {
-                            ((Component)CostLabels[i]).gameObject.SetActive(true);
+                            CostLabels[i].gameObject.SetActive(true);
                         }
                             
                         CostLabels[i].text = num.ToString();
@@ -105,12 +105,12 @@ public class UIHappeningEffectGroup : MonoBehaviour
             // 모든 COST 아이템 숨기기
             for (int i = 0; i < 3; i++)
             {
-                ((Component)CostImgs[i]).gameObject.SetActive(false);
+                CostImgs[i].gameObject.SetActive(false);
             }
             // 고쳐짐 여부 라벨과 숫자 모두 숨기기
-            ((Component)_workDuration).gameObject.SetActive(false);
+            _workDuration.gameObject.SetActive(false);
             // 즉시 완료 이미지 보여주기
-            ((Component)_imgRightaway).gameObject.SetActive(true);
+            _imgRightaway.gameObject.SetActive(true);
         }
         // Effect 초기화
         InitEffectIconInfosFromHpnEffect(refHpnItem, false);
@@ -119,7 +119,7 @@ public class UIHappeningEffectGroup : MonoBehaviour
         // info count stay hidden from an earlier call.
         for (int j = 0; j < _refEffectIcon.Length; j++)
         {
-            ((Component)_refEffectIcon[j]).gameObject.SetActive(false);
+            _refEffectIcon[j].gameObject.SetActive(false);
             // Keys are 0..Count-1 in insertion order, so the index check alone limits lookups to
             // filled slots.
             if (j < _effectIconInfos.Count
@@ -167,14 +167,14 @@ public class UIHappeningEffectGroup : MonoBehaviour
         // 이펙트 아이콘들 초기화
         for (int j = 0; j < _refEffectIcon.Length; j++)
         {
-            ((Component)_refEffectIcon[j]).gameObject.SetActive(false);
+            _refEffectIcon[j].gameObject.SetActive(false);
             if (j < _effectIconInfos.Count
                 && _effectIconInfos.TryGetValue(j, out string[] value))
             {
                 _refEffectIcon[j].SetHappeningEffectIcon(value);
                 if (!_isInResultPopup)
                 {
-                    ((Component)_refEffectIcon[j]).gameObject.SetActive(true);
+                    _refEffectIcon[j].gameObject.SetActive(true);
                 }
             }
         }
@@ -195,14 +195,14 @@ public class UIHappeningEffectGroup : MonoBehaviour
         InitEffectIconInfosFromQuest(refQuest);
         for (int j = 0; j < _refEffectIcon.Length; j++)
         {
-            ((Component)_refEffectIcon[j]).gameObject.SetActive(false);
+            _refEffectIcon[j].gameObject.SetActive(false);
             if (j < _effectIconInfos.Count
                 && _effectIconInfos.TryGetValue(j, out string[] value))
             {
                 _refEffectIcon[j].SetHappeningEffectIcon(value);
                 if(!_isInResultPopup)
                 {
-                    ((Component)_refEffectIcon[j]).gameObject.SetActive(true);
+                    _refEffectIcon[j].gameObject.SetActive(true);
                 }
             }
         }
@@ -471,7 +471,7 @@ public class UIHappeningEffectGroup : MonoBehaviour
     {
         for (int i = 0; i < _refEffectIcon.Length; i++)
         {
-            ((Component)_refEffectIcon[i]).gameObject.SetActive(false);
+            _refEffectIcon[i].gameObject.SetActive(false);
         }
     }
 }

@@ -150,7 +150,7 @@ namespace PathologicalGames
 
         Transform Make(PrefabPool pp)
         {
-            GameObject go = (GameObject)Object.Instantiate(pp.prefab.gameObject);
+            GameObject go = Object.Instantiate(pp.prefab.gameObject);
             go.name = pp.prefabName + (++made).ToString("#000");
             go.transform.SetParent(group, false);
             return go.transform;

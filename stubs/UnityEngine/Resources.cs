@@ -175,7 +175,7 @@ namespace UnityEngine
                 {
                     // An asset's reference to a GameObject or component is to a prefab: a blank one of its own.
                     var prefab = GameObject.CreateDetached(name, false);
-                    object p = ft == typeof(GameObject) ? prefab : (object)prefab.AddComponent(ft);
+                    object p = ft == typeof(GameObject) ? prefab : prefab.AddComponent(ft);
                     if (p is MonoBehaviour pm) Fill(pm, prefab, depth - 1);
                     return p;
                 }
@@ -184,7 +184,7 @@ namespace UnityEngine
                 group.m_Transform.SetParentRaw(holder.m_Transform);
                 var child = GameObject.CreateDetached(name, ft == typeof(RectTransform));
                 child.m_Transform.SetParentRaw(group.m_Transform);
-                object v = ft == typeof(GameObject) ? child : (object)(child.GetComponent(ft) ?? child.AddComponent(ft));
+                object v = ft == typeof(GameObject) ? child : child.GetComponent(ft) ?? child.AddComponent(ft);
                 if (v is MonoBehaviour mb) Fill(mb, child, depth - 1);
                 return v;
             }
