@@ -49,14 +49,27 @@ public class HappeningTests : GameTest
     }
 
     /// <summary>A case whose table names a choice the item table lacks is drawn with its card on its turn, offering
-    /// the known choice alone.</summary>
+    /// the known choice alone. The table outlives the test, so its row is put back.</summary>
     [Fact]
     public void ACaseNamingAnUnknownChoiceIsDrawnWithTheKnownOne()
     {
-        HappeningCase hpn = PlayToDrawnCase(_ => TableDataManager.Instance.FindHappeningCaseData("hpn_case_01").copeItems = "hpn_item_01a,no_such_item");
-        Assert.Equal(("hpn_case_01", HpnCaseState.NORMAL), (hpn.UName, hpn.State));
-        Assert.Equal("hpn_item_01a", hpn.HpnWhenCoped.Single().UName);
-        Assert.Contains(StageView.Instance.UIHpnCardList.Items, c => c.RefHpnCase == hpn);
+        string copeItems = null;
+        try
+        {
+            HappeningCase hpn = PlayToDrawnCase(_ =>
+            {
+                var data = TableDataManager.Instance.FindHappeningCaseData("hpn_case_01");
+                copeItems = data.copeItems;
+                data.copeItems = "hpn_item_01a,no_such_item";
+            });
+            Assert.Equal(("hpn_case_01", HpnCaseState.NORMAL), (hpn.UName, hpn.State));
+            Assert.Equal("hpn_item_01a", hpn.HpnWhenCoped.Single().UName);
+            Assert.Contains(StageView.Instance.UIHpnCardList.Items, c => c.RefHpnCase == hpn);
+        }
+        finally
+        {
+            if (copeItems != null) TableDataManager.Instance.FindHappeningCaseData("hpn_case_01").copeItems = copeItems;
+        }
     }
 
     /// <summary>A choice firmed up when its turn is executed shows on the timeline, as an event of the turn its result
