@@ -74,19 +74,19 @@ public class AllIn1OutlineProperty : MonoBehaviour
 	{
 		if (mat == null)
 		{
-			SpriteRenderer component = GetComponent<SpriteRenderer>();
-			if (component != null)
+			SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
+			if (spriteRenderer != null)
 			{
 				// Reading .material gives this renderer its own material instance, so changes do
 				// not reach other users of the shared one.
-				mat = component.material;
+				mat = spriteRenderer.material;
 			}
 			else
 			{
-				UnityEngine.UI.Image component2 = GetComponent<UnityEngine.UI.Image>();
-				if (component2 != null)
+				UnityEngine.UI.Image image = GetComponent<UnityEngine.UI.Image>();
+				if (image != null)
 				{
-					mat = component2.material;
+					mat = image.material;
 				}
 			}
 		}

@@ -70,9 +70,9 @@ public class ArrivalCharacterThumb : CharacterThumbnail
 			}
 			// The world position is passed through the viewport into the NGUI camera's space, so
 			// the thumb sits over the arrival point.
-			Vector3 vector = _camera.WorldToViewportPoint(_targetArrivalPosition);
-			vector = UICamera.mainCamera.ViewportToWorldPoint(vector);
-			base.transform.position = vector;
+			Vector3 position = _camera.WorldToViewportPoint(_targetArrivalPosition);
+			position = UICamera.mainCamera.ViewportToWorldPoint(position);
+			base.transform.position = position;
 		}
 	}
 

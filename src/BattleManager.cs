@@ -639,7 +639,7 @@ public class BattleManager : MonoBehaviour
     {
         if (!(targetCamp == CampType.MOUNTAIN || targetCamp == CampType.SEASIDE)) return 0;
         
-        int num = 0;
+        int tipSum = 0;
 
         var readyChars = CharacterManager.Instance.Characters.FindAll(x => x.ReadyToBattle);
         if (readyChars != null && readyChars.Count != 0)
@@ -649,14 +649,14 @@ public class BattleManager : MonoBehaviour
                 // The tip counts a grade-based amount for each ready character in the opposing
                 // camp, which is the camp the supported side would defeat.
                 CampType oppoCamp = (CampType)(CommonMethods.FindOpponentCamp((int)targetCamp));
-                if (readyChars[i].Camp == oppoCamp) num += DIConstants.BattleTipPerDeceased[(int)readyChars[i].Grade];
+                if (readyChars[i].Camp == oppoCamp) tipSum += DIConstants.BattleTipPerDeceased[(int)readyChars[i].Grade];
             }
         }
         
         var battleSupportCampFameLv = GetBtSupBonusLVbyFame(targetCamp);
         var weight = DIConstants.BattleBonusWeight[battleSupportCampFameLv];
 
-        var cal = num * weight * 0.01;
+        var cal = tipSum * weight * 0.01;
 
         sbyte diffiulty = GetBonusTableColByDiffiulty;
 

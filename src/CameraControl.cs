@@ -285,17 +285,17 @@ public class CameraControl : MonoBehaviour
     #region CameraMove
     private Vector3 CalculateConstrainOffset()
     {
-        Vector3 a = new Vector3(mCam.rect.xMin, mCam.rect.yMin, 0);
-        Vector3 a2 = new Vector3(mCam.rect.xMax, mCam.rect.yMax, 0);
-        a = mCam.ScreenToWorldPoint(a);
-        a2 = mCam.ScreenToWorldPoint(a2);
+        Vector3 bottomLeft = new Vector3(mCam.rect.xMin, mCam.rect.yMin, 0);
+        Vector3 topRight = new Vector3(mCam.rect.xMax, mCam.rect.yMax, 0);
+        bottomLeft = mCam.ScreenToWorldPoint(bottomLeft);
+        topRight = mCam.ScreenToWorldPoint(topRight);
 
         // The vertical constraint comes from the serialized limits rather than mBounds, which only
         // supplies x.
         Vector2 constrain_min = new Vector2(mBounds.min.x, _yPosMIN);
         Vector2 constrain_max = new Vector2(mBounds.max.x, _yPosMAX);       
 
-        return NGUIMath.ConstrainRect(constrain_min, constrain_max, a, a2);
+        return NGUIMath.ConstrainRect(constrain_min, constrain_max, bottomLeft, topRight);
     }
 
 
@@ -305,18 +305,18 @@ public class CameraControl : MonoBehaviour
         {
             // Only the vertical part of the offset is applied, so the camera never shifts
             // sideways.
-            Vector3 vector = new Vector3(0, CalculateConstrainOffset().y, 0); // 수평 고정
-            if (vector.sqrMagnitude > 0f)
+            Vector3 offset = new Vector3(0, CalculateConstrainOffset().y, 0); // 수평 고정
+            if (offset.sqrMagnitude > 0f)
             {
                 if (immediate)
                 {
-                    mTrans.position -= vector;
+                    mTrans.position -= offset;
                 }
                 else
                 {
                     // The spring ignores time scale and works in world space to match the
                     // world-space offset.
-                    SpringPosition sp = SpringPosition.Begin(this.gameObject, mTrans.position - vector, 20f);
+                    SpringPosition sp = SpringPosition.Begin(this.gameObject, mTrans.position - offset, 20f);
                     sp.ignoreTimeScale = true;
                     sp.worldSpace = true;
                 }
@@ -365,12 +365,12 @@ public class CameraControl : MonoBehaviour
         }
 
         // Drag moves the camera opposite the pointer, scaled by four.
-        Vector2 vector = Vector2.Scale(delta, -scale*4f);
-        mTrans.localPosition += (Vector3)vector;      
+        Vector2 offset = Vector2.Scale(delta, -scale*4f);
+        mTrans.localPosition += (Vector3)offset;      
 
         // Momentum builds toward the drag velocity, e.g. amount 35 adds 0.35 times the move,
         // blended at 0.67.
-        mMomentum = Vector2.Lerp(mMomentum, mMomentum + vector * (0.01f * momentumAmount), 0.67f);
+        mMomentum = Vector2.Lerp(mMomentum, mMomentum + offset * (0.01f * momentumAmount), 0.67f);
         if (dragEffect != UIDragObject.DragEffect.MomentumAndSpring && ConstrainToBounds(true)) // 드래깅 중 경계를 벗어나지 못하도록 제약
         {
             mMomentum = Vector2.zero;

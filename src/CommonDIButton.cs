@@ -35,11 +35,11 @@ public class CommonDIButton : MonoBehaviour
 	/// </summary>
 	private void InactiveAnimation()
 	{
-		TweenScale component = GetComponent<TweenScale>();
-		if (component != null)
+		TweenScale tweenScale = GetComponent<TweenScale>();
+		if (tweenScale != null)
 		{
 			base.transform.localScale = init_scale;
-			component.enabled = false;
+			tweenScale.enabled = false;
 		}
 	}
 }

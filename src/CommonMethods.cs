@@ -32,7 +32,7 @@ public static class CommonMethods
             intList.Add(i); // 리스트 초기화
         }
 
-        int[] array = new int[maxValue - minValue];
+        int[] randomNumbers = new int[maxValue - minValue];
 
         System.Random random = new System.Random(randomSeed);
         
@@ -43,7 +43,7 @@ public static class CommonMethods
         {
             // 리스트에 어떤 값이라도 있으면 랜덤 출력
             int randValue = intList[random.Next(0, intList.Count)];
-            array[index++] = randValue; // 랜덤으로 나온 값 배열에 저장
+            randomNumbers[index++] = randValue; // 랜덤으로 나온 값 배열에 저장
                                         // 출력한 값 삭제
             
             if (!intList.Remove(randValue))
@@ -52,7 +52,7 @@ public static class CommonMethods
             }
         }
         
-        return array;
+        return randomNumbers;
     }
 
     /// <summary>

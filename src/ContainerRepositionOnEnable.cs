@@ -26,17 +26,17 @@ public class ContainerRepositionOnEnable : MonoBehaviour
 			return;
 		}
 		int i = 0;
-		for (int num = mContainers.Length; i < num; i++)
+		for (int count = mContainers.Length; i < count; i++)
 		{
-			UITable component = mContainers[i].GetComponent<UITable>();
-			if (component != null)
+			UITable table = mContainers[i].GetComponent<UITable>();
+			if (table != null)
 			{
-				component.Reposition();
+				table.Reposition();
 			}
-			UIGrid component2 = mContainers[i].GetComponent<UIGrid>();
-			if (component2 != null)
+			UIGrid grid = mContainers[i].GetComponent<UIGrid>();
+			if (grid != null)
 			{
-				component2.Reposition();
+				grid.Reposition();
 			}
 		}
 	}

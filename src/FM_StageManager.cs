@@ -733,10 +733,10 @@ public class FM_StageManager : MonoBehaviour
         if (stageNum < _stageBackgroundDataAsset.StageBackgroundPrefab.Length)
             index = stageNum;
 
-        GameObject obj = Instantiate(_stageBackgroundDataAsset.StageBackgroundPrefab[index]);
-        obj.transform.SetParent(_backgroundTrans);
-        obj.transform.localPosition = Vector3.zero;
-        obj.transform.localScale = Vector3.one;
+        GameObject background = Instantiate(_stageBackgroundDataAsset.StageBackgroundPrefab[index]);
+        background.transform.SetParent(_backgroundTrans);
+        background.transform.localPosition = Vector3.zero;
+        background.transform.localScale = Vector3.one;
     }
 
     public bool HasEnoughTokenToUpgrade_WeeklyReward(int index)
