@@ -122,14 +122,14 @@ public class FameInfoPopup : FunctionPopupBase
 		// Pixels per fame point shrink as the tier maximum grows, so high tiers do not produce an
 		// oversized gauge.
 		float fullWitdhPerTier = maxFame < 500 ? 9f : maxFame < 1200 ? 4f : 2.5f;
-		_imgGaugeBg.width = (int)((float)(maxFame + overValue) * fullWitdhPerTier);
+		_imgGaugeBg.width = (int)((maxFame + overValue) * fullWitdhPerTier);
 		_imgGaugeBar.width = (int)((float)(_imgGaugeBg.width - gaugePadding * 2) * ratio);
 
 		if (currentFame > maxFame)
 		{
 			// The over bar takes the excess's share of the full bar and sits just after it. In the
 			// example above it is 200/1200 of 8768, which is 1461.
-			var overWidth = (float)overValue / (float)currentFame * (float)_imgGaugeBar.width;
+			var overWidth = overValue / (float)currentFame * (float)_imgGaugeBar.width;
 			_imgGaugeBarOver.width = (int)overWidth;
 			_imgGaugeBarOver.transform.localPosition = new Vector3(_imgGaugeBar.width + gaugePadding, _imgGaugeBarOver.transform.localPosition.y, 0f);
 		}
