@@ -927,7 +927,7 @@ public class FM_WeeklyRewardController
         get
         {
             // True when either camp's doubt state is 1 or higher.
-            return ((int)InnManagerOnStage.Instance.CampStat_Mou.CurDoubtState >= 1 || (int)InnManagerOnStage.Instance.CampStat_Sea.CurDoubtState >= 1);
+            return (InnManagerOnStage.Instance.CampStat_Mou.CurDoubtState >= DoubtState.ALERT || InnManagerOnStage.Instance.CampStat_Sea.CurDoubtState >= DoubtState.ALERT);
         }
     }
 
