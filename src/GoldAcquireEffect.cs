@@ -23,8 +23,8 @@ public class GoldAcquireEffect : MonoBehaviour
 		}
 		MeshRenderer component = _animGold.GetComponent<MeshRenderer>();
 		// The sorting layer and the GameObject layer both take the name "Effect".
-		string text = component.sortingLayerName = "Effect";
-		component.gameObject.layer = LayerMask.NameToLayer(text);
+		component.sortingLayerName = "Effect";
+		component.gameObject.layer = LayerMask.NameToLayer("Effect");
 		// Stays hidden until the coroutine's delay has passed.
 		_animGold.gameObject.SetActive(value: false);
 		StartCoroutine(PlayAnimation(empty, delayTime));
