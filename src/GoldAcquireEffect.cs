@@ -9,35 +9,35 @@ public class GoldAcquireEffect : MonoBehaviour
 
 	public void Play(int rewardType, CampType campType = CampType.NONE, float delayTime = 0f)
 	{
-		string empty = string.Empty;
+		string animName = string.Empty;
 		switch (rewardType)
 		{
 		case 0:
-			empty = "earn";
+			animName = "earn";
 			break;
 		case 1:
 			// A camp type with value 0 selects "getFame_mou". Every other value selects
 			// "getFame_sea".
-			empty = ((campType != 0) ? "getFame_sea" : "getFame_mou");
+			animName = ((campType != 0) ? "getFame_sea" : "getFame_mou");
 			break;
 		}
-		MeshRenderer component = _animGold.GetComponent<MeshRenderer>();
+		MeshRenderer meshRenderer = _animGold.GetComponent<MeshRenderer>();
 		// The sorting layer and the GameObject layer both take the name "Effect".
-		component.sortingLayerName = "Effect";
-		component.gameObject.layer = LayerMask.NameToLayer("Effect");
+		meshRenderer.sortingLayerName = "Effect";
+		meshRenderer.gameObject.layer = LayerMask.NameToLayer("Effect");
 		// Stays hidden until the coroutine's delay has passed.
 		_animGold.gameObject.SetActive(value: false);
-		StartCoroutine(PlayAnimation(empty, delayTime));
+		StartCoroutine(PlayAnimation(animName, delayTime));
 	}
 
 	public void PlayOnUI()
 	{
-		MeshRenderer component = _animGold.GetComponent<MeshRenderer>();
-		string text = "PopupUI";
+		MeshRenderer meshRenderer = _animGold.GetComponent<MeshRenderer>();
+		string layerName = "PopupUI";
 		// Unlike Play, this path has no delay.
-		component.sortingOrder = 9;
-		component.sortingLayerName = text;
-		component.gameObject.layer = LayerMask.NameToLayer(text);
+		meshRenderer.sortingOrder = 9;
+		meshRenderer.sortingLayerName = layerName;
+		meshRenderer.gameObject.layer = LayerMask.NameToLayer(layerName);
 		StartCoroutine(PlayAnimation("earn"));
 	}
 

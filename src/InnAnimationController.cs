@@ -27,10 +27,10 @@ public class InnAnimationController : MonoBehaviour
 		case 1:
 		{
 			// The effect is parented to the gate and placed 3 units above it in local space.
-			GameObject gameObject = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Effects/VfxQuestEnter"), Vector3.zero, Quaternion.identity);
-			gameObject.transform.SetParent(base.transform);
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.transform.localPosition = new Vector3(0f, 3f, 0f);
+			GameObject questEnterEffect = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Effects/VfxQuestEnter"), Vector3.zero, Quaternion.identity);
+			questEnterEffect.transform.SetParent(base.transform);
+			questEnterEffect.transform.localScale = Vector3.one;
+			questEnterEffect.transform.localPosition = new Vector3(0f, 3f, 0f);
 			break;
 		}
 		case 2:
@@ -94,10 +94,10 @@ public class InnAnimationController : MonoBehaviour
 				innEffectAnimation.state.SetAnimation(0, "default", loop: false);
 				break;
 			case 6:
-				TrackEntry trackEntry2 = innAnimation.state.SetAnimation(0, "repairComplete", loop: false);
+				TrackEntry repairCompleteEntry = innAnimation.state.SetAnimation(0, "repairComplete", loop: false);
 				isInnAnimationOpen = false;
 				SoundManager.Instance.PlaySoundByName("sfx_entrance_repairComplete");
-				trackEntry2.Complete += delegate
+				repairCompleteEntry.Complete += delegate
 				{
 					innAnimation.state.SetAnimation(0, "close", loop: true);
 				};

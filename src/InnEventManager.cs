@@ -1506,10 +1506,10 @@ public class InnEventManager
             // is not a promote, or if the promote tile is outside the seaside camp.
             if (worker.WorkerState == WorkerState.RESERVED && worker.CurAP == 1) // 현재 보습의 추가행동에 대한 유효성 판단
             {
-                bool flag = false;
+                bool appliedStage06 = false;
                 if (!worker.RefObjUName.Contains("mSkill_Sara_Promote")) // worker 상태 파악해서 예약 프로모트가 걸리지 않음
                 {
-                    flag = true;
+                    appliedStage06 = true;
                     ApplyInnEventsOnStage("w14_stage_06");
                 }
                 else
@@ -1519,14 +1519,14 @@ public class InnEventManager
                     var camp = StageManager.Instance.skillTileMap.FindSkillTile(promote).Camp;
                     if (camp != CampType.SEASIDE) // 시그레이는 표시 안되다는 점 인식 필요
                     {
-                        flag = true;
+                        appliedStage06 = true;
                         ApplyInnEventsOnStage("w14_stage_06");
                     }
                 }
 
                 // Only normal difficulty turns the dialogue into a block. On other difficulties
                 // the dialogue plays and the move goes ahead.
-                if (flag && RecordDataManager.Instance.GetCurDifficulty == DifficultyType.N)
+                if (appliedStage06 && RecordDataManager.Instance.GetCurDifficulty == DifficultyType.N)
                 {
                     return true;
                 }

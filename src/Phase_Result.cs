@@ -343,13 +343,13 @@ public class Phase_Result : Phase
 
         WeekInitData curWData = StageManager.Instance.CurWeekInitData;
 
-        Component obj = UILoader.SpawnByPath("Prefabs/Effects/StageSuccessMsg");
-        obj.transform.position = Vector3.zero;
-        obj.transform.localScale = Vector3.one;
+        Component successMsg = UILoader.SpawnByPath("Prefabs/Effects/StageSuccessMsg");
+        successMsg.transform.position = Vector3.zero;
+        successMsg.transform.localScale = Vector3.one;
 
         // Set before Play so CheckEndPhase waits even if the animation finishes at once.
         _isPlayingAnim = true;
-        obj.GetComponent<StageSuccessMsg>().Play(curWData.stageNumber, delegate
+        successMsg.GetComponent<StageSuccessMsg>().Play(curWData.stageNumber, delegate
         {
             _isPlayingAnim = false;
             InnEventManager.Instance.ApplyInnEventsOnStage(curWData.eventOnPostStage);

@@ -141,11 +141,11 @@ public class Phase_SetupTurn : Phase
 
     private void PlayDayInfo(Action callback)
 	{
-		Component obj = UILoader.SpawnByPath("Prefabs/Effects/DayInfoEffect");
-        obj.transform.position = Vector3.zero;
-        obj.transform.localScale = Vector3.one;
+		Component dayInfoEffect = UILoader.SpawnByPath("Prefabs/Effects/DayInfoEffect");
+        dayInfoEffect.transform.position = Vector3.zero;
+        dayInfoEffect.transform.localScale = Vector3.one;
 
-        obj.GetComponent<DayInfoMsg>().Play(CurDayCount, delegate
+        dayInfoEffect.GetComponent<DayInfoMsg>().Play(CurDayCount, delegate
         {
             PlayTurnInfo(callback);
         });
@@ -153,15 +153,15 @@ public class Phase_SetupTurn : Phase
 
     private void PlayTurnInfo(Action callback)
 	{
-		Transform obj = UILoader.SpawnByPath("Prefabs/Effects/TurnInfoEffect");
-        if (obj == null)
+		Transform turnInfoEffect = UILoader.SpawnByPath("Prefabs/Effects/TurnInfoEffect");
+        if (turnInfoEffect == null)
         {
             // Without the prefab the callback never runs.
             return;
         }
-        obj.transform.position = Vector3.zero;
-        obj.transform.localScale = Vector3.one;
-		obj.GetComponent<TurnInfoMsg>().Play(CurTurnCount, callback);
+        turnInfoEffect.transform.position = Vector3.zero;
+        turnInfoEffect.transform.localScale = Vector3.one;
+		turnInfoEffect.GetComponent<TurnInfoMsg>().Play(CurTurnCount, callback);
 	}
 
 	private void CreateGlobalSkill()
