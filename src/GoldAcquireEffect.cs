@@ -18,7 +18,7 @@ public class GoldAcquireEffect : MonoBehaviour
 		case 1:
 			// A camp type with value 0 selects "getFame_mou". Every other value selects
 			// "getFame_sea".
-			animName = ((campType != 0) ? "getFame_sea" : "getFame_mou");
+			animName = ((campType != CampType.MOUNTAIN) ? "getFame_sea" : "getFame_mou");
 			break;
 		}
 		MeshRenderer meshRenderer = _animGold.GetComponent<MeshRenderer>();
