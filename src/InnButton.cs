@@ -47,7 +47,7 @@ public class InnButton : MonoBehaviour
         {
             return;
         }
-        // check mouse hit UI "raycast checking" #185
+        // check mouse hit UI "raycast checking"
         if (UICamera.Raycast(UnityEngine.InputSystem.Mouse.current.position.ReadValue()))
         {
             return;
