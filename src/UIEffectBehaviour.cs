@@ -4,15 +4,15 @@ public class UIEffectBehaviour : StateMachineBehaviour
 {
 	public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		UIMecanimEffect component = animator.GetComponent<UIMecanimEffect>();
-		if (component == null)
+		UIMecanimEffect mecanimEffect = animator.GetComponent<UIMecanimEffect>();
+		if (mecanimEffect == null)
 		{
 			// Falls back to the parent for effects whose Animator sits on a child object.
-			component = animator.transform.parent.GetComponent<UIMecanimEffect>();
+			mecanimEffect = animator.transform.parent.GetComponent<UIMecanimEffect>();
 		}
-		if (!(component == null))
+		if (!(mecanimEffect == null))
 		{
-			component.OnFinished();
+			mecanimEffect.OnFinished();
 		}
 	}
 }

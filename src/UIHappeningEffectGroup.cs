@@ -234,15 +234,15 @@ public class UIHappeningEffectGroup : MonoBehaviour
             if (i < (_effectIconInfos?.Count ?? 0))
             {
                 _refEffectIcon[i].gameObject.SetActive(true);
-                var uIGrid = _effectGrid.GetComponent<UIGrid>();
-                if (uIGrid != null)
+                var grid = _effectGrid.GetComponent<UIGrid>();
+                if (grid != null)
                 {
-                    uIGrid.Reposition();
+                    grid.Reposition();
                 }
-                var uITable = _effectGrid.GetComponent<UITable>();
-                if (uITable != null)
+                var table = _effectGrid.GetComponent<UITable>();
+                if (table != null)
                 {
-                    uITable.Reposition();
+                    table.Reposition();
                 }
                 // The wait follows each shown icon only, so hidden slots add no delay.
                 yield return new WaitForSeconds(delayTime);
@@ -256,45 +256,45 @@ public class UIHappeningEffectGroup : MonoBehaviour
         // 가로 방향 중앙 정렬
         if (_costGrid2 != null)
         {
-            var uIGrid = _costGrid2.GetComponent<UIGrid>();
-            if (uIGrid != null)
+            var grid = _costGrid2.GetComponent<UIGrid>();
+            if (grid != null)
             {
-                uIGrid.Reposition();
+                grid.Reposition();
             }
-            var uITable = _costGrid2.GetComponent<UITable>();
-            if (uITable != null)
+            var table = _costGrid2.GetComponent<UITable>();
+            if (table != null)
             {
-                uITable.Reposition();
+                table.Reposition();
             }
         }
         if (_costGrid != null)
         {
-            var uIGrid2 = _costGrid.GetComponent<UIGrid>();
-            if (uIGrid2 != null)
+            var grid = _costGrid.GetComponent<UIGrid>();
+            if (grid != null)
             {
-                uIGrid2.Reposition();
+                grid.Reposition();
             }
-            var uITable2 = _costGrid.GetComponent<UITable>();
-            if (uITable2 != null)
+            var table = _costGrid.GetComponent<UITable>();
+            if (table != null)
             {
-                uITable2.Reposition();
+                table.Reposition();
             }
         }
         if (_effectGrid != null)
         {
-            var uIGrid3 = _effectGrid.GetComponent<UIGrid>();
-            if (uIGrid3 != null)
+            var grid = _effectGrid.GetComponent<UIGrid>();
+            if (grid != null)
             {
-                uIGrid3.Reposition();
+                grid.Reposition();
             }
-            var uITable3 = _effectGrid.GetComponent<UITable>();
-            if (uITable3 != null)
+            var table = _effectGrid.GetComponent<UITable>();
+            if (table != null)
             {
-                uITable3.Reposition();
+                table.Reposition();
 
                 // A table wider than _maxEffectTableWidth, e.g. 500 against 480, is scaled to 0.9;
                 // otherwise scale resets to 1 so a later narrower set is not left shrunk.
-                if (uITable3.tableWidth > _maxEffectTableWidth)
+                if (table.tableWidth > _maxEffectTableWidth)
                 {
                     _effectGrid.transform.localScale = Vector3.one * 0.9f;
                 }
@@ -311,11 +311,11 @@ public class UIHappeningEffectGroup : MonoBehaviour
     private void RepositionCostGrid(int width)
     {
         // Only the UIGrid cell width changes; a UITable on _costGrid2 is not touched here.
-        var uIGrid2 = _costGrid2.GetComponent<UIGrid>();
-        if (uIGrid2 != null)
+        var grid = _costGrid2.GetComponent<UIGrid>();
+        if (grid != null)
         {
-            uIGrid2.cellWidth = width;
-            uIGrid2.Reposition();
+            grid.cellWidth = width;
+            grid.Reposition();
         }
     }
 

@@ -157,22 +157,22 @@ public class UILanguageControl : UIButtonCallbackController
 			return;
 		}
 		mLastFrame = Time.frameCount;
-		GameObject gameObject = null;
+		GameObject hoverTarget = null;
 
         switch (key) {
             case KeyCode.RightArrow:
-                gameObject = GetRight();
+                hoverTarget = GetRight();
                 break;
             case KeyCode.LeftArrow:
-                gameObject = GetLeft();
+                hoverTarget = GetLeft();
 			    break;
             default:
                 break;
         }
 
-		if (gameObject != null)
+		if (hoverTarget != null)
 		{
-			UICamera.hoveredObject = gameObject;
+			UICamera.hoveredObject = hoverTarget;
 		}
 	}
 }

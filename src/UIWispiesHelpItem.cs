@@ -120,14 +120,14 @@ public class UIWispiesHelpItem : MonoBehaviour
         _labelEffectValue.text = string.Format("▲{0}", ap);
 
         // This holds the AP of the first worker of the matching type, or 0 if no worker matches.
-        int type = 0;
+        int curAP = 0;
 
         foreach (Worker x in WorkerManager.Instance.Workers) {
             if ((int)x.WorkerType == staffType) {
-                type = x.CurAP;
+                curAP = x.CurAP;
                 break;
             }
         }
-        _labelSubText.text = UITextReplacer.ReplaceToRichText($"{DICommonResourceNames.GetStringRichText_WorkerType(staffType)} {type}", false);
+        _labelSubText.text = UITextReplacer.ReplaceToRichText($"{DICommonResourceNames.GetStringRichText_WorkerType(staffType)} {curAP}", false);
     }
 }

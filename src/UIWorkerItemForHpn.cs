@@ -22,20 +22,20 @@ public class UIWorkerItemForHpn : MonoBehaviour
 	{
 		HappeningCase refHpnCase = _uiHpnCard.RefHpnCase;
 		HappeningItem happeningItem;
-		string text;
+		string spriteSuffix;
 		switch (refHpnCase.State)
 		{
 		case HpnCaseState.RESERVED:
 			happeningItem = refHpnCase.CurReservedHpnItem;
-			text = "_reserved";
+			spriteSuffix = "_reserved";
 			break;
 		case HpnCaseState.COPED:
 			happeningItem = refHpnCase.CurProgressingItem;
-			text = "_disabled";
+			spriteSuffix = "_disabled";
 			break;
 		default:
 			happeningItem = null;
-			text = null;
+			spriteSuffix = null;
 			break;
 		}
 		if (happeningItem == null)
@@ -50,7 +50,7 @@ public class UIWorkerItemForHpn : MonoBehaviour
 			if (costOrder == 1)
 			{
 				string spriteNamePrefix_HpnCard_CostType = DICommonResourceNames.GetSpriteNamePrefix_HpnCard_CostType(9);
-				_workerImg.spriteName = spriteNamePrefix_HpnCard_CostType + text;
+				_workerImg.spriteName = spriteNamePrefix_HpnCard_CostType + spriteSuffix;
 				_txtWorkerCost.gameObject.SetActive(value: false);
 				UILabel txtWorkerCost = _txtWorkerCost;
 				(CostType, int) tuple = happeningItem.SelectCostTypeAndValue(1);
@@ -70,7 +70,7 @@ public class UIWorkerItemForHpn : MonoBehaviour
 		if (CommonMethods.IsWorker(item))
 		{
 			string spriteNamePrefix_HpnCard_CostType2 = DICommonResourceNames.GetSpriteNamePrefix_HpnCard_CostType((int)item);
-			_workerImg.spriteName = spriteNamePrefix_HpnCard_CostType2 + text;
+			_workerImg.spriteName = spriteNamePrefix_HpnCard_CostType2 + spriteSuffix;
 			_txtWorkerCost.gameObject.SetActive(!CommonMethods.IsStaffWorker(item));
 			_txtWorkerCost.text = item2.ToString();
 			base.transform.gameObject.SetActive(value: true);
