@@ -94,8 +94,7 @@ public class UIFameBonusInfo : MonoBehaviour
 
 	private void TweenCardToGetBonus()
 	{
-		UITweener[] componentsInChildren = _imgCard.GetComponentsInChildren<UITweener>();
-		foreach (UITweener tweener in componentsInChildren)
+		foreach (UITweener tweener in _imgCard.GetComponentsInChildren<UITweener>())
 		{
 			tweener.ResetToBeginning();
 			tweener.PlayForward();
@@ -105,8 +104,7 @@ public class UIFameBonusInfo : MonoBehaviour
 
 	private void StopTween()
 	{
-		UITweener[] componentsInChildren = _imgCard.GetComponentsInChildren<UITweener>();
-		foreach (UITweener tweener in componentsInChildren)
+		foreach (UITweener tweener in _imgCard.GetComponentsInChildren<UITweener>())
 		{
 			// Disabling freezes each tweener where it stands. TweenCardToGetBonus resets them
 			// before playing again.

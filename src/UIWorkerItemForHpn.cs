@@ -49,12 +49,9 @@ public class UIWorkerItemForHpn : MonoBehaviour
 		{
 			if (costOrder == 1)
 			{
-				string spriteNamePrefix_HpnCard_CostType = DICommonResourceNames.GetSpriteNamePrefix_HpnCard_CostType(9);
-				_workerImg.spriteName = spriteNamePrefix_HpnCard_CostType + spriteSuffix;
+				_workerImg.spriteName = DICommonResourceNames.GetSpriteNamePrefix_HpnCard_CostType(9) + spriteSuffix;
 				_txtWorkerCost.gameObject.SetActive(value: false);
-				UILabel txtWorkerCost = _txtWorkerCost;
-				(CostType, int) tuple = happeningItem.SelectCostTypeAndValue(1);
-				txtWorkerCost.text = tuple.Item2.ToString();
+				_txtWorkerCost.text = happeningItem.SelectCostTypeAndValue(1).Item2.ToString();
 				base.transform.gameObject.SetActive(value: true);
 			}
 			else
@@ -63,16 +60,13 @@ public class UIWorkerItemForHpn : MonoBehaviour
 			}
 			return;
 		}
-		(CostType, int) tuple2 = happeningItem.SelectCostTypeAndValue(costOrder);
-		CostType item = tuple2.Item1;
-		int item2 = tuple2.Item2;
+		(CostType costType, int costValue) = happeningItem.SelectCostTypeAndValue(costOrder);
 		// Only worker costs are shown; the count is hidden for staff workers.
-		if (CommonMethods.IsWorker(item))
+		if (CommonMethods.IsWorker(costType))
 		{
-			string spriteNamePrefix_HpnCard_CostType2 = DICommonResourceNames.GetSpriteNamePrefix_HpnCard_CostType((int)item);
-			_workerImg.spriteName = spriteNamePrefix_HpnCard_CostType2 + spriteSuffix;
-			_txtWorkerCost.gameObject.SetActive(!CommonMethods.IsStaffWorker(item));
-			_txtWorkerCost.text = item2.ToString();
+			_workerImg.spriteName = DICommonResourceNames.GetSpriteNamePrefix_HpnCard_CostType((int)costType) + spriteSuffix;
+			_txtWorkerCost.gameObject.SetActive(!CommonMethods.IsStaffWorker(costType));
+			_txtWorkerCost.text = costValue.ToString();
 			base.transform.gameObject.SetActive(value: true);
 		}
 		else
