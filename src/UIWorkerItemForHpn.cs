@@ -49,7 +49,7 @@ public class UIWorkerItemForHpn : MonoBehaviour
 		{
 			if (costOrder == 1)
 			{
-				_workerImg.spriteName = DICommonResourceNames.GetSpriteNamePrefix_HpnCard_CostType(9) + spriteSuffix;
+				_workerImg.spriteName = DICommonResourceNames.GetSpriteNamePrefix_HpnCard_CostType((int)CostType.ALL_STAFF_EVENT) + spriteSuffix;
 				_txtWorkerCost.gameObject.SetActive(value: false);
 				_txtWorkerCost.text = happeningItem.SelectCostTypeAndValue(1).Item2.ToString();
 				base.transform.gameObject.SetActive(value: true);
