@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 22: the attic: the week's room loaded with a bubble over each object, and its dialogues played.</summary>
+/// <summary>The attic: the week's room loaded with a bubble over each object, and its dialogues played.</summary>
 public class AtticTests : GameTest
 {
     static InnAtticManager Attic => InnAtticManager.Instance;

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 13: a battle between the camps' guests at the inn's door, with the battle skills.</summary>
+/// <summary>A battle between the camps' guests at the inn's door, with the battle skills.</summary>
 public class BattleTests : GameTest
 {
     static BattleManager Battle => BattleManager.Instance;

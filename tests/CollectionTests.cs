@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 21: the attic's collection: adventurers, dialogues, gallery, videos and mementos as the record unlocked them.</summary>
+/// <summary>The attic's collection: adventurers, dialogues, gallery, videos and mementos as the record unlocked them.</summary>
 public class CollectionTests : GameTest
 {
     static List<T> Items<T>(object tab, string field) => GetField<List<T>>(tab, field);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 25: the epilogue (after the last month's result), the credits, the prologue's lists and the book of books.</summary>
+/// <summary>The epilogue (after the last month's result), the credits, the prologue's lists and the book of books.</summary>
 public class EpilogueTests : GameTest
 {
     static bool Entered(ViewType type) => ViewLoader.Instance.CurrentViewType == type && ViewLoader.Instance.CurrentViewBase?.IsEntered == true;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 16: a camp's fame, its bonuses unlocking, and the fame popup that shows them.</summary>
+/// <summary>A camp's fame, its bonuses unlocking, and the fame popup that shows them.</summary>
 public class FameTests : GameTest
 {
     static CampStatOnStage Mountain => InnManagerOnStage.Instance.CampStat_Mou;

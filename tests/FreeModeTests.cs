@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 19: free mode from the title: a week with the wispies' shop, its result, the weekly rewards and the next week.</summary>
+/// <summary>Free mode from the title: a week with the wispies' shop, its result, the weekly rewards and the next week.</summary>
 public class FreeModeTests : GameTest
 {
     static FM_StageManager Fm => FM_StageManager.Instance;

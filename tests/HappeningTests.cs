@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-/// <summary>Job 8: happenings — a case drawn on its turn, a choice made for it, its effect applied at the result.
+/// <summary>Happenings — a case drawn on its turn, a choice made for it, its effect applied at the result.
 /// A choice is made with HappeningCase.Reserve, the call the decision popup's option makes (ClickHpnItem): the popup
 /// cannot lay out its options here, its option and cost-icon arrays being scene content.</summary>
 public class HappeningTests : GameTest

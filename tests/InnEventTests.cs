@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 15: inn events and story dialogues, in the lobby and on the stage.</summary>
+/// <summary>Inn events and story dialogues, in the lobby and on the stage.</summary>
 public class InnEventTests : GameTest
 {
     /// <summary>The week's lobby event plays its dialogue line by line as the lobby is entered and is recorded; being

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 14: the inn's stay — a guest checks in, uses the inn through the day, and pays at the night's checkout.</summary>
+/// <summary>The inn's stay — a guest checks in, uses the inn through the day, and pays at the night's checkout.</summary>
 public class InnStayTests : GameTest
 {
     static CampStatOnStage Mountain => InnManagerOnStage.Instance.CampStat_Mou;

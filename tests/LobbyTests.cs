@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 4: the lobby's week: both camps' status from the record and on the lobby's labels, the lobby menu and its
+/// <summary>The lobby's week: both camps' status from the record and on the lobby's labels, the lobby menu and its
 /// keys, the week's event, leaving for the stage.</summary>
 public class LobbyTests : GameTest
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 5: managing the inn: tiles bought and refunded on the board's spaces, the board's totals, the weeks' openings,
+/// <summary>Managing the inn: tiles bought and refunded on the board's spaces, the board's totals, the weeks' openings,
 /// upgrades from month 2, the dormitories closed in month 5.</summary>
 public class ManageInnTests : GameTest
 {

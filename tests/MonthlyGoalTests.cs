@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Job 9: the month's goals (theme 1: clear the month, earn gold, guests' visits) tracked as the stage plays,
+/// <summary>The month's goals (theme 1: clear the month, earn gold, guests' visits) tracked as the stage plays,
 /// and judged with the month's rank when its last week ends.</summary>
 public class MonthlyGoalTests : GameTest
 {

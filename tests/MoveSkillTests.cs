@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 12: move skills on the stage's rows and their effects on the visitors.</summary>
+/// <summary>Move skills on the stage's rows and their effects on the visitors.</summary>
 public class MoveSkillTests : GameTest
 {
     static SkillTile RowSlot(CampType camp, int row) => (camp == CampType.MOUNTAIN ? StageManager.Instance.skillTileMap.AdvSkillTiles

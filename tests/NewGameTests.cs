@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Job 2: a new game from the title: difficulty chosen, prologue shown, the lobby entered with a fresh record.</summary>
+/// <summary>A new game from the title: difficulty chosen, prologue shown, the lobby entered with a fresh record.</summary>
 public class NewGameTests : GameTest
 {
     [Theory]

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Job 7: quests taken on their turn, their conditions checked, their rewards given at the turn's result.</summary>
+/// <summary>Quests taken on their turn, their conditions checked, their rewards given at the turn's result.</summary>
 public class QuestTests : GameTest
 {
     /// <summary>Week 1's move phase with a quest the story gives for the next turn (goal_w_useSlow: use the slow skill

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 3: save, continue and load: slots saved and read back, versions migrated.</summary>
+/// <summary>Save, continue and load: slots saved and read back, versions migrated.</summary>
 public class SaveLoadTests : GameTest
 {
     /// <summary>Scene content the placeholder lacks: the save/load view's grid holds its slot entries

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
 
-/// <summary>Job 24: settings: fullscreen, language, the settings popup, keyboard and gamepad navigation.</summary>
+/// <summary>Settings: fullscreen, language, the settings popup, keyboard and gamepad navigation.</summary>
 public class SettingsTests : GameTest
 {
     static UILanguageControl LanguageControl(TitleView title) => GetField<UILanguageControl>(title, "_langueCon");

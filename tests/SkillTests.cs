@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 6: move and battle skills drawn as cards in the stage's dock and placed in its skill slots.</summary>
+/// <summary>Move and battle skills drawn as cards in the stage's dock and placed in its skill slots.</summary>
 public class SkillTests : GameTest
 {
     static MoveSkill Slow => SkillManager.Instance.MoveSkills.Single();

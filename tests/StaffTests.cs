@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 20: workers given work: wispies sent with a skill and back on their turn of the timeline; the staff's action points.</summary>
+/// <summary>Workers given work: wispies sent with a skill and back on their turn of the timeline; the staff's action points.</summary>
 public class StaffTests : GameTest
 {
     static Worker[] Wispies => WorkerManager.Instance.WispieWorkers.ToArray();

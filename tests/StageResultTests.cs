@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 18: the week's end on the stage: game over when its goal fails, the result when it is met.</summary>
+/// <summary>The week's end on the stage: game over when its goal fails, the result when it is met.</summary>
 public class StageResultTests : GameTest
 {
     static int Turn => StageManager.Instance.TurnCount;

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 17: the stage's autosave at the start of each day, and quick load back to a saved day.</summary>
+/// <summary>The stage's autosave at the start of each day, and quick load back to a saved day.</summary>
 public class StageSaveTests : GameTest
 {
     static int Turn => StageManager.Instance.TurnCount;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
-/// <summary>Job 10: a stage's turns — a week runs through its phases, day by day, with weather.</summary>
+/// <summary>A stage's turns — a week runs through its phases, day by day, with weather.</summary>
 public class StageTurnTests : GameTest
 {
     static string TimelineCell(StageView view, int turn) =>

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 1: the start reaches the title, with every table loaded and the title's set-up run to its end.</summary>
+/// <summary>The start reaches the title, with every table loaded and the title's set-up run to its end.</summary>
 public class StartTests : GameTest
 {
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.Video;
 using Xunit;
 
-/// <summary>Job 23: tutorials (a dialogue's tutorial steps, the pointer after them) and the loading screen's tips.</summary>
+/// <summary>Tutorials (a dialogue's tutorial steps, the pointer after them) and the loading screen's tips.</summary>
 public class TutorialTests : GameTest
 {
     [Fact]

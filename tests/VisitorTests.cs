@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
-/// <summary>Job 11: visitors spawned and moving over the stage's lane map.</summary>
+/// <summary>Visitors spawned and moving over the stage's lane map.</summary>
 public class VisitorTests : GameTest
 {
     static Tile TileOf(CharacterInStage c) => StageManager.Instance.tileMap.GetTile(c.Camp, c.TilePosition);
