@@ -26,7 +26,7 @@ public class ArrivalCharacterThumb : CharacterThumbnail
 
 	public void SetCharacter(CharacterInStage character, Vector3 position)
 	{
-		if (!(character != null))
+		if (character == null)
 		{
 			return;
 		}
@@ -59,7 +59,7 @@ public class ArrivalCharacterThumb : CharacterThumbnail
 
 	private void LateUpdate()
 	{
-		if (!(_camera == null))
+		if (_camera != null)
 		{
 			// The thumb asks to be removed once its target is gone, is no longer ready to enter,
 			// or is staying.

@@ -10,7 +10,7 @@ public class UIEffectBehaviour : StateMachineBehaviour
 			// Falls back to the parent for effects whose Animator sits on a child object.
 			mecanimEffect = animator.transform.parent.GetComponent<UIMecanimEffect>();
 		}
-		if (!(mecanimEffect == null))
+		if (mecanimEffect != null)
 		{
 			mecanimEffect.OnFinished();
 		}
