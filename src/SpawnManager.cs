@@ -700,7 +700,7 @@ public class SpawnManager : MonoBehaviour
             return;
         
         CampType camp = objAdvs[0].Camp;
-        int num = 0;
+        int mustEnterCount = 0;
 
         (sbyte baseRatio, sbyte grade) = camp == CampType.MOUNTAIN ? InnManagerOnStage.Instance.CampStat_Mou.FameInfos.GetBaseDataForSpawnVisitor : 
                                                                         InnManagerOnStage.Instance.CampStat_Sea.FameInfos.GetBaseDataForSpawnVisitor;
@@ -708,7 +708,7 @@ public class SpawnManager : MonoBehaviour
             return;
         // With 20 arrivals and a ratio of 15, 20 × 15 × 0.01 = 3 guaranteed visitors before the
         // difficulty bonus.
-        num = (int)((float)totalSpawnNum * (float)baseRatio * 0.01f);
+        mustEnterCount = (int)((float)totalSpawnNum * (float)baseRatio * 0.01f);
 
         CharacterGrade limitGrade = (CharacterGrade)grade;
 
@@ -716,14 +716,14 @@ public class SpawnManager : MonoBehaviour
         if (dif == DifficultyType.NORMAL)
         {
             // The int range is exclusive at the top: NORMAL adds 0 to 2 and HARD adds 1 to 3.
-            num += UnityEngine.Random.Range(0, 3);
+            mustEnterCount += UnityEngine.Random.Range(0, 3);
         }
         else if (dif == DifficultyType.HARD)
         {
-            num += UnityEngine.Random.Range(1, 4);
+            mustEnterCount += UnityEngine.Random.Range(1, 4);
         }
 
-        if (num == 0)
+        if (mustEnterCount == 0)
             return;
 
         // 1 remove high grade than limit
@@ -742,7 +742,7 @@ public class SpawnManager : MonoBehaviour
 
                 objAdvs.Remove(uObjAdvs[nums]);
                 
-                --num;
+                --mustEnterCount;
             }
         }
         else if (limitGrade == CharacterGrade.RARE)
@@ -754,7 +754,7 @@ public class SpawnManager : MonoBehaviour
                 rObjAdvs[nums].SetAttrScore_VisitOrNot(true);
                 objAdvs.Remove(rObjAdvs[nums]);
                 
-                --num;
+                --mustEnterCount;
             }
         }
 
@@ -762,13 +762,13 @@ public class SpawnManager : MonoBehaviour
             return;
 
         // 3 setup random unit after setup top grade unit
-        if (num <= 0)
+        if (mustEnterCount <= 0)
             return;
         
-        // Random distinct indices, so no arrival is marked twice. When num is larger than the
-        // number of candidates, the loop stops at the list length.
+        // Random distinct indices, so no arrival is marked twice. When mustEnterCount is larger
+        // than the number of candidates, the loop stops at the list length.
         int[] ranNums = CommonMethods.MakeRandomNumberList(objAdvs.Count, 0);
-        for (int i = 0; i < num; ++i)
+        for (int i = 0; i < mustEnterCount; ++i)
         {
             if (i >= ranNums.Length)
             {
@@ -1104,7 +1104,7 @@ public class SpawnManager : MonoBehaviour
         CharacterSpawnData tempSpawnData;
         string spawnID = "";
         int curExceedingCount = 0;
-        bool flag = true;
+        bool isSearching = true;
         int maxSpawnLane = -1, maxTurn = 0, curBeginDay;
 
         maxSpawnLane = StageTileConfig.Instance.numOfTilesPerRow[0];
@@ -1125,7 +1125,7 @@ public class SpawnManager : MonoBehaviour
         // room, nothing is added and the empty spawnID is returned.
         var timetable = (baseData.camp == CampType.MOUNTAIN ? _spawnTimeTable_Forest : _spawnTimeTable_Seaside);
         int closedTurn = 0;
-        while (flag)
+        while (isSearching)
         {
             closedTurn = targetTurnCount + curExceedingCount;          // 입력을 1턴부터 하기에 소비턴에서 -1 해줌
 
@@ -1148,7 +1148,7 @@ public class SpawnManager : MonoBehaviour
             spawnID = AddCharSpawnDataListAndGetSpawnID(tempSpawnData, curBeginDay);
             timetable[closedTurn-1].Add(tempSpawnData);
             
-            flag = false;
+            isSearching = false;
         }
         return spawnID;
     }
@@ -1572,7 +1572,7 @@ public class SpawnManager : MonoBehaviour
         int[] result = new int[count];
         int[] arr = Enumerable.Range(0, maxLane).ToArray();
 
-        int num;
+        int pickedIdx;
         int convertedLen = maxLane;
 
         // This is a partial Fisher-Yates draw. Each picked lane is overwritten by the last
@@ -1580,9 +1580,9 @@ public class SpawnManager : MonoBehaviour
         // range runs out.
         for (int i = 0; i < count; i ++)            
         {
-            num = UnityEngine.Random.Range(0, convertedLen);
-            result[i] = arr[num];
-            arr[num] = arr[--convertedLen];
+            pickedIdx = UnityEngine.Random.Range(0, convertedLen);
+            result[i] = arr[pickedIdx];
+            arr[pickedIdx] = arr[--convertedLen];
         }
 
         return result;

@@ -57,10 +57,10 @@ public class StageQuickLoad : MonoBehaviour
 	private void SetWispFaceVariation()
 	{
 		// Gives a shuffle of 1 to 5. More than five faces would index past this array.
-		int[] array = MakeRandomNumber(1, 6);
+		int[] faceNumbers = MakeRandomNumber(1, 6);
 		for (int i = 0; i < _wispFace.Length; i++)
 		{
-			_wispFace[i].spriteName = "quickload_wispFace_" + array[i];
+			_wispFace[i].spriteName = "quickload_wispFace_" + faceNumbers[i];
 		}
 	}
 
@@ -75,17 +75,17 @@ public class StageQuickLoad : MonoBehaviour
 		{
 			list.Add(i);
 		}
-		int[] array = new int[maxValue - minValue];
+		int[] result = new int[maxValue - minValue];
 		System.Random random = new System.Random();
 		for (int index = 0; list.Count > 0; index++)
 		{
-			int num = list[random.Next(0, list.Count)];
-			array[index] = num;
-			if (!list.Remove(num))
+			int picked = list[random.Next(0, list.Count)];
+			result[index] = picked;
+			if (!list.Remove(picked))
 			{
 				break;
 			}
 		}
-		return array;
+		return result;
 	}
 }

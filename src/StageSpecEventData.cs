@@ -86,7 +86,7 @@ public class StageSpecEventData
                 return strs;
 
             var idxes = new int[strs.Length];            
-            int swap, num;
+            int swap, randIdx;
 
             for (int i = 0; i < idxes.Length; i++)
             {
@@ -95,10 +95,10 @@ public class StageSpecEventData
             for (int i = 0; i < idxes.Length; i++) {
                 // Picking from i to the end keeps every order equally likely. For 3 names, step 0
                 // picks from 0 to 2 and step 1 picks from 1 to 2.
-                num = UnityEngine.Random.Range(i, idxes.Length);
+                randIdx = UnityEngine.Random.Range(i, idxes.Length);
                 swap = idxes[i];
-                idxes[i] = idxes[num];
-                idxes[num] = swap;
+                idxes[i] = idxes[randIdx];
+                idxes[randIdx] = swap;
             }
             string[] strRet = new string[objCount];
             

@@ -232,14 +232,14 @@ public class TitleView : ViewBase
 	/// </summary>
 	private void SetMenuBtnsForPlaying()
 	{
-		int num = 54;
-		int num2 = 40;
+		int focusedFontSize = 54;
+		int normalFontSize = 40;
 		if (CommonMethods.IsReadyToPlayNewGame)
 		{
 			_continueGame.gameObject.SetActive(value: false);
 			_loadGame.gameObject.SetActive(value: false);
 			_newGame.gameObject.SetActive(value: true);
-			_newGame.fontSize = num;
+			_newGame.fontSize = focusedFontSize;
 			UICamera.hoveredObject = _newGame.gameObject;
 			_newGame.GetComponent<UIButtonTitleMenu>().SetActiveHoverDirectly();
 		}
@@ -247,20 +247,20 @@ public class TitleView : ViewBase
 		{
 			_continueGame.gameObject.SetActive(value: false);
 			_loadGame.gameObject.SetActive(value: true);
-			_loadGame.fontSize = num;
+			_loadGame.fontSize = focusedFontSize;
 			_newGame.gameObject.SetActive(value: true);
-			_newGame.fontSize = num2;
+			_newGame.fontSize = normalFontSize;
 			UICamera.hoveredObject = _loadGame.gameObject;
 			_loadGame.GetComponent<UIButtonTitleMenu>().SetActiveHoverDirectly();
 		}
 		else
 		{
 			_continueGame.gameObject.SetActive(value: true);
-			_continueGame.fontSize = num;
+			_continueGame.fontSize = focusedFontSize;
 			_loadGame.gameObject.SetActive(value: true);
-			_loadGame.fontSize = num2;
+			_loadGame.fontSize = normalFontSize;
 			_newGame.gameObject.SetActive(value: true);
-			_newGame.fontSize = num2;
+			_newGame.fontSize = normalFontSize;
 			UICamera.hoveredObject = _continueGame.gameObject;
 			_continueGame.GetComponent<UIButtonTitleMenu>().SetActiveHoverDirectly();
 		}
@@ -346,21 +346,21 @@ public class TitleView : ViewBase
 		}
 		// The key is the slot prefix plus the slot number padded to two digits, for example slot 3
 		// gives "…03".
-		string text = $"{DIConstants.SaveKeyPrefix_slotInfo}{DIConstants.OnlyStageSaveSlotNumber:D2}";
+		string slotInfoKey = $"{DIConstants.SaveKeyPrefix_slotInfo}{DIConstants.OnlyStageSaveSlotNumber:D2}";
 		// With no saved slot info, nothing happens and no popup is shown.
-		if (!ES3.KeyExists(text, DIConstants.SaveFilePath))
+		if (!ES3.KeyExists(slotInfoKey, DIConstants.SaveFilePath))
 		{
 			return;
 		}
-		SaveSlotInfo saveSlotInfo = ES3.Load<SaveSlotInfo>(text, DIConstants.SaveFilePath);
-		string text2 = string.Format(Localization.Get("STRSYS_UI_STAGE_COMMON_WEEKCOUNT"), saveSlotInfo.curWeek);
-		if (text2 == null)
+		SaveSlotInfo saveSlotInfo = ES3.Load<SaveSlotInfo>(slotInfoKey, DIConstants.SaveFilePath);
+		string weekText = string.Format(Localization.Get("STRSYS_UI_STAGE_COMMON_WEEKCOUNT"), saveSlotInfo.curWeek);
+		if (weekText == null)
 		{
-			text2 = "";
+			weekText = "";
 		}
 		string popupCancle = Localization.Get("STRSYS_UI_COMMON_CANCEL");
 		string popupOk = Localization.Get("STRSYS_UI_COMMON_LOAD_BTN");
-		string title = text2 + " : " + Localization.Get(saveSlotInfo.curWeekTitleKey);
+		string title = weekText + " : " + Localization.Get(saveSlotInfo.curWeekTitleKey);
 		string desc = Localization.Get("STRSYS_UI_CONFIRM_CONTINUE_DESC");
 		OkCancelPopup.Show(title, desc, popupOk, popupCancle, delegate(PopupResultType result)
 		{
