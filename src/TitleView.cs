@@ -80,8 +80,7 @@ public class TitleView : ViewBase
 		titleMenuSet.SetActive(value: false);
 		_inputfield.gameObject.SetActive(value: false);
 		TableDataManager.Instance.LoadTableDatas();
-		Sprite sprite = _atlasTitle.GetSprite(Localization.Get("SPRITE_UI_TITLE_DUNGEONINN_MASK"));
-		_biMask.sprite = sprite;
+		_biMask.sprite = _atlasTitle.GetSprite(Localization.Get("SPRITE_UI_TITLE_DUNGEONINN_MASK"));
 		// A 0.4 second pause with the skeleton frozen before the opening animation plays.
 		StartCoroutine(PlayTitleAnimation(0.4f));
 		_demoLabel.text = DIConstants.GetDemoLabelForTitle;
@@ -222,8 +221,7 @@ public class TitleView : ViewBase
 	{
 		titleMenuSet.SetActive(value: false);
 		titleMenuSet.SetActive(value: true);
-		Sprite sprite = _atlasTitle.GetSprite(Localization.Get("SPRITE_UI_TITLE_DUNGEONINN_MASK"));
-		_biMask.sprite = sprite;
+		_biMask.sprite = _atlasTitle.GetSprite(Localization.Get("SPRITE_UI_TITLE_DUNGEONINN_MASK"));
 	}
 
 	/// <summary>
