@@ -303,15 +303,8 @@ public class CharacterForBattle : MonoBehaviour
             _body = null;
             _skeletonAnimation = null;
 
-            if (_triggerEntries != null)
-            {
-                EventTrigger trigger = GetComponent<EventTrigger>();
-                foreach (EventTrigger.Entry e in _triggerEntries)
-                {
-                    trigger.triggers.Remove(e);
-                }
-                _triggerEntries = null;
-            }
+            CommonMethods.RemoveTriggerEntries(this, _triggerEntries);
+            _triggerEntries = null;
 
             UILoader.Despawn(hud.transform);
             CharacterResourceLoader.Instance.Despawn(transform); //battleCharacterHUD는 content와 함께 destroy됨.

@@ -190,15 +190,8 @@ public class CharacterForCheckout : MonoBehaviour
         _body = null;
         _skeletonAnimation = null;
 
-        if (_triggerEntries != null)
-        {
-            EventTrigger trigger = GetComponent<EventTrigger>();
-            foreach (EventTrigger.Entry e in _triggerEntries)
-            {
-                trigger.triggers.Remove(e);
-            }
-            _triggerEntries = null;
-        }
+        CommonMethods.RemoveTriggerEntries(this, _triggerEntries);
+        _triggerEntries = null;
 
         CharacterResourceLoader.Instance.Despawn(transform);
         Destroy(this);

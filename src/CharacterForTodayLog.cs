@@ -118,15 +118,8 @@ public class CharacterForTodayLog : MonoBehaviour
         _body = null;
         _skeletonAnimation = null;
 
-        if (_triggerEntries != null)
-        {
-            EventTrigger trigger = GetComponent<EventTrigger>();
-            foreach (EventTrigger.Entry e in _triggerEntries)
-            {
-                trigger.triggers.Remove(e);
-            }
-            _triggerEntries = null;
-        }
+        CommonMethods.RemoveTriggerEntries(this, _triggerEntries);
+        _triggerEntries = null;
 
         DettachHpnMark();
 

@@ -743,7 +743,33 @@ public static class CommonMethods
 
     #endregion
 
+    /// <summary>
+    /// Removes the entries a component added to its object's EventTrigger, so that a pooled object
+    /// used again does not call the destroyed component.
+    /// </summary>
+    public static void RemoveTriggerEntries(Component owner, EventTrigger.Entry[] entries)
+    {
+        if (entries == null) return;
+        EventTrigger trigger = owner.GetComponent<EventTrigger>();
+        foreach (EventTrigger.Entry e in entries)
+        {
+            trigger.triggers.Remove(e);
+        }
+    }
+
     #region Toast
+    /// <summary>
+    /// The height of the highest free slot for a new message: slots run from baseY in steps of
+    /// spaceY, and a slot stays taken while a shown message sits on it.
+    /// </summary>
+    public static float GetFreeSlotY<T>(List<T> shownMsgs, float baseY, float spaceY) where T : Component
+    {
+        int slot = 0;
+        while (shownMsgs.Exists(m => Mathf.Approximately(m.transform.localPosition.y, baseY + (spaceY * slot))))
+            slot++;
+        return baseY + (spaceY * slot);
+    }
+
     public static string GetToastMSGForWorkerCostError(WorkerType workerType)
     {
         // A missing staff member yields null, which is not equal to 0. That case gets the "busy"

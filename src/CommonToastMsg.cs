@@ -27,10 +27,7 @@ public class CommonToastMsg : UIMecanimEffect
         go.SetParent(PopupLayer.Instance.transform);
         // Each new toast takes the highest free slot, 144 units apart: with the first two slots
         // taken it goes at 440 - 288 = 152.
-        int slot = 0;
-        while (_msgs.Exists(m => Mathf.Approximately(m.transform.localPosition.y, defaultPrintY + (spaceY * slot))))
-            slot++;
-        go.localPosition = new Vector3(0, defaultPrintY + (spaceY * slot), 0);
+        go.localPosition = new Vector3(0, CommonMethods.GetFreeSlotY(_msgs, defaultPrintY, spaceY), 0);
         go.localScale = Vector3.one;
 
         var script = go.GetComponent<CommonToastMsg>();

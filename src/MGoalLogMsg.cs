@@ -28,10 +28,7 @@ public class MGoalLogMsg : UIMecanimEffect
         t.SetParent(PopupLayer.Instance.transform);
         // Each new message takes the highest free slot, 100 apart: with the first two slots taken
         // it goes at y 200.
-        int slot = 0;
-        while (_msgs.Exists(m => Mathf.Approximately(m.transform.localPosition.y, defaultPrintY + (spaceY * slot))))
-            slot++;
-        t.localPosition = new Vector3(defaultPrintX, defaultPrintY + (spaceY * slot),0f);
+        t.localPosition = new Vector3(defaultPrintX, CommonMethods.GetFreeSlotY(_msgs, defaultPrintY, spaceY),0f);
         t.localScale = Vector3.one;
 
         MGoalLogMsg tdi = t.GetComponent<MGoalLogMsg>();

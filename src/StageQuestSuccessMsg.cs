@@ -24,10 +24,7 @@ public class StageQuestSuccessMsg : UIMecanimEffect
 
         spawn.SetParent(PopupLayer.Instance.transform);
         // Each new message takes the highest free slot, so it never sits on one still showing.
-        int slot = 0;
-        while (_msgs.Exists(m => Mathf.Approximately(m.transform.localPosition.y, defaultPrintY + (spaceY * slot))))
-            slot++;
-        spawn.localPosition = new Vector3(0.0f, defaultPrintY + (spaceY * slot), 0.0f);
+        spawn.localPosition = new Vector3(0.0f, CommonMethods.GetFreeSlotY(_msgs, defaultPrintY, spaceY), 0.0f);
         spawn.localScale = Vector3.one;
 
         StageQuestSuccessMsg msg = spawn.GetComponent<StageQuestSuccessMsg>();
