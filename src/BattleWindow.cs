@@ -186,8 +186,7 @@ public class BattleWindow : MonoBehaviour
         BattleManager.Instance.CalculateBattleData();
 
         // 전투 결과 표시용 전투 전 인원 수
-        _advCountBeforeBattle = BattleManager.Instance.AllBTCharacters.FindAll(x => x.Camp == CampType.MOUNTAIN).Count;
-        _pilCountBeforeBattle = BattleManager.Instance.AllBTCharacters.FindAll(x => x.Camp == CampType.SEASIDE).Count;
+        CountUnitsBeforeBattle();
 
         InitUITokens();
 
@@ -869,9 +868,15 @@ public class BattleWindow : MonoBehaviour
         BattleManager.Instance.AddCharacter(createdObj);
 
         BattleManager.Instance.CalculateBattleData();
+        CountUnitsBeforeBattle();
+        RefreshUITokens();
+    }
+
+    /// <summary> Counts each camp's units before the battle, for its result. </summary>
+    private void CountUnitsBeforeBattle()
+    {
         _advCountBeforeBattle = BattleManager.Instance.AllBTCharacters.FindAll(x => x.Camp == CampType.MOUNTAIN).Count;
         _pilCountBeforeBattle = BattleManager.Instance.AllBTCharacters.FindAll(x => x.Camp == CampType.SEASIDE).Count;
-        RefreshUITokens();
     }
 
     /// <summary> 팀 정보 리플랙팅 및 전투창 갱신을 진행한다 </summary>

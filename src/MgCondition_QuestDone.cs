@@ -86,7 +86,11 @@ public class MgCondition_QuestDone : MgCondition
 	/// </summary>
 	public override MgCondState FinalJudge(MgCondState curCondState)
 	{
-		if (curCondState == MgCondState.NOT_YET) return ReloadMonthlyGoalProgressState() == MgCondState.NOT_YET ? MgCondState.FAILED : ReloadMonthlyGoalProgressState();
+		if (curCondState == MgCondState.NOT_YET)
+		{
+			MgCondState storedState = ReloadMonthlyGoalProgressState();
+			return storedState == MgCondState.NOT_YET ? MgCondState.FAILED : storedState;
+		}
 		else return curCondState;
 	}
 }
