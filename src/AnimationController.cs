@@ -143,6 +143,7 @@ public class AnimationController
     private bool IsLoopingAnimation( AnimationStateType type ) 
 	{
 		switch ( type ) {
+			case AnimationStateType.Idle_front:
 			case AnimationStateType.Idle_back:
 			case AnimationStateType.Walk_front:
 			case AnimationStateType.Walk_back:
@@ -150,8 +151,6 @@ public class AnimationController
 			case AnimationStateType.VacTime_LatOut:
 			case AnimationStateType.VacTime_GoOut:
 				return true;
-			// Idle_front does not loop, unlike Idle_back.
-			case AnimationStateType.Idle_front:
 			default:
 				return false;
 		}

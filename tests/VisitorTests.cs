@@ -18,6 +18,7 @@ public class VisitorTests : GameTest
         List<CharacterInStage> spawned = CharacterManager.Instance.Characters.Except(placed).ToList();
         Assert.Equal(new[] { CampType.MOUNTAIN, CampType.SEASIDE }, placed.Select(c => c.Camp).OrderBy(c => c));
         Assert.All(placed, c => Assert.InRange(c.TilePosition.row, 3, 5));
+        Assert.All(placed, c => Assert.True(c.AnimationController.SkeletonAnimation.state.GetCurrent(0).Loop, "a standing visitor's idle loops"));
         Assert.All(CharacterManager.Instance.Characters, c => Assert.Same(c, TileOf(c).CurCharacterOnTile));
         Assert.Equal(SpawnManager.Instance.SpawnTimeTable_Forest[0].Count, spawned.Count(c => c.Camp == CampType.MOUNTAIN));
         Assert.Equal(SpawnManager.Instance.SpawnTimeTable_Seaside[0].Count, spawned.Count(c => c.Camp == CampType.SEASIDE));
