@@ -76,11 +76,9 @@ public class Phase_Battle : Phase
     public override void PlayStartPhaseEffect(Action callback)
     {
         var battleEntranceEffect = UILoader.SpawnByPath("Prefabs/Effects/BattleStartEffect");
-        // When the effect prefab can't be loaded, Enter is called again before the callback. That
-        // restarts the phase start, and with no prefab each call reaches this branch again.
+        // When the effect prefab can't be loaded, the phase starts at once without it.
         if(battleEntranceEffect == null)
         {
-            Enter();
             callback?.Invoke();
             return;
         }
