@@ -106,9 +106,9 @@ public class SkillInfoTile : MonoBehaviour
         if (_refSkillTile.RefSkillOnTile == null)
             return false;
 
-        // Returns true when the skill's generator type differs from the one given, and false when
-        // the tile is empty.
-        return !(_refSkillTile.RefSkillOnTile.GeneratorType == generatorType);
+        // Returns true when the skill's generator type is the one given, and false when the tile is
+        // empty.
+        return _refSkillTile.RefSkillOnTile.GeneratorType == generatorType;
     }
 
     public void ShowGoldAcquireEffect()
