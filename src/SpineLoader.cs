@@ -15,8 +15,9 @@ public static class SpineLoader
             return null;
         }
 
-        // The cache key is the full resource name, which must already include the suffix.
-        string tempSkeletonDataName = resourceName;
+        // The folder and the cache key are the name without the suffix, as in
+        // LoadSkeletonDataAssetByName.
+        string tempSkeletonDataName = resourceName.Split(new string[] { "_SkeletonData" }, System.StringSplitOptions.None)[0];
         SkeletonDataAsset tempDataAasset;
         
         if (_cachedDataAssets.TryGetValue(tempSkeletonDataName, out tempDataAasset))
@@ -24,11 +25,11 @@ public static class SpineLoader
             return tempDataAasset;
         }
 
-        // Example: "Hero_SkeletonData" loads "Spine/Hero_SkeletonData/Hero_SkeletonData".
+        // Example: "Hero_SkeletonData" loads "Spine/Hero/Hero_SkeletonData".
         SkeletonDataAsset tempSDAsset = Resources.Load<SkeletonDataAsset>("Spine/" + tempSkeletonDataName + "/" + resourceName);
         if (tempSDAsset == null)
         {
-            Debug.Log("Spine/" + resourceName + "/" + resourceName);
+            Debug.Log("Spine/" + tempSkeletonDataName + "/" + resourceName);
             Debug.LogErrorFormat("Failed to load {0}", resourceName);
             return null;
         }
@@ -40,8 +41,8 @@ public static class SpineLoader
 
     /// <summary>
     /// This overload appends the suffix itself. Example: "Hero" loads
-    /// "Spine/Hero/Hero_SkeletonData" and is cached under "Hero", so each overload keeps its own
-    /// key. Failed loads are not cached and are retried on every call.
+    /// "Spine/Hero/Hero_SkeletonData" and is cached under "Hero", the same key as the other
+    /// overload's. Failed loads are not cached and are retried on every call.
     /// </summary>
     public static SkeletonDataAsset LoadSkeletonDataAssetByName(string resourceName)
     {
