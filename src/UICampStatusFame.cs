@@ -65,7 +65,6 @@ public class UICampStatusFame : MonoBehaviour
         }
 
         gaugeFameGained.gameObject.SetActive(true);
-        UpdateGainedSlider();
 
         // The icon bounces only when the pending amount changes, not on every refresh with the
         // same value.
@@ -74,6 +73,7 @@ public class UICampStatusFame : MonoBehaviour
             _refFameIncomeValue = fameIncomeValue;
             PlayScaleAnim(fameIcon.gameObject);
         }
+        UpdateGainedSlider();
     }
 
     private void UpdateGainedSlider()

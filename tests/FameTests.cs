@@ -25,6 +25,10 @@ public class FameTests : GameTest
         EnterStage(4, r => r.fame_MOU = 99);
         Assert.Equal((99, FameTier.WOOD), (Mountain.CurFameValue, Mountain.CurFameTier));
         Assert.Equal(((sbyte)100, (sbyte)1), Mountain.FameInfos.GetBaseDataForSpawnVisitor);
+        // The preview gauge of pending fame takes a new amount at once.
+        UICampStatusFame gauge = GetField<UICampStatusFame>(StageView.Instance.CampStatInfo_Forest, "_statFame");
+        StageView.Instance.CampStatInfo_Forest.ShowChangeAllUncollectedUI(0, 10, 0);
+        Assert.Equal((GetField<int>(gauge, "_prevValueOnTier") + 10f) / Mountain.CurFameMaxValueOnTier, GetField<UISprite>(gauge, "gaugeFameGained").fillAmount, 4);
 
         PlayUntil(() => InnCheckoutPopup.Instance.IsOpened, "the night's checkout did not show", 60 * 60);
         int fame = Mountain.CalculateCampStatsVarInAllDay().fVarSum;
