@@ -84,12 +84,12 @@ public class UICollectionAdventurers : TabMenuBase
             btn.Set(_curGradeTab == btn.Grade);
         }
 
-        // Unique characters come first, then rare ones; both exclude characters outside the pool
-        // and those using the "unitDummy" skeleton.
+        // Only the selected grade tab's characters are listed; both lists exclude characters
+        // outside the pool and those using the "unitDummy" skeleton.
         var tempUniqueCharDatas = TableDataManager.Instance.CharacterDatas.FindAll(x => x.grade == CharacterGrade.UNIQUE && x.camp == _curCampType && x.isNotInPool == false && x.spineName != "unitDummy");
         var tempRareCharDatas = TableDataManager.Instance.CharacterDatas.FindAll(x => x.grade == CharacterGrade.RARE && x.camp == _curCampType && x.isNotInPool == false && x.spineName != "unitDummy");
 
-        tempUniqueCharDatas.AddRange(tempRareCharDatas);
+        var tempCharDatas = (_curGradeTab == CharacterGrade.RARE) ? tempRareCharDatas : tempUniqueCharDatas;
 
         // Must run before _curIndexNo is cleared, or the old focus highlight would stay on.
         DeselectItem();
@@ -98,24 +98,24 @@ public class UICollectionAdventurers : TabMenuBase
         int startIndex = (_curPageNo - 1) * _listAdvThumbItems.Count;
         // Ceiling division; for example, 13 characters in 6 slots gives (12 / 6) + 1 = 3 pages.
         // The slot count must not be zero.
-        _maxPageNum = (tempUniqueCharDatas.Count - 1) / _listAdvThumbItems.Count + 1;
+        _maxPageNum = (tempCharDatas.Count - 1) / _listAdvThumbItems.Count + 1;
 
         bool hasPrev = (_curPageNo == 1) ? false : true;
-        bool hasNext = (tempUniqueCharDatas.Count > startIndex + _listAdvThumbItems.Count) ? true : false;
+        bool hasNext = (tempCharDatas.Count > startIndex + _listAdvThumbItems.Count) ? true : false;
 
         UpdatePageButtons(hasPrev, hasNext);
 
         for (int i = 0; i < _listAdvThumbItems.Count; ++i)
         {
             int tempIndex = i + startIndex;
-            if (tempIndex < tempUniqueCharDatas.Count)
+            if (tempIndex < tempCharDatas.Count)
             {
-                if (RecordDataManager.Instance.HasVisitedInnForCollection(tempUniqueCharDatas[tempIndex].uName))
+                if (RecordDataManager.Instance.HasVisitedInnForCollection(tempCharDatas[tempIndex].uName))
                 {
                     // The callback receives the slot index rather than a character index, so
                     // UpdateDetail reads the name from that slot.
                     Action<int> action = x => { UpdateDetail(x); };
-                    _listAdvThumbItems[i].SetThumbItem(i, tempUniqueCharDatas[tempIndex].uName, action);
+                    _listAdvThumbItems[i].SetThumbItem(i, tempCharDatas[tempIndex].uName, action);
 
                     // The first visited character on the page becomes the default selection.
                     if (_curIndexNo == -1)

@@ -21,15 +21,18 @@ public class CollectionTests : GameTest
             r.characters.Find(c => c.UName == "mouU01").RecordWhenStageClear(new RefInfoDB_UnitStat { state = (int)CharStateInStage.Staying });
         });
 
-        // Seaside first, where nobody has visited; then the mountain's unique, who checked out once, and its rare.
+        // Seaside first, where nobody has visited; then the mountain's unique, who checked out once, and on the rare tab
+        // its rare, locked.
         var thumbs = Items<UICollectionAdvThumbItem>(popup.tabAdventurers, "_listAdvThumbItems");
         Assert.All(thumbs, t => Assert.Equal("", t.RefUName));
         popup.MoveTabToRight();
-        Assert.Equal(new[] { "mouU01", "" }, thumbs.Take(2).Select(t => t.RefUName));
-        Assert.False(thumbs[2].gameObject.activeSelf);
+        Assert.Equal("mouU01", thumbs[0].RefUName);
+        Assert.False(thumbs[1].gameObject.activeSelf);
         var detail = GetField<UICollectionAdvDetail>(popup.tabAdventurers, "_containerRight");
         Assert.Equal(Localization.Get(TableDataManager.Instance.FindCharacterData("mouU01").StrName), GetField<UILabel>(detail, "labelName").text);
         Assert.Equal(new[] { "1", "-", "-" }, GetField<UILabel[]>(detail, "labelRecords").Select(l => l.text));
+        popup.tabAdventurers.OnClick_ShowRareList();
+        Assert.Equal(("", false), (thumbs[0].RefUName, thumbs[1].gameObject.activeSelf));
 
         popup.MoveTabToRight();
         var rows = Items<UICollectionDiagItem>(popup.tabDialogues, "_colDiagItems");
