@@ -175,10 +175,9 @@ public class InnLobbyView : ViewBase
 
         _moonClock.SetMoonClock(RecordDataManager.Instance.CurWeekNum);
 
-        // Both gauges are given CampType.SEASIDE; they differ only in the fame data passed, which
-        // is sea for index 0 and mountain for index 1.
+        // Index 0 is the seaside camp's gauge and index 1 the mountain camp's.
         _campFames[0].SetFameValue(CampType.SEASIDE, LobbyManager.Instance.InnStatus.CampStatInLobby_Sea.FameInfos);
-        _campFames[1].SetFameValue(CampType.SEASIDE, LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.FameInfos);
+        _campFames[1].SetFameValue(CampType.MOUNTAIN, LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.FameInfos);
 
         // The suspicion block stays hidden for the first two stages of theme 1 and shows from then
         // on.

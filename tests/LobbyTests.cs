@@ -25,6 +25,8 @@ public class LobbyTests : GameTest
         Assert.Equal(new[] { "roomM_lv1" }, mou.RoomTiles.Select(t => t.UName));
         Assert.Equal(new[] { "cafeM_Normal_lv1" }, mou.FacilTiles.Select(t => t.UName));
         Assert.Equal("150", GetField<UILabel>(lobby, "_text_totalGold").text);
+        Assert.Equal(DICommonResourceNames.GetSpriteFameTierIconName(mou.CurFameTier, CampType.MOUNTAIN),
+            GetField<UISprite>(GetField<UICampStatusFame[]>(lobby, "_campFames")[1], "fameIcon").spriteName);
         Assert.Equal($"45 / {mou.CurMaxDoubt}", GetField<UILabel[]>(lobby, "_labelDoubts")[1].GetComponent<UIShowToolip>().tooltipDesc);
         Assert.False(RecordDataManager.Instance.RecordData.isNewGame);
         Assert.Equal((150, 3), (Saved(0).gold, Saved(0).curThemeInfo.WeeklyNum));
