@@ -19,6 +19,12 @@ public class BattleTests : GameTest
     public void CheeringTheSeasideCampWinsItTheBattleAndItsRewards()
     {
         BattleWindow window = PlayToBattle();
+        // The battle's token steps shake the background again while the last shake runs: it still ends where it stood.
+        window.battleBG.ShakeUI(8, 0.2f, 0);
+        EngineLoop.Run(3);
+        window.battleBG.ShakeUI(16, 0.25f, 0f);
+        EngineLoop.Run(60);
+        Assert.Equal(GetField<Vector3>(window, "originWindowPosition"), window.battleBG.transform.localPosition);
         var guests = CharacterManager.Instance.GetBattleReadyCharacters;
         Assert.Equal(new[] { ("mouN01", CampType.MOUNTAIN), ("seaN01", CampType.SEASIDE) }, guests.Select(x => (x.UName, x.Camp)).OrderBy(x => x.Camp));
         Assert.Equal((2, 2), Tokens);
